@@ -1,0 +1,10 @@
+namespace torsaTro.Interfaces
+{
+    /// <summary>
+    /// Returns the device identifier as text.
+    /// </summary>
+    public interface IServiceIMEI
+    {
+        string getImei();
+    }
+}

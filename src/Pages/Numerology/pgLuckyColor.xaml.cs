@@ -1,0 +1,55 @@
+#pragma warning disable 618
+using System;
+using Xamarin.Forms;
+using Newtonsoft.Json;
+using System.Collections.Generic;
+using System.Linq;
+using torsaTro.Gen_Classes;
+
+namespace torsaTro.Pages.Numerology
+{
+    public partial class pgLuckyColor : ContentPage
+    {
+        bool appear = false;
+
+        public pgLuckyColor()
+        {
+            InitializeComponent();
+        }
+
+        protected override void OnAppearing()
+        {
+            if (appear == false)
+            {
+                if (clsGen.NetConnected == false)
+                {
+                    DisplayAlert("Kundli Chakra 2021", "Internet Required to Continue", "Ok");
+                    return;
+                }
+
+                // Read outside the try, so a missing "Prediction" key or null value throws out of
+                // OnAppearing instead of being swallowed.
+                var response = Xamarin.Forms.Application.Current.Properties["Prediction"].ToString();
+                try
+                {
+                    var Input = (Models.bdshort)Xamarin.Forms.Application.Current.Properties["NumerologyInput"];
+                    var NumP = JsonConvert.DeserializeObject<List<Models.clsnumprediction>>(response);
+                    // Contains matches any id holding "luckycolors" as a substring, not only an
+                    // exact id.
+                    var csb_items = NumP.Where(x => x.id.Contains("luckycolors")).ToList();
+                    foreach (var item in csb_items)
+                    {
+                        // Assignment, not append: with several matching items only the last
+                        // prediction stays visible.
+                        lbltext.Text = item.prediction + "\n";
+                    }
+
+                }
+                catch (Exception) { }
+                // Set only after a load is attempted, so an offline visit returns above without
+                // setting it and the next appearance checks again.
+                appear = true;
+            }
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace torsaTro.Pages.Numerology
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class pgfinance : ContentPage
+	{
+		/// <summary>
+		/// Stays false until a load gets past the connectivity check, so a page opened offline
+		/// retries on its next appearance; once set, later appearances keep the existing text.
+		/// </summary>
+		bool appear;
+		public pgfinance()
+		{
+			InitializeComponent();
+		}
+		protected override void OnAppearing()
+		{
+			if (!appear)
+			{
+				if (!Gen_Classes.clsGen.NetConnected)
+				{
+					DisplayAlert("Kundli Chakra 2021", "Internet Required to Continue", "Ok");
+					return;
+				}
+				// Read outside the try, so a missing "Prediction" entry throws here rather than
+				// being swallowed below.
+				string result = Application.Current.Properties["Prediction"].ToString();
+				
+                try
+                {
+					Models.bdshort inp = (Models.bdshort)Application.Current.Properties["NumerologyInput"];
+					
+
+					lblh.Text = Gen_Classes.clsLanguage.getLanguageString("Finance");
+
+					foreach (var item in (JsonConvert.DeserializeObject<List<Models.clsnumprediction>>(result)).Where(x=>x.id.Contains("finance")).ToList())
+					{
+						// Assignment replaces the label text each pass, so only the last finance
+						// entry stays shown.
+						lbltext.Text = item.prediction + "\n";
+					}
+				}
+                catch (Exception)
+                {
+
+                }
+				
+				appear = true;
+			}
+		}
+	}
+}

@@ -1,0 +1,39 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace torsaTro.Pages
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class pgWesternWheel : ContentPage
+	{
+        public bool appear = false;
+		public pgWesternWheel ()
+		{
+			InitializeComponent ();
+		}
+        protected override void OnAppearing()
+        {
+            // Views are rebuilt from the current clsAstroCalc data on every appearance while
+            // appear is false.
+            if(!appear)
+            {
+                setData();
+            }
+        }
+        private void setData()
+        {
+            // Clearing first keeps a repeat call from stacking a second wheel, aspect view or
+            // table in a grid.
+            gridChart.Children.Clear();
+            gridPP.Children.Clear();
+            gridAspects.Children.Clear();
+            var wheel = new ContentViews.westernChart(torsaTro.AstroClasses.clsAstroCalc.lagnachart);
+            var aspect = new ContentViews.viewAspects();
+            var pp = new ContentViews.PlanetPositions(torsaTro.AstroClasses.clsAstroCalc.lstPP,torsaTro.Gen_Classes.clsLanguage.getLanguageString("Planet Positions"),true);
+            gridChart.Children.Add(wheel);
+            gridAspects.Children.Add(aspect);
+            gridPP.Children.Add(pp);
+            
+        }
+    }
+}
