@@ -10,9 +10,9 @@ using Xamarin.Essentials;
 using System.Threading.Tasks;
 using torsaTro.Models;
 using torsaTro.Interfaces;
-using torsaTro.Model;
 using torsaTro.Pages;
 
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
 namespace torsaTro
 {
     public partial class App : Application
@@ -33,6 +33,7 @@ namespace torsaTro
             {
                 Device.SetFlags(new[] { "Expander_Experimental", "RadioButton_Experimental", "SwipeView_Experimental", "Shapes_Experimental" });
                 InitializeComponent();
+                new clsConnectivity();
                 var getlogin = this.getLogin().Result;
                 if (userdet == null || !clsGen.isUserLogin)
                 {

@@ -11,9 +11,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Threading.Tasks;
 using System.Runtime.ConstrainedExecution;
-using SkiaSharp;
 using Xamarin.Essentials;
-using torsaTro.Gen_Style;
 namespace torsaTro
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
@@ -137,14 +135,13 @@ namespace torsaTro
                         torsatro.TransitSeconds = dt.Second.ToString();
                     }
                 }
-                // The transit place overrides TimeZone as well as TransitTimeZone, so the request
-                // carries the place's zone in both fields.
+                // The transit place gives the Transit* fields; the birth TimeZone stays the birth
+                // record's own.
                 placeList palce = clsGen.getTransitPlace();
                 // Value and sign are joined into one string, for example "28.40" + "N" gives
                 // "28.40N", the same form as the default coordinates.
                 torsatro.TransitLongitude = palce.longitude + palce.longsign;
                 torsatro.TransitLattitude = palce.latitude + palce.latsign;
-                torsatro.TimeZone = palce.Timezone;
                 torsatro.TransitCity = palce.cityname;
                 torsatro.TransitCountry = palce.country;
                 torsatro.TransitTimeZone = palce.Timezone;

@@ -16,7 +16,6 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using RestSharp;
-using torsaTro.Helper;
 
 namespace torsaTro
 {
@@ -58,8 +57,8 @@ namespace torsaTro
 			{
 				using (HttpClient hc = new HttpClient())
 				{
-					var htmlLoad = hc.GetAsync("https://play.google.com/store/apps/details?id=" + AppInfo.PackageName + "&hl=en_CA").Result;
-					Document doc = Dcsoup.Parse(htmlLoad);
+					var htmlLoad = hc.GetAsync(clsSetting.getServerUrl("https://play.google.com/store/apps/details?id=" + AppInfo.PackageName + "&hl=en_CA")).Result;
+					Document doc = Dcsoup.Parse(htmlLoad.Content.ReadAsStringAsync().Result);
 					var element = doc.Select("div:containsOwn(Current Version)");
 					TNDOutput = element.Text;
 					TNDOutput = element[0].SiblingElements.First.Children.First.Children.First.Text;
@@ -90,7 +89,7 @@ namespace torsaTro
         public static async Task<List<torsatro>> post2(string data, string url)
         {
             var httpClient = new HttpClient();
-            httpClient.BaseAddress = new Uri(clsApi.rootUrl_bd);
+            httpClient.BaseAddress = new Uri(clsSetting.getServerUrl(clsApi.rootUrl_bd));
             var content = new StringContent(data, System.Text.Encoding.UTF8, "application/json");
             var response = await httpClient.PostAsync(url, content);
             return JsonConvert.DeserializeObject<List<torsatro>>(await response.Content.ReadAsStringAsync());
@@ -101,7 +100,7 @@ namespace torsaTro
             string result = "";
             try
             {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(rooturl + url);
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(clsSetting.getServerUrl(rooturl + url));
                 request.Method = "POST";
                 request.ContentType = "application/json";
                 byte[] data = System.Text.Encoding.UTF8.GetBytes(postData);
@@ -148,7 +147,7 @@ namespace torsaTro
         }
         public static string PostApijson(string url, string postdata, string rooturl = "http://dev.kcservice.example/")
         {
-            var client = new RestClient(rooturl+url);
+            var client = new RestClient(clsSetting.getServerUrl(rooturl+url));
             var request = new RestRequest(Method.POST);
             request.AddHeader("Content-Type", "application/json");
             request.AddParameter("application/json", postdata, ParameterType.RequestBody);
@@ -197,7 +196,7 @@ namespace torsaTro
         }
         public static string webResponsePost(string postData, string url)
         {
-            var client = new RestClient(url);
+            var client = new RestClient(clsSetting.getServerUrl(url));
             var request = new RestRequest(Method.POST);
             request.AddHeader("Content-Type", "application/json");
             request.AddHeader("Authorization", "Bearer " + ApiKey);
@@ -232,7 +231,7 @@ namespace torsaTro
             string result = "";
             try
             {
-                var client = new RestClient(url);
+                var client = new RestClient(clsSetting.getServerUrl(url));
                 client.Timeout = -1;
                 var request = new RestRequest(Method.GET);
                 IRestResponse response = client.Execute(request);

@@ -5,7 +5,6 @@ using System.Linq;
 using torsaTro.Gen_Classes;
 using torsaTro.Models;
 using torsaTro.Popups;
-using MCPG.CCA.Util;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -37,7 +36,7 @@ namespace torsaTro.ContentViews
                 prevdate = nextdate;
                 nextdate = Convert.ToDateTime(mahaDasha[i + 1, 1]);
             }
-            int plnamemd = getDashaPLName(index);
+            int plnamemd = getDashaPLName(Convert.ToInt16(mahaDasha[index, 0]));
             // The loop breaks before advancing prevdate, so it still holds the start of the found
             // mahadasha, which is also its first antardasha's start.
             string strpldate = prevdate.ToString("dd-MM-yyyy");
@@ -249,16 +248,24 @@ namespace torsaTro.ContentViews
         }
         void addremoveRectangle(int row, bool removeonly = false)
         {
-            return;
-
-          
-
+            addremoveRectangle(row, "heightlightrect", removeonly);
         }
 
+        /// <summary>
+        /// One rectangle per name: "heightlightrect" marks the birth period and "heightlightrect1"
+        /// today's period. The old one is removed first, then the new one is laid behind the row.
+        /// </summary>
         void addremoveRectangle(int row, string name, bool removeonly = false)
         {
-            return;
-            
+            mainGrid.Children.OfType<BoxView>().Where(x => x.ClassId == name).ToList().ForEach(x => mainGrid.Children.Remove(x));
+            if (removeonly)
+                return;
+            var boxview = new BoxView() { Color = Color.FromHex(name == "heightlightrect" ? "#ffe0e0" : "#dff3ff"), ClassId = name };
+            Grid.SetRow(boxview, row);
+            Grid.SetColumn(boxview, 0);
+            Grid.SetColumnSpan(boxview, 7);
+            mainGrid.Children.Add(boxview);
+            mainGrid.LowerChild(boxview);
         }
 
         void PlotMahaDasha(int index)
@@ -276,7 +283,7 @@ namespace torsaTro.ContentViews
                 FindtbAndSetText($"MD{i + 1}", GetPlnameWithSignification(dasha, $"stakMD{i + 1}"),true, true);
                 if (dasha == plnameMD)
                 {
-                    addremoveRectangles(i + 1);
+                    highlightRow(i + 1);
                 }
                 FindtbAndSetText($"Start{i + 1}", date);
                 string startdate = date;
@@ -292,7 +299,7 @@ namespace torsaTro.ContentViews
         {
             colAD.Width = new GridLength(65);
             lblHAD.IsVisible = true;
-            setHeading(3);
+            setHeading(2);
             string[,,] temp = antarDasha;
             int len = temp.GetLength(1);
             int pllen = 9;
@@ -369,7 +376,7 @@ namespace torsaTro.ContentViews
         }
         void chkboxsign_CheckedChanged(object sender, CheckedChangedEventArgs e)
         {
-            PlotCurrentDasha();
+            PlotDasha();
         }
         /// <summary>
         /// Steps back one period at the listed level, borrowing from the parent level when the
@@ -481,7 +488,7 @@ namespace torsaTro.ContentViews
             // Periods share boundary days: each period starts on the day the previous one ends,
             // and both dates parse to midnight. Adding one hour places the searched moment inside
             // the tapped period, not on its boundary with the period before it.
-            searchbyDate(Convert.ToDateTime(d.StartDt).AddHours(1));
+            searchbyDate(d.StartDt == "-" ? clsGen.converttoDatetime(d.endDt, "0:0:0").AddHours(-1) : clsGen.converttoDatetime(d.StartDt, "0:0:0").AddHours(1));
 
         }
         private void searchCombinational(object sender, EventArgs e)
@@ -842,6 +849,7 @@ namespace torsaTro.ContentViews
             lblHAD.IsVisible = true;
             lblHPD.IsVisible = true;
             lblHSD.IsVisible = true;
+            setHeading(4);
             int plnamemd = getDashaPLName(index1);
             int plnameAntarDasha = getDashaPLName(index2);
             int plnamePtyrDasha = getDashaPLName(index3);

@@ -44,9 +44,9 @@ namespace torsaTro.ContentViews
 					break;
 				}
 			}
-			// The first row's start comes from the matching pratyantarDasha entry, or is "-" when
-			// pantarindex is 0.
-			dDt = (pantarindex == 0) ? "-" : Convert.ToDateTime(pratyantarDasha[index1, index2, index3, 1]).ToString("dd-MM-yyyy");
+			// The first row starts where the previous pratyantarDasha entry ended, or is "-" when
+			// index3 is 0.
+			dDt = (index3 == 0) ? "-" : Convert.ToDateTime(pratyantarDasha[index1, index2, index3 - 1, 1]).ToString("dd-MM-yyyy");
 			for (int i = 0; i < SookshamCnt; i++)
 			{
 				var PlID3_tmp = getDashaPLName(Convert.ToInt16(dasha5[index1, index2, index3, i, 0]));

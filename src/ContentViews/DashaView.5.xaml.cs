@@ -9,13 +9,4 @@ namespace torsaTro.ContentViews
        
     }
 
-    public class dashaFound
-    {
-        public string Plname { get; set; }
-        /// <summary>
-        /// Dates stay as text, not DateTime; parse them before comparing or sorting.
-        /// </summary>
-        public string StartDt { get; set; }
-        public string endDt { get; set; }
-    }
 }

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using torsaTro.AstroClasses;
 using torsaTro.Gen_Classes;
+using torsaTro.Models;
+using torsaTro.Popups;
 using Xamarin.Forms;
 
 
@@ -9,7 +12,107 @@ namespace torsaTro.ContentViews
 {
     public partial class DashaView : ContentView
     {
-        
+        torsatro bd;
+        // Column 0 of every level is the dasha index (0..8, see getDashaPLName), column 1 the
+        // end date of the period.
+        string[,] mahaDasha;
+        string[,,] antarDasha;
+        string[,,,] pratyantarDasha;
+        string[,,,,] sookshamDasha;
+        string[] PlNames;
+        List<Dictionary<string, string>> lst;
+        Dictionary<string, string> dictsignification;
+        string[] lblnames = new string[] { "MD", "AD", "PD", "SD" };
+        int currentPlottedDasha = -1;
+        int mdindex, antrindex, pantarindex, indexDasha, sookshmantr;
+        List<BoxView> lstboxview = new List<BoxView>();
+        popupDashaSearch popup;
+        clsPlanetIndex significations;
+
+        /// <summary>
+        /// Planet name, as shown in the table, to planet number.
+        /// </summary>
+        class clsPlanetIndex
+        {
+            string[] names;
+            public clsPlanetIndex(string[] names) { this.names = names; }
+            public int getindexofPlanet(string plname) { return Array.IndexOf(names, plname); }
+        }
+
+        /// <summary>
+        /// Works on the chart loaded in clsAstroCalc: the Vimshottari periods are computed from
+        /// it, and the lagna chart rows give each planet's sign, star and sub lords.
+        /// </summary>
+        public DashaView()
+        {
+            InitializeComponent();
+            bd = clsAstroCalc.currentBirthdta;
+            lst = clsAstroCalc.lagnachart;
+            PlNames = clsAstroCalc.getPlanetNames();
+            significations = new clsPlanetIndex(PlNames);
+
+            // House significations of each planet (index text -> "h1,h2,.."); the first house
+            // is always kept, further houses only when not 0, as in HousePositions.
+            var lstpp = new clsAstroCalc().getpp(clsAstroCalc.pp, true);
+            dictsignification = new Dictionary<string, string>();
+            for (int a = 0; a < 13; a++)
+            {
+                var arr = clsSignificators.getSignificationPL(a, lstpp, 0, false);
+                dictsignification.Add(a.ToString(), string.Join(",", arr.Where((x, i) => i == 0 || x != 0)));
+            }
+
+            AstroClass.Dasavimyogini obj = new AstroClass.Dasavimyogini(clsAstroCalc.pp, clsAstroCalc.ppF2, clsAstroCalc.varga, bd.Date, bd.Month, bd.Year, clsAstroCalc.pp[3]);
+            obj.KD_Vimshottari(false, false);
+            mahaDasha = obj.kd_Maha;
+            antarDasha = obj.kd_ANTAR;
+            pratyantarDasha = obj.kd_Pratya;
+            sookshamDasha = obj.kd_Sooksh;
+
+            PlotDasha();
+        }
+
+        /// <summary>
+        /// Dasha index (order Ketu, Venus, Sun, Moon, Mars, Rahu, Jupiter, Saturn, Mercury) to
+        /// planet number.
+        /// </summary>
+        int getDashaPLName(int index)
+        {
+            return AstroClass.Dasavimyogini.PlanetSeq[index];
+        }
+
+        /// <summary>
+        /// Back to the maha dasha level: indexes to the first period, sub-level columns hidden.
+        /// </summary>
+        void reInitialzevales()
+        {
+            currentPlottedDasha = -1;
+            mdindex = 0;
+            antrindex = 0;
+            pantarindex = 0;
+            sookshmantr = 0;
+            CollapsedAllCol();
+            setHeading(1);
+        }
+
+        void setHeading(int level)
+        {
+            string[] headings = { "Maha Dasha", "Antar Dasha", "Pratyantar Dasha", "Sookshma Dasha" };
+            tb.Text = clsLanguage.getLanguageString("Vimshottari") + " " + clsLanguage.getLanguageString(headings[level - 1]);
+        }
+
+        /// <summary>
+        /// Hides the AD, PD and SD columns; each Plot method reopens the ones it fills.
+        /// </summary>
+        void CollapsedAllCol()
+        {
+            colAD.Width = new GridLength(0);
+            colPD.Width = new GridLength(0);
+            colSD.Width = new GridLength(0);
+            lblHAD.IsVisible = false;
+            lblHPD.IsVisible = false;
+            lblHSD.IsVisible = false;
+        }
+
         void PlotMahaDasha()
         {
             reInitialzevales();
@@ -304,7 +407,7 @@ namespace torsaTro.ContentViews
                 {
                     if (antrindex < 8)
                         antrindex++;
-                    else if (mdindex < 9)
+                    else if (mdindex < 8)
                     {
                         mdindex++;
                         antrindex = 0;
@@ -317,7 +420,7 @@ namespace torsaTro.ContentViews
                 }
                 if (currentPlottedDasha == 0)
                 {
-                    if (mdindex < 9)
+                    if (mdindex < 8)
                         mdindex++;
                     else
                         mdindex = 0;
@@ -497,7 +600,7 @@ namespace torsaTro.ContentViews
             return parentstacK;
         }
 
-        void AddChilderntoGrid(Layout ctrl, int row, int column, Grid grid, bool Span = false, int rowspan = 1, int colspan = 1)
+        void AddChilderntoGrid(Xamarin.Forms.Layout ctrl, int row, int column, Grid grid, bool Span = false, int rowspan = 1, int colspan = 1)
         {
             // Add ctrl to grid
             Grid.SetRow(ctrl, row);
@@ -704,6 +807,8 @@ namespace torsaTro.ContentViews
             {
                 mainGrid.Children.Remove(box);
             }
+            addremoveRectangle(0, true);
+            addremoveRectangle(0, "heightlightrect1", true);
         }
 
         void searchbyDate(DateTime dt)

@@ -4,7 +4,6 @@ using System.Linq;
 using torsaTro.AstroClasses;
 using torsaTro.Gen_Classes;
 using torsaTro.Models;
-using torsaTro.Native.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

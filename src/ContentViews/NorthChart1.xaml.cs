@@ -1,11 +1,14 @@
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Xamarin.Forms;
+using Xamarin.Forms.Shapes;
 using Xamarin.Forms.Xaml;
-using torsaTro.Views;
 using torsaTro;
-using torsaTro.Supremes;
-using torsaTro.BirthUC;
+using torsaTro.AstroClasses;
+using torsaTro.Gen_Classes;
 using torsaTro.Models;
 
 namespace torsaTro.ContentViews
@@ -56,6 +59,254 @@ namespace torsaTro.ContentViews
         public NorthChart1()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Raised after a tap has turned the chart, so that pages can turn their planet and house
+        /// tables with it (kund reads rotate).
+        /// </summary>
+        public event EventHandler rotateChart;
+        /// <summary>
+        /// How many houses the chart is turned: 0 is the natal position, n puts natal house n+1
+        /// in the first house.
+        /// </summary>
+        public int rotate = 0;
+
+        List<Dictionary<string, string>> lstChart;
+        int ascRashi;
+        int rashino;
+        Tooltype type;
+        bool blnFixedHouses;
+        string[] plnames;
+        Label[] lblHouses;
+        Label[] lblRashis;
+
+        bool _blnShowCheckbox;
+        /// <summary>
+        /// Shows the "House Degree" check box (binding source of the header).
+        /// </summary>
+        public bool blnShowCheckbox
+        {
+            get { return _blnShowCheckbox; }
+            set { _blnShowCheckbox = value; OnPropertyChanged(nameof(blnShowCheckbox)); }
+        }
+
+        bool _showPanel = true;
+        /// <summary>
+        /// Shows the sign numbers around the chart; follows the "House Degree" check box.
+        /// </summary>
+        public bool showPanel
+        {
+            get { return _showPanel; }
+            set { _showPanel = value; OnPropertyChanged(nameof(showPanel)); }
+        }
+
+        /// <summary>
+        /// North Indian chart of the rows in lst (keys "Planets", "Rashi" 0-11, "Degree" d:m:s).
+        /// ascRashi is the sign (1-12) of the first house; each planet stands in the house its
+        /// sign falls in, counted from that sign. The chart is square: the smaller of the given
+        /// positive sizes, 370 when none is given. blnHideOptions hides the D/M toggles;
+        /// blnFixedHouses keeps the houses from being turned by a tap (Lal Kitab charts).
+        /// </summary>
+        public NorthChart1(List<Dictionary<string, string>> lst, int ascRashi, string heading, bool blnShowCheckbox, double heightReq, double widthReq, Tooltype type, bool blnHideOptions = false, bool blnFixedHouses = false)
+        {
+            InitializeComponent();
+            BindingContext = this;
+            this.blnShowCheckbox = blnShowCheckbox;
+            this.lstChart = lst;
+            this.ascRashi = ascRashi;
+            this.rashino = ascRashi;
+            this.type = type;
+            this.blnFixedHouses = blnFixedHouses;
+            plnames = clsAstroCalc.getPlanetNames(true);
+
+            lblChartName.Text = heading;
+            lblChartName.IsVisible = !string.IsNullOrEmpty(heading);
+            chkboxDeg.IsVisible = !blnHideOptions;
+            lblD.IsVisible = !blnHideOptions;
+
+            lblHouses = new Label[] { lblhouse1, lblhouse2, lblhouse3, lblhouse4, lblhouse5, lblhouse6, lblhouse7, lblhouse8, lblhouse9, lblhouse10, lblhouse11, lblhouse12 };
+            lblRashis = new Label[] { lblh1, lblh2, lblh3, lblh4, lblh5, lblh6, lblh7, lblh8, lblh9, lblh10, lblh11, lblh12 };
+
+            double size = new double[] { heightReq, widthReq }.Where(x => x > 0).DefaultIfEmpty(370).Min();
+            maingrid.HeightRequest = size;
+            maingrid.WidthRequest = size;
+            drawChart(size - 40);
+
+            plotChart();
+        }
+
+        /// <summary>
+        /// Sign number of the first house (1-12); the other houses follow in order. Lal Kitab
+        /// charts set 1, since their houses always carry the signs 1 to 12.
+        /// </summary>
+        public void setRashiNo(int rashiNo)
+        {
+            rashino = rashiNo;
+            plotRashiNos();
+        }
+
+        /// <summary>
+        /// Lines of the North Indian chart (outer square, both diagonals and the inner diamond)
+        /// and the place of each house label, for a chart of side s.
+        /// </summary>
+        void drawChart(double s)
+        {
+            absolute.HeightRequest = s;
+            absolute.WidthRequest = s;
+            imgchartT.HeightRequest = s;
+            imgchartT.WidthRequest = s;
+
+            var points = new double[][] {
+                new double[] { 0, 0, s, 0 }, new double[] { s, 0, s, s }, new double[] { s, s, 0, s }, new double[] { 0, s, 0, 0 },
+                new double[] { 0, 0, s, s }, new double[] { s, 0, 0, s },
+                new double[] { s / 2, 0, s, s / 2 }, new double[] { s, s / 2, s / 2, s }, new double[] { s / 2, s, 0, s / 2 }, new double[] { 0, s / 2, s / 2, 0 } };
+            int index = 1;
+            foreach (var p in points)
+            {
+                var line = new Line { X1 = p[0], Y1 = p[1], X2 = p[2], Y2 = p[3], Stroke = Brush.Black, StrokeThickness = 1, InputTransparent = true };
+                // After the background image and before the house labels, so taps reach the labels.
+                absolute.Children.Insert(index++, line);
+            }
+
+            // Centre of each house (as a part of s): houses 1, 4, 7 and 10 are the diamonds, the
+            // others the triangles between them, counted anticlockwise from the top.
+            double[,] centres = { { 0.5, 0.25 }, { 0.25, 0.1 }, { 0.1, 0.25 }, { 0.25, 0.5 }, { 0.1, 0.75 }, { 0.25, 0.9 },
+                                  { 0.5, 0.75 }, { 0.75, 0.9 }, { 0.9, 0.75 }, { 0.75, 0.5 }, { 0.9, 0.25 }, { 0.75, 0.1 } };
+            for (int i = 0; i < 12; i++)
+            {
+                bool diamond = i % 3 == 0;
+                double w = s * (diamond ? 0.3 : 0.2);
+                double h = s * (diamond ? 0.3 : 0.16);
+                var lbl = lblHouses[i];
+                lbl.HorizontalTextAlignment = TextAlignment.Center;
+                lbl.VerticalTextAlignment = TextAlignment.Center;
+                lbl.FontSize = s < 250 ? 10 : 13;
+                AbsoluteLayout.SetLayoutBounds(lbl, new Xamarin.Forms.Rectangle(centres[i, 0] * s - w / 2, centres[i, 1] * s - h / 2, w, h));
+            }
+        }
+
+        void plotRashiNos()
+        {
+            for (int house = 1; house <= 12; house++)
+            {
+                lblRashis[house - 1].Text = (((rashino - 1 + rotate + house - 1) % 12 + 12) % 12 + 1).ToString();
+            }
+        }
+
+        /// <summary>
+        /// Writes the sign numbers around the chart and the planets of each house (short name,
+        /// with degree and minutes when D and M are checked, in the planet's colour).
+        /// </summary>
+        void plotChart()
+        {
+            plotRashiNos();
+            for (int house = 1; house <= 12; house++)
+            {
+                lblHouses[house - 1].FormattedText = new FormattedString();
+            }
+
+            foreach (var row in lstChart)
+            {
+                int plno = Convert.ToInt32(row["Planets"]);
+                int rashi = Convert.ToInt32(row["Rashi"]);
+                int house = (((rashi - (ascRashi - 1) - rotate) % 12) + 12) % 12 + 1;
+
+                string text = plnames[plno];
+                if (chkboxDeg.IsChecked && row.ContainsKey("Degree"))
+                {
+                    var dms = row["Degree"].Split(':');
+                    text += " " + dms[0] + "°";
+                    if (chkboxMin.IsChecked && dms.Length > 1)
+                        text += dms[1] + "'";
+                }
+
+                var formatted = lblHouses[house - 1].FormattedText;
+                if (formatted.Spans.Count > 0)
+                    formatted.Spans.Add(new Span { Text = "\n" });
+                formatted.Spans.Add(new Span { Text = text, TextColor = clsGen.getPlanetColor(plno.ToString()) });
+            }
+
+            stkDetailed.Children.Clear();
+            stkDetailed.IsVisible = rotate != 0;
+            if (rotate != 0)
+            {
+                stkDetailed.Children.Add(new Label
+                {
+                    Text = clsLanguage.getLanguageString("Bhav") + " " + (rotate + 1).ToString() + " " + clsLanguage.getLanguageString("as Lagna"),
+                    FontSize = 12,
+                    TextColor = Color.Black
+                });
+            }
+        }
+
+        void chkboxHouse_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            showPanel = chkboxHouse.IsChecked;
+        }
+
+        void chkboxDeg_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            // Minutes are offered only together with degrees.
+            chkboxMin.IsVisible = chkboxDeg.IsChecked;
+            lblM.IsVisible = chkboxDeg.IsChecked;
+            if (!chkboxDeg.IsChecked)
+                chkboxMin.IsChecked = false;
+            if (lstChart != null)
+                plotChart();
+        }
+
+        void chkboxMin_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            if (lstChart != null)
+                plotChart();
+        }
+
+        void cbDegree_Tapped(object sender, EventArgs e)
+        {
+            chkboxDeg.IsChecked = !chkboxDeg.IsChecked;
+        }
+
+        void cbMinutes_Tapped(object sender, EventArgs e)
+        {
+            chkboxMin.IsChecked = !chkboxMin.IsChecked;
+        }
+
+        /// <summary>
+        /// A tap on the chart outside the house labels turns a turned chart back to its natal
+        /// position.
+        /// </summary>
+        void absoluteLayout_Tapped(object sender, EventArgs e)
+        {
+            if (rotate == 0 || lstChart == null)
+                return;
+            rotate = 0;
+            plotChart();
+            rotateChart?.Invoke(this, e);
+        }
+
+        /// <summary>
+        /// A tap on a house makes it the first house (e.g. the 7th for the partner's chart);
+        /// rotate then counts the natal houses the chart is turned by.
+        /// </summary>
+        void lblRashi_TappedGesture(object sender, EventArgs e)
+        {
+            if (lstChart == null || blnFixedHouses || type == Tooltype.lagnachartwithoutRotatio)
+                return;
+            int house = Array.IndexOf(lblHouses, (Label)sender) + 1;
+            if (house <= 1)
+                return;
+            rotate = (rotate + house - 1) % 12;
+            plotChart();
+            rotateChart?.Invoke(this, e);
+        }
+
+        /// <summary>
+        /// The heading label, for views that restyle it.
+        /// </summary>
+        protected Label HeadingLabel
+        {
+            get { return lblChartName; }
         }
 
         private void InitializeComponent()

@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using torsaTro.AstroClasses;
+using torsaTro.Gen_Classes;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
 using Xamarin.Forms.Xaml;
@@ -47,6 +52,85 @@ namespace torsaTro.ContentViews
         public kotaChakra1()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Design 1 of the kota chakra, filled as Design 2 (kotaChakra2): cell k holds mansion
+        /// start + k - 1 (28 mansions, Abhijit included, wrapping after 28) and the planets in
+        /// it; the start is the mansion of pp[1] and planet i - 1 stands at pp[i], i = 1..13.
+        /// </summary>
+        public kotaChakra1(double[] pp) : this()
+        {
+            var naknamesSBC = clsAstroCalc.getSBCNak();
+            var plnames = clsAstroCalc.getPlanetNames();
+            var plandnak = new Dictionary<string, string>();
+            for (int i = 1; i <= 13; i++)
+            {
+                plandnak.Add((i - 1).ToString(), clsAstroCalc.GetNakNumSBC(pp[i], true).ToString());
+            }
+
+            int nak = clsAstroCalc.GetNakNumSBC(pp[1], true);
+            for (int i = 1; i <= 28; i++)
+            {
+                if (nak > 28) { nak = nak - 28; }
+                var sk = (StackLayout)FindByName("stkNak" + i.ToString());
+                sk.Children.Clear();
+                sk.Children.Add(new Label
+                {
+                    Text = nak.ToString() + ". " + (naknamesSBC[nak - 1].Length > 4 ? naknamesSBC[nak - 1].Substring(0, 4) : naknamesSBC[nak - 1]),
+                    HorizontalTextAlignment = TextAlignment.Center,
+                    HorizontalOptions = LayoutOptions.Center,
+                    FontSize = 10
+                });
+                var fl = new FlexLayout
+                {
+                    HorizontalOptions = LayoutOptions.Center,
+                    Wrap = FlexWrap.Wrap,
+                    JustifyContent = FlexJustify.Center,
+                    Margin = new Thickness(0, -5, 0, 0)
+                };
+                foreach (var item in plandnak.Where(x => x.Value == nak.ToString()))
+                {
+                    fl.Children.Add(new Label
+                    {
+                        Text = plnames[Convert.ToInt16(item.Key)],
+                        FontSize = 10,
+                        TextColor = clsGen.getPlanetColor(item.Key),
+                        Margin = new Thickness(2, 0, 2, 0)
+                    });
+                }
+                sk.Children.Add(fl);
+                ++nak;
+            }
+        }
+
+        /// <summary>
+        /// Keeps the chakra square (its height follows the width) and runs the four diagonals
+        /// from the corners of the outer square to the corners of the innermost one.
+        /// </summary>
+        void ContentView_LayoutChanged(object sender, EventArgs e)
+        {
+            double w = Width;
+            if (w <= 0)
+                return;
+            if (Math.Abs(HeightRequest - Width) > 1)
+                HeightRequest = Width;
+
+            // mainGrid sits 5 inside outerGrid; cells are a ninth of the rest.
+            double c = (w - 10) / 9;
+            double a = 5 + c, b = 5 + 3 * c, d = 5 + 6 * c, f = 5 + 8 * c;
+            setLine(l1, a, a, b, b);
+            setLine(l2, f, a, d, b);
+            setLine(l3, a, f, b, d);
+            setLine(l4, f, f, d, d);
+        }
+
+        static void setLine(Line line, double x1, double y1, double x2, double y2)
+        {
+            line.X1 = x1;
+            line.Y1 = y1;
+            line.X2 = x2;
+            line.Y2 = y2;
         }
 
         /// <summary>

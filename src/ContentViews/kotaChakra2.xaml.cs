@@ -42,7 +42,7 @@ namespace torsaTro.ContentViews
                 // Keys are zero-based planet indexes (i - 1) so they index plnames and
                 // getPlanetColor directly; values are mansion numbers as strings, matched against
                 // nak.ToString() below.
-                plandnak.Add((i - 1).ToString(), clsAstroCalc.GetNakNum(pp[i]).ToString());
+                plandnak.Add((i - 1).ToString(), clsAstroCalc.GetNakNumSBC(pp[i], true).ToString());
             }
 
             plotNak(nakno);

@@ -11,9 +11,11 @@ using Rg.Plugins.Popup.Services;
 
 namespace torsaTro.ContentViews
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class viewSBC : ContentPage
     {
+        torsaTro.Models.torsatro bd;
+        List<Dictionary<string, string>> lstBirth;
+        List<Dictionary<string, string>> lstTransit;
 
 
 

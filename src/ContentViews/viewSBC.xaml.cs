@@ -45,7 +45,7 @@ namespace torsaTro.ContentViews
         void chkBirth_CheckedChanged(object sender, CheckedChangedEventArgs e)
         {
             // onLoad sets the check boxes while appear is still false, so these handlers skip
-            // their redraws and LoadUC runs only once at the end of the load.
+            // their redraws and LoadSBC runs only once at the end of the load.
             if (!appear)
                 return;
 
@@ -73,21 +73,21 @@ namespace torsaTro.ContentViews
             if (!appear)
                 return;
 
-            LoadUC(false);
+            LoadSBC(false);
         }
         void chkVedhTransit_CheckedChanged(object sender, CheckedChangedEventArgs e)
         {
             if (!appear)
                 return;
 
-            LoadUC(false);
+            LoadSBC(false);
         }
         void Label_MouseLeftButtonDown_1(object sender, EventArgs e)
         {
             // Clears every tap highlight before the redraw, so the colours from earlier taps do
             // not stay.
             maingrid.Children.OfType<torsaTro.Layout.DockLayout>().ToList().ForEach(x => { x.Background = new SolidColorBrush(Xamarin.Forms.Color.Transparent); });
-            LoadUC(false);
+            LoadSBC(false);
         }
 
         void imgbirth_Clicked(object sender, EventArgs e)
@@ -467,7 +467,7 @@ namespace torsaTro.ContentViews
                     chkBirth.IsChecked = true;
                     chkTransit.IsChecked = true;
                     chkVedhBirth.IsChecked = false;
-                    chkVedhBirth.IsChecked = true;
+                    chkVedhTransit.IsChecked = true;
                 }
                 else
                 {
@@ -475,13 +475,12 @@ namespace torsaTro.ContentViews
                     chkBirth.IsChecked = (arrChk[0] == "false") ? false : true;
                     chkTransit.IsChecked = (arrChk[1] == "false") ? false : true;
                     chkVedhBirth.IsChecked = (arrChk[2] == "false") ? false : true;
-                    chkVedhBirth.IsChecked = (arrChk[3] == "false") ? false : true;
+                    chkVedhTransit.IsChecked = (arrChk[3] == "false") ? false : true;
                 }
                 appear = true;
-                // The first load passes true, so house positions are parsed from the chart and
-                // saved. Later redraws pass false and read back the saved "HouseHouse" blob and
-                // "SBCEnd" value.
-                LoadUC(true);
+                // The first load passes true and fetches the birth and transit positions from the
+                // server (Horo/getSBC). Later redraws pass false and redraw the lists fetched then.
+                LoadSBC(true);
 
             }
         }

@@ -11,11 +11,12 @@ namespace torsaTro.ContentViews
     public partial class viewYogniDasha : ContentView
     {
         /// <summary>
-        /// Content comes only from the compiled XAML; no period data is passed in here.
+        /// No period data is passed in here: the periods are computed from the loaded chart.
         /// </summary>
         public viewYogniDasha()
         {
             InitializeComponent();
+            loadDasha();
         }
     }
 }

@@ -215,6 +215,7 @@ namespace torsaTro.Gen_Classes
         public String userid { get; set; }
         public String catid { get; set; }
         public String catname { get; set; }
+        public Xamarin.Forms.Color color { get; set; }
     }
 
     public class clsConstants

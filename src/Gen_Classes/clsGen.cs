@@ -334,7 +334,7 @@ namespace torsaTro.Gen_Classes
             else if (pl.StartsWith("MOO") || pl.StartsWith("MO") || pl.Equals("2"))
                 return clsAppSettings.pl3;
             else if (pl.StartsWith("MAR") || pl.StartsWith("MA") || pl.Equals("3"))
-                return clsAppSettings.pl9;
+                return clsAppSettings.pl4;
             else if (pl.StartsWith("MER") || pl.StartsWith("ME") || pl.Equals("4"))
                 return clsAppSettings.pl5;
             else if (pl.StartsWith("JUP") || pl.StartsWith("JU") || pl.Equals("5"))
@@ -367,7 +367,7 @@ namespace torsaTro.Gen_Classes
             else if (planetName.StartsWith("MOO") || planetName.StartsWith("MO") || planetName.Equals("2"))
                 return clsAppSettings.pl3;
             else if (planetName.StartsWith("MAR") || planetName.StartsWith("MA") || planetName.Equals("3"))
-                return clsAppSettings.pl9;
+                return clsAppSettings.pl4;
             else if (planetName.StartsWith("MER") || planetName.StartsWith("ME") || planetName.Equals("4"))
                 return clsAppSettings.pl5;
             else if (planetName.StartsWith("JUP") || planetName.StartsWith("JU") || planetName.Equals("5"))
@@ -402,7 +402,7 @@ namespace torsaTro.Gen_Classes
         //urans 10
         //nep 11
         //plu 12
-        internal static string getPlnetLangwise(int index,bool retshort)
+        internal static string getPlnetLangwise(int index,bool retshort = true)
         {
             if(clsAppSettings.DefaultLanguage==language.Hindi)
             {
@@ -903,6 +903,59 @@ namespace torsaTro.Gen_Classes
                 Idiom=DeviceInfo.Idiom.ToString(),
                 DeviceType=DeviceInfo.DeviceType.ToString(),
             };
+        }
+        public static string getLocalValue(string key)
+        {
+            return Xamarin.Essentials.Preferences.Get(key, "");
+        }
+        public static void setLocalValue(string key, string value)
+        {
+            Xamarin.Essentials.Preferences.Set(key, value);
+        }
+        /// <summary>
+        /// Keeps obj as JSON in the file "key.json" of the app folder; readBlobJson gives the text back.
+        /// </summary>
+        public static void saveBlobJson(string key, object obj)
+        {
+            File.WriteAllText(System.IO.Path.Combine(appStoragePath, key + ".json"), JsonConvert.SerializeObject(obj));
+        }
+        public static async Task<string> readBlobJson(string key)
+        {
+            using (StreamReader reader = new StreamReader(System.IO.Path.Combine(appStoragePath, key + ".json")))
+            {
+                return await reader.ReadToEndAsync();
+            }
+        }
+        /// <summary>
+        /// The text of the file named by str, or str itself when it names no file.
+        /// </summary>
+        public static string getFileFromString(string str)
+        {
+            if (File.Exists(str))
+                return File.ReadAllText(str);
+            return str;
+        }
+        /// <summary>
+        /// The fixed colour of a planet number ("0" Asc ... "12" Pluto) as a brush.
+        /// </summary>
+        public static Brush getStaticColor(string plno)
+        {
+            return new SolidColorBrush(getPlanetColor(plno));
+        }
+        public static Color convertBrushToColor(Brush brush)
+        {
+            return ((SolidColorBrush)brush).Color;
+        }
+    }
+
+    public static class clsGenExtensions
+    {
+        /// <summary>
+        /// String form of clsGen.converttoDatetime: the date text with the given time.
+        /// </summary>
+        public static DateTime converttoDatetime(this string date, string time)
+        {
+            return clsGen.converttoDatetime(date, time);
         }
     }
 }

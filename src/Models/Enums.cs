@@ -33,6 +33,7 @@ namespace torsaTro.Models
     public enum chartstyle
     {
         Northern,
+        North = Northern,
         South,
         Bangla
     }

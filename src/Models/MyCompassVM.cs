@@ -13,11 +13,14 @@ namespace torsaTro.Models
         string _direction;
 
         /// <summary>
-        /// Sets nothing, so Heading stays 0 and the text properties stay null until Heading is
-        /// first assigned.
+        /// Builds the commands and starts the compass, so Heading follows the readings from the
+        /// moment the Compass page creates its view model.
         /// </summary>
         public MyCompassVM()
         {
+            StartCommand = new Command(Start);
+            StopCommand = new Command(Stop);
+            Start(null);
         }
         /// <summary>
         /// Returns early while already monitoring, so the reading handler is not attached twice. On

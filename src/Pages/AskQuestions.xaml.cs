@@ -15,7 +15,6 @@ using System.Linq;
 
 namespace torsaTro.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AskQuestions : ContentPage
     {
        
@@ -273,6 +272,15 @@ namespace torsaTro.Pages
         {
             TimePicker tpker = (TimePicker)sender;
             setEvents(tpker.ClassId);
+        }
+    }
+    /// <summary>
+    /// A pair of values; the price request sends (token, uid) as Item1 and Item2.
+    /// </summary>
+    public class l<T1, T2> : Tuple<T1, T2>
+    {
+        public l(T1 item1, T2 item2) : base(item1, item2)
+        {
         }
     }
 }

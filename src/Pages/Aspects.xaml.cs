@@ -31,6 +31,8 @@ namespace torsaTro.Pages
             // Only children are cleared here. Row and column definitions keep being added, and
             // OnAppearing calls this only while appear is false.
             grid.Children.Clear();
+            grid.RowDefinitions.Clear();
+            grid.ColumnDefinitions.Clear();
             grid.RowDefinitions.Add(new RowDefinition());
             grid.ColumnDefinitions.Add(new ColumnDefinition());
             // Blank white corner cell at (0,0). The 1-pixel gaps let the light gray background

@@ -28,7 +28,7 @@ namespace torsaTro.Pages
 
             try
             {
-                Xamarin.Essentials.Compass.Start(SensorSpeed.UI);
+                ((MyCompassVM)BindingContext).StartCommand.Execute(null);
             }
             catch (FeatureNotSupportedException ex)
             {
@@ -69,7 +69,7 @@ namespace torsaTro.Pages
         }
         private void ImageButton_Clicked(object sender, EventArgs e)
         {
-
+            Navigation.PopToRootAsync();
         }
     }
 }

@@ -27,20 +27,8 @@ using torsaTro.ContentViews;
 
 namespace torsaTro.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
-        
-        /// <summary>
-        /// One shared birth-details popup for every tap handler; the handlers check the popup stack
-        /// so a second tap cannot stack another copy while this one is shown.
-        /// </summary>
-        torsaTro.Popups.PopupBD popup;
-        /// <summary>
-        /// Each handler resets this to false before asking for birth details.
-        /// </summary>
-        bool blnOpen;
-
         private void partnerLove_TApped(object sender, EventArgs e)
         {
             Navigation.PushAsync(new torsaTro.Pages.Numerology.pgMatchPartnerBynameDate());
@@ -300,7 +288,6 @@ namespace torsaTro.Pages
         /// </summary>
         private void LoadApplicationSettings()
         {
-            Preferences.Remove("AppSettings");
             torsaTro.Models.clsAppSettings Appsettings;
             if (Preferences.ContainsKey("AppSettings"))
             {
@@ -427,7 +414,7 @@ namespace torsaTro.Pages
                     url += "&text=" + message;//append the message with url
                 Device.OpenUri(new Uri(url));//open the url
             }
-            catch (Android.Content.ActivityNotFoundException ex)
+            catch (Exception ex)
             {
                 // Raised when no app on the device handles the whatsapp scheme.
                 DependencyService.Get<IToastMessage>().Show("Whatsapp Not Installed..");
@@ -608,7 +595,7 @@ namespace torsaTro.Pages
                                 // zero-based, hence the +1.
                                 Dictionary<string, string> planets = dctBasicChart.FirstOrDefault(x => x["Planet"] == (kvp.planet+1).ToString());
                                
-                                if(planets["Rashi"]== (kvp.planet + 1).ToString())
+                                if(planets["Rashi"]== (kvp.rashi + 1).ToString())
                                 {
                                     // Add throws on a duplicate planet name, which would abort
                                     // every alert through the catch below.
@@ -616,12 +603,12 @@ namespace torsaTro.Pages
                                 }
                             }
 
-                            if (strTitiname.ToUpper() == "PURNIMA")
+                            if (objRes.alertPurnima && strTitiname.ToUpper() == "PURNIMA")
                             {
                                 isPurnima = true;
                                 TithiName = clsLanguage.getLanguageString(strTitiname);
                             }
-                            else if (strTitiname.ToUpper() == "AMAVASYA")
+                            else if (objRes.alertAmavasya && strTitiname.ToUpper() == "AMAVASYA")
                             {
                                 isPurnima = true;
                                 TithiName = clsLanguage.getLanguageString(strTitiname);

@@ -8,7 +8,6 @@ using torsaTro.Pages.Numerology;
 using torsaTro.Service;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
-using SkiaSharp.Views.Forms;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -64,7 +63,7 @@ namespace torsaTro.Pages
 			lbldashaphal.Text = clsLanguage.getLanguageString("Dasha Phal");
 			lbllang.Text = clsLanguage.getLanguageString("Language");
 			lblnumero.Text = clsLanguage.getLanguageString("Numerology");
-			btnLogout.Text = clsLanguage.getLanguageString("Logout");
+			btnLogout.Text = clsLanguage.getLanguageString(clsGen.isUserLogin ? "Logout" : "Login");
 			lblHora.Text = clsLanguage.getLanguageString("Hora");
 			lblShare.Text = clsLanguage.getLanguageString("Share");
 			lblDailyLagna.Text = clsLanguage.getLanguageString("Daily Lagna");
@@ -127,8 +126,10 @@ namespace torsaTro.Pages
                 }
                 else
                 {
-                    // With no user, only the email is blanked, so usrname keeps whatever text it
-                    // had before. The panel is shown in both branches.
+                    // With no user the name line shows the trial's days-remaining text (tapping it
+                    // opens registration) and the email is blanked. The panel is shown in both
+                    // branches.
+                    usrname.Text = clsGen.daysRemaining;
                     email.Text = "";
                     userdetailsPanel.IsVisible = true;
                 }

@@ -40,7 +40,7 @@ namespace torsaTro.Pages
             for (int i = 1; i <= 9; i++)
             {
                 string s = st[i];
-                Color clr = Gen_Classes.clsGen.getPlanetColor((i - 1).ToString());
+                Color clr = Gen_Classes.clsGen.getPlanetColor(i.ToString());
                 SetLabelToGrid(s, i, 0, grid1, clr);
                 SetLabelToGrid(s, i, 0, grid2, clr);
                 SetLabelToGrid(s, i, 0, grid3, clr);

@@ -1,7 +1,8 @@
+using System;
+using torsaTro.AstroClasses;
 using torsaTro.ContentViews;
+using torsaTro.Gen_Classes;
 using FFImageLoading.Forms;
-using MCPG.CCA.Util;
-using MCPG.Model;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RestSharp;
@@ -53,9 +54,79 @@ namespace torsaTro.Pages
         private Style textStyle;
         private Style resultStyle;
 
+        public bool appear = false;
+
         public PanchangDetails()
         {
             InitializeComponent();
+        }
+
+        protected override void OnAppearing()
+        {
+            if (!appear)
+            {
+                setData();
+            }
+        }
+
+        /// <summary>
+        /// Fills the header and the result column from panchang/getPanchangDetails for the loaded
+        /// birth data. Each value is passed through the language table, as the shared text does.
+        /// </summary>
+        public void setData()
+        {
+            var bd = clsAstroCalc.currentBirthdta;
+            activity.IsRunning = true;
+            lblname.Text = bd.Name;
+            lblBirthDate.Text = clsLanguage.getDateofBirthString(bd.Date, bd.Month, bd.Year, bd.Hour, bd.Minutes, bd.Seconds, false);
+            lblBirthPlace.Text = bd.Place + ", " + bd.City + ", " + bd.Country;
+            lblLatitude.Text = bd.Lattitude;
+            lblLongitude.Text = bd.Longitude;
+            lblTimezone.Text = bd.TimeZone;
+
+            string result = clsApi.PostApijson(clsSetting.panchang + "?lang=" + clsGen.getselectLangIndex().ToString(), JsonConvert.SerializeObject(bd), "http://astro.example/");
+            if (clsApi.chkErrstatus(result)[0] != "0")
+            {
+                try
+                {
+                    JObject jsonObject = JObject.Parse(result);
+                    lblVikram.Text = getValue(jsonObject, "Vikram_Samvat");
+                    lblSaka.Text = getValue(jsonObject, "Saka_Samvat");
+                    lblMonth.Text = getValue(jsonObject, "Month");
+                    lblPaksha.Text = getValue(jsonObject, "Paksha");
+                    lblSunsunrise.Text = getValue(jsonObject, "Sun_At_Sunrise");
+                    lblMoonsunrise.Text = getValue(jsonObject, "Moon_At_Sunrise");
+                    lblSunbirth.Text = getValue(jsonObject, "Sun_At_Birth");
+                    lblMoonbirth.Text = getValue(jsonObject, "Moon_At_Birth");
+                    lblTithisunrise.Text = getValue(jsonObject, "Tithi_At_Sunrise");
+                    lblTithiending.Text = getValue(jsonObject, "Titi_Endign_Time");
+                    lblTithibirth.Text = getValue(jsonObject, "Tithi_At_Birth");
+                    lblNaksunrise.Text = getValue(jsonObject, "Nak_At_Sunrise");
+                    lblNakending.Text = getValue(jsonObject, "Nak_Ending_Time");
+                    lblNakbirth.Text = getValue(jsonObject, "Nak_At_Birth");
+                    lblYogasunrise.Text = getValue(jsonObject, "Yoga_At_Sunrise");
+                    lblYogaending.Text = getValue(jsonObject, "Yoga_Ending_Time");
+                    lblYogabirth.Text = getValue(jsonObject, "Yoga_At_Birth");
+                    lblKaransunrise.Text = getValue(jsonObject, "Karan_At_Sunrise");
+                    lblKaranending.Text = getValue(jsonObject, "Karan_Ending_Time");
+                    lblKaranabirth.Text = getValue(jsonObject, "Karan_At_Birth");
+                    appear = true;
+                }
+                catch (JsonReaderException)
+                {
+                }
+            }
+            activity.IsRunning = false;
+        }
+
+        private string getValue(JObject jsonObject, string key)
+        {
+            return clsLanguage.getLanguageString((string)jsonObject.SelectToken(key));
+        }
+
+        private void Quickshow_ChangeData(object sender, EventArgs e)
+        {
+            setData();
         }
 
         /// <summary>

@@ -113,6 +113,7 @@ namespace torsaTro.Pages
             pageNakPhal.appear = false;
             pageRashiPhal.appear = false;
             pagesadesati.appear = false;
+            manglikparihar.appear = false;
 
 
 
@@ -143,9 +144,13 @@ namespace torsaTro.Pages
             {
                 pageRashiPhal.setData();
             }
+            else if (CurrentPage is Predictions.pgManglikParihaar)
+            {
+                manglikparihar.setData();
+            }
             else if (CurrentPage is Predictions.pgSadeSati)
             {
-                pageRashiPhal.setData();
+                pagesadesati.setData();
             }
         }
 

@@ -1,4 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using torsaTro.AstroClasses;
+using torsaTro.Gen_Classes;
+using torsaTro.Interfaces;
+using torsaTro.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using FFImageLoading.Forms;
@@ -71,6 +79,576 @@ namespace torsaTro.Pages
         /// This is added as maingrid's last child, so it draws above every overlay.
         /// </summary>
         private ActivityIndicator activity;
+
+        torsatro bd;
+        List<torsatro> lstRecent = new List<torsatro>();
+        bool appear = false;
+        bool blnPlaceSearch = false;
+        bool blnOpenFile = false;
+
+        public bdnew()
+        {
+            InitializeComponent();
+            clsGen.CurrentPage = "bdnew";
+            lstviewRecent.ItemTemplate = new DataTemplate(typeof(TextCell));
+            lstviewRecent.ItemTemplate.SetBinding(TextCell.TextProperty, "Name");
+            setNewBd();
+        }
+
+        private void ContentPage_Appearing(object sender, EventArgs e)
+        {
+            if (!appear)
+            {
+                for (int i = 0; i < 24; i++)
+                    pkrWtHours.Items.Add(i.ToString());
+                for (int i = 0; i < 60; i++)
+                    pkrWtMin.Items.Add(i.ToString());
+                pkrWarSign.SelectedIndex = 0;
+                pkrWtHours.SelectedIndex = 0;
+                pkrWtMin.SelectedIndex = 0;
+                PkrLang.SelectedIndex = clsAppSettings.DefaultLanguage == language.Hindi ? 1 : 0;
+                pkrAyan.SelectedIndex = Array.IndexOf(arrAyan, clsAppSettings.Ayanamsha);
+                if (Xamarin.Essentials.Preferences.ContainsKey("Recentopen"))
+                {
+                    lstRecent = JsonConvert.DeserializeObject<List<torsatro>>(Xamarin.Essentials.Preferences.Get("Recentopen", ""));
+                    lstviewRecent.ItemsSource = lstRecent;
+                }
+                loadLabels();
+                appear = true;
+            }
+            // Back from the place search: the chosen place is in Properties "selectedPlace".
+            if (blnPlaceSearch && Application.Current.Properties.ContainsKey("selectedPlace"))
+            {
+                setPlace((placeList)Application.Current.Properties["selectedPlace"]);
+            }
+            // Back from the file list: the opened birth data is in Properties "bd".
+            if (blnOpenFile && Application.Current.Properties.ContainsKey("bd"))
+            {
+                bd = JsonConvert.DeserializeObject<torsatro>(Application.Current.Properties["bd"].ToString());
+                setEntryValues(bd);
+            }
+            blnPlaceSearch = false;
+            blnOpenFile = false;
+        }
+
+        private void loadLabels()
+        {
+            lblMale.Text = clsLanguage.getLanguageString("Male");
+            lblFemale.Text = clsLanguage.getLanguageString("Female");
+            lblDate.Text = clsLanguage.getLanguageString("Date");
+            lblMonth.Text = clsLanguage.getLanguageString("Month");
+            lblYear.Text = clsLanguage.getLanguageString("Year");
+            lblHour.Text = clsLanguage.getLanguageString("Hour");
+            lblMinutes.Text = clsLanguage.getLanguageString("Minutes");
+            lblSeconds.Text = clsLanguage.getLanguageString("Seconds");
+            lblLatt.Text = clsLanguage.getLanguageString("Latitude");
+            lblLong.Text = clsLanguage.getLanguageString("Longitude");
+            lblZone.Text = clsLanguage.getLanguageString("Zone");
+            lblLang.Text = clsLanguage.getLanguageString("Language");
+            lblNew.Text = clsLanguage.getLanguageString("New");
+            lblOpen.Text = clsLanguage.getLanguageString("Open");
+            lblSave.Text = clsLanguage.getLanguageString("Save");
+            lblRecentTorsatro.Text = clsLanguage.getLanguageString("Recent Torsatro:");
+        }
+
+        /// <summary>
+        /// A new record: the current date and time at the default place.
+        /// </summary>
+        private void setNewBd()
+        {
+            DateTime now = DateTime.Now;
+            bd = new torsatro
+            {
+                Date = now.Day.ToString(),
+                Month = now.Month.ToString(),
+                Year = now.Year.ToString(),
+                Hour = now.Hour.ToString(),
+                Minutes = now.Minute.ToString(),
+                Seconds = now.Second.ToString(),
+                gender = "Male",
+                WartimeSign = "+",
+                WarTimeHour = "0",
+                WarTimeMin = "0"
+            };
+            entName.Text = "";
+            setEntryValues(bd);
+            setPlace(clsGen.GetDefaultPlace());
+        }
+
+        private void setPlace(placeList place)
+        {
+            string[] lattarr = place.latitude.Split('.');
+            string[] lonarr = place.longitude.Split('.');
+            entLatt1.Text = lattarr[0];
+            entLatt2.Text = lattarr.Length > 1 ? lattarr[1] : "00";
+            pkrLattSign.SelectedItem = place.latsign;
+            entLongt1.Text = lonarr[0];
+            entLong2.Text = lonarr.Length > 1 ? lonarr[1] : "00";
+            pkrLongSign.SelectedItem = place.longsign;
+            setZone(place.Timezone);
+            bd.Place = place.placename;
+            bd.City = place.cityname;
+            bd.Country = place.country;
+            bd.TimeZone = place.Timezone;
+            btnSearchPlace.Text = place.placename + "," + place.cityname + "," + place.country;
+        }
+
+        /// <summary>
+        /// The zone fields from a time zone, e.g. "5.30" gives 82, 30 and E.
+        /// </summary>
+        private void setZone(string timeZone)
+        {
+            string[] zonearr = clsGen.zonetoUTC(timeZone).Split('.');
+            entZone1.Text = zonearr[0];
+            entZone2.Text = zonearr[1].Substring(0, zonearr[1].Length - 1);
+            pkrzonesign.SelectedItem = zonearr[1].Substring(zonearr[1].Length - 1, 1);
+        }
+
+        /// <summary>
+        /// Shows a stored record; latitude and longitude are "degrees.minutes" plus the sign
+        /// letter, e.g. "28.40N".
+        /// </summary>
+        private void setEntryValues(torsatro b)
+        {
+            BindingContext = b;
+            entName.Text = b.Name;
+            btnDate.Text = b.Date;
+            btnMonth.Text = b.Month;
+            btnyear.Text = b.Year;
+            btnHour.Text = b.Hour;
+            btnMinutes.Text = b.Minutes;
+            btnSeconds.Text = b.Seconds;
+            if (b.gender == "Female")
+                rbtnFemale.IsChecked = true;
+            else
+                rbtnMale.IsChecked = true;
+            if (b.Lattitude != null && b.Longitude != null)
+            {
+                string[] lattarr = b.Lattitude.Split('.');
+                string[] lonarr = b.Longitude.Split('.');
+                entLatt1.Text = lattarr[0];
+                entLatt2.Text = lattarr[1].Substring(0, lattarr[1].Length - 1);
+                pkrLattSign.SelectedItem = lattarr[1].Substring(lattarr[1].Length - 1, 1);
+                entLongt1.Text = lonarr[0];
+                entLong2.Text = lonarr[1].Substring(0, lonarr[1].Length - 1);
+                pkrLongSign.SelectedItem = lonarr[1].Substring(lonarr[1].Length - 1, 1);
+                setZone(b.TimeZone);
+                btnSearchPlace.Text = b.Place + "," + b.City + "," + b.Country;
+            }
+            pkrWarSign.SelectedItem = b.WartimeSign;
+            pkrWtHours.SelectedItem = clsGen.getSignleDigitDate(b.WarTimeHour);
+            pkrWtMin.SelectedItem = clsGen.getSignleDigitDate(b.WarTimeMin);
+        }
+
+        /// <summary>
+        /// Copies the form into bd. False (with a notice) when the date does not exist.
+        /// </summary>
+        private bool setBdValues()
+        {
+            try
+            {
+                DateTime time = new DateTime(Convert.ToInt32(btnyear.Text), Convert.ToInt32(btnMonth.Text), Convert.ToInt32(btnDate.Text), Convert.ToInt32(btnHour.Text), Convert.ToInt32(btnMinutes.Text), Convert.ToInt32(btnSeconds.Text));
+                bd.Date = time.Day.ToString("00");
+                bd.Month = time.Month.ToString("00");
+                bd.Year = time.Year.ToString();
+                bd.Hour = time.Hour.ToString("00");
+                bd.Minutes = time.Minute.ToString("00");
+                bd.Seconds = time.Second.ToString("00");
+            }
+            catch (Exception)
+            {
+                DependencyService.Get<IToastMessage>().Show("Enter Valid Datetime");
+                return false;
+            }
+            bd.Name = entName.Text;
+            bd.gender = rbtnMale.IsChecked ? "Male" : "Female";
+            bd.Lattitude = entLatt1.Text + "." + entLatt2.Text + pkrLattSign.SelectedItem;
+            bd.Longitude = entLongt1.Text + "." + entLong2.Text + pkrLongSign.SelectedItem;
+            bd.Zone = entZone1.Text + "." + entZone2.Text + pkrzonesign.SelectedItem;
+            bd.TimeZone = clsGen.zonetoUTC(bd.Zone);
+            bd.WartimeSign = pkrWarSign.SelectedItem?.ToString();
+            bd.WarTimeHour = pkrWtHours.SelectedItem?.ToString();
+            bd.WarTimeMin = pkrWtMin.SelectedItem?.ToString();
+            bd.ayanmasa = clsAppSettings.Ayanamsha;
+            bd.truerahuketu = clsAppSettings.rahuketu;
+
+            DateTime tdate = DateTime.Now;
+            placeList tobj = clsGen.getTransitPlace();
+            bd.TransitDate = tdate.Day.ToString();
+            bd.TransitMonth = tdate.Month.ToString();
+            bd.TransitYear = tdate.Year.ToString();
+            bd.TransitHour = tdate.Hour.ToString();
+            bd.TransitMinutes = tdate.Minute.ToString();
+            bd.TransitSeconds = tdate.Second.ToString();
+            bd.TransitPlace = tobj.placename;
+            bd.TransitLattitude = tobj.latitude + tobj.latsign;
+            bd.TransitLongitude = tobj.longitude + tobj.longsign;
+            bd.TransitTimeZone = tobj.Timezone;
+
+            Application.Current.Properties["bd"] = JsonConvert.SerializeObject(bd);
+            clsAstroCalc.currentBirthdta = bd;
+            return true;
+        }
+
+        private void hideAllDtPickers()
+        {
+            dateview.IsVisible = false;
+            Monthview.IsVisible = false;
+            yearview.IsVisible = false;
+            hourview.IsVisible = false;
+            minutesview.IsVisible = false;
+            secondsview.IsVisible = false;
+        }
+
+        /// <summary>
+        /// Shows one picker over the form; the others are hidden.
+        /// </summary>
+        private void showPicker(View picker)
+        {
+            hideAllDtPickers();
+            picker.IsVisible = true;
+        }
+
+        private async void CheckValidDateTime()
+        {
+            try
+            {
+                new DateTime(Convert.ToInt32(btnyear.Text), Convert.ToInt32(btnMonth.Text), Convert.ToInt32(btnDate.Text));
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Kundli Chakra 2021", "Invalid Date", "Ok");
+                showPicker(dateview);
+            }
+        }
+
+        private void imgHome_Tapped(object sender, EventArgs e)
+        {
+            Navigation.PopToRootAsync();
+        }
+
+        private void btnDate_Clicked(object sender, EventArgs e)
+        {
+            showPicker(dateview);
+        }
+
+        private void btnMonth_Clicked(object sender, EventArgs e)
+        {
+            showPicker(Monthview);
+        }
+
+        private void btnyear_Clicked(object sender, EventArgs e)
+        {
+            showPicker(yearview);
+        }
+
+        private void btnHour_Clicked(object sender, EventArgs e)
+        {
+            showPicker(hourview);
+        }
+
+        private void btnMinutes_Clicked(object sender, EventArgs e)
+        {
+            showPicker(minutesview);
+        }
+
+        private void btnSeconds_Clicked(object sender, EventArgs e)
+        {
+            showPicker(secondsview);
+        }
+
+        private async void btnSearchPlace_Clicked(object sender, EventArgs e)
+        {
+            blnPlaceSearch = true;
+            await Navigation.PushAsync(new searchplace() { SavingType = 0 });
+        }
+
+        private async void getCurrentLocation_Click(object sender, EventArgs e)
+        {
+            var locator = Plugin.Geolocator.CrossGeolocator.Current;
+            locator.DesiredAccuracy = 50;
+            try
+            {
+                var position = await locator.GetPositionAsync();
+                double lat = Math.Abs(position.Latitude);
+                double lon = Math.Abs(position.Longitude);
+                // Degrees and minutes, e.g. 28.6667 gives "28" and "40".
+                entLatt1.Text = ((int)lat).ToString();
+                entLatt2.Text = ((int)Math.Round((lat - (int)lat) * 60)).ToString("00");
+                pkrLattSign.SelectedItem = position.Latitude < 0 ? "S" : "N";
+                entLongt1.Text = ((int)lon).ToString();
+                entLong2.Text = ((int)Math.Round((lon - (int)lon) * 60)).ToString("00");
+                pkrLongSign.SelectedItem = position.Longitude < 0 ? "W" : "E";
+                Xamarin.Forms.Maps.Geocoder geoCoder = new Xamarin.Forms.Maps.Geocoder();
+                var possibleAddress = await geoCoder.GetAddressesForPositionAsync(new Xamarin.Forms.Maps.Position(position.Latitude, position.Longitude));
+                if (possibleAddress.FirstOrDefault() != null)
+                {
+                    var address = possibleAddress.FirstOrDefault().Split(',');
+                    bd.Place = address[0].Trim();
+                    bd.City = "";
+                    bd.Country = address[address.Length - 1].Trim();
+                    btnSearchPlace.Text = bd.Place + "," + bd.Country;
+                }
+            }
+            catch (Exception)
+            {
+                DependencyService.Get<IToastMessage>().Show("Location Not Found");
+            }
+        }
+
+        private async void Button_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new searchplace() { SavingType = 2 });
+        }
+
+        private void PkrChartStyle_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            bd.WarTimeHour = pkrWtHours.SelectedItem?.ToString();
+            bd.WarTimeMin = pkrWtMin.SelectedItem?.ToString();
+        }
+
+        private void PkrLang_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (PkrLang.SelectedIndex < 0)
+                return;
+            clsGen.changeLang(PkrLang.SelectedIndex);
+            loadLabels();
+        }
+
+        Ayanamsa[] arrAyan = new Ayanamsa[] { Ayanamsa.ayanNCLahari, Ayanamsa.ayanSriSanatan, Ayanamsa.ayanKP, Ayanamsa.ayanKP2,
+            Ayanamsa.ayanBVRaman, Ayanamsa.ayanManu, Ayanamsa.ayanSayan, Ayanamsa.ayanSPS };
+
+        private void PkrAyan_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (pkrAyan.SelectedIndex >= 0)
+                clsAppSettings.Ayanamsha = arrAyan[pkrAyan.SelectedIndex];
+        }
+
+        private void newbd_Tapped(object sender, EventArgs e)
+        {
+            setNewBd();
+        }
+
+        private async void openButton_Tapped(object sender, EventArgs e)
+        {
+            if (Xamarin.Essentials.Preferences.ContainsKey("LoginCredential"))
+            {
+                blnOpenFile = true;
+                await Navigation.PushAsync(new openTorsatro(""));
+            }
+            else
+            {
+                await Navigation.PushAsync(new loginuser(true));
+            }
+        }
+
+        /// <summary>
+        /// Keeps the record as the current birth data and at the top of the recent list (the
+        /// same "Recentopen" list the birth-data popup shows).
+        /// </summary>
+        private void saveButton_Tapped(object sender, EventArgs e)
+        {
+            if (string.IsNullOrEmpty(entName.Text))
+            {
+                DependencyService.Get<IToastMessage>().Show("Enter Name");
+                return;
+            }
+            if (!setBdValues())
+                return;
+            torsatro saved = bd.ShallowCopy();
+            lstRecent.RemoveAll(x => x.Name == saved.Name && x.Date == saved.Date && x.Month == saved.Month && x.Year == saved.Year);
+            lstRecent.Insert(0, saved);
+            lstviewRecent.ItemsSource = null;
+            lstviewRecent.ItemsSource = lstRecent;
+            Xamarin.Essentials.Preferences.Set("Recentopen", JsonConvert.SerializeObject(lstRecent));
+            DependencyService.Get<IToastMessage>().Show("Saved Successfully");
+        }
+
+        /// <summary>
+        /// Loads the chart for the entered data (Horo/getbasicval) and opens the horoscope.
+        /// </summary>
+        private async void showKundli_Tapped(object sender, EventArgs e)
+        {
+            if (!clsGen.NetConnected)
+            {
+                await DisplayAlert("Kundli Chakra 2021", "Internet Required to Continue", "Ok");
+                return;
+            }
+            if (!setBdValues())
+                return;
+            activity.IsRunning = true;
+            await Task.Delay(50);
+            var json = clsApi.PostApijson("Horo/getbasicval", JsonConvert.SerializeObject(bd), "http://astro.example/");
+            try
+            {
+                Dictionary<string, string> Horoval = JsonConvert.DeserializeObject<Dictionary<string, string>>(json);
+                clsAstroCalc.pp = JsonConvert.DeserializeObject<double[]>(Horoval["ppraw"]);
+                clsAstroCalc.ppF2 = JsonConvert.DeserializeObject<double[]>(Horoval["ppF2"]);
+                clsAstroCalc.varga = JsonConvert.DeserializeObject<int[,]>(Horoval["varga"]);
+                clsAstroCalc.lagnachart = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(Horoval["lagnachartdetailed"]);
+                clsAstroCalc.Tithi = Convert.ToInt32(Horoval["Tithi"]);
+                clsAstroCalc.TithiName = Horoval["TithiName"];
+                activity.IsRunning = false;
+                await Navigation.PushAsync(new horoscopePage());
+            }
+            catch (Exception)
+            {
+                activity.IsRunning = false;
+                DependencyService.Get<IToastMessage>().Show("Error While Generating Charts");
+            }
+        }
+
+        private void lstviewRecent_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        {
+            if (lstviewRecent.SelectedItem != null)
+            {
+                torsatro selected = lstviewRecent.SelectedItem as torsatro;
+                bd = selected;
+                setEntryValues(bd);
+                lstRecent.Remove(selected);
+                lstRecent.Insert(0, selected);
+                lstviewRecent.ItemsSource = null;
+                lstviewRecent.ItemsSource = lstRecent;
+            }
+            lstviewRecent.SelectedItem = null;
+        }
+
+        // Date and time pickers: each choice is written to its button and the next picker opens.
+        private async void dateview_btnDateChange(object sender, EventArgs e)
+        {
+            Button btn = (Button)sender;
+            bd.Date = btn.Text;
+            btnDate.Text = btn.Text;
+            await Task.Delay(500);
+            showPicker(Monthview);
+        }
+
+        private void dateview_btnClose(object sender, EventArgs e)
+        {
+            hideAllDtPickers();
+            CheckValidDateTime();
+        }
+
+        private void dateview_btnNextChange(object sender, EventArgs e)
+        {
+            showPicker(Monthview);
+        }
+
+        private void Monthview_btnClose(object sender, EventArgs e)
+        {
+            hideAllDtPickers();
+            CheckValidDateTime();
+        }
+
+        private void Monthview_btnNextChange(object sender, EventArgs e)
+        {
+            showPicker(yearview);
+        }
+
+        private void Monthview_btnPreviousChange(object sender, EventArgs e)
+        {
+            showPicker(dateview);
+        }
+
+        private async void Monthview_btnMonthChange(object sender, EventArgs e)
+        {
+            Button btn = (Button)sender;
+            bd.Month = btn.ClassId;
+            btnMonth.Text = btn.ClassId;
+            await Task.Delay(500);
+            showPicker(yearview);
+        }
+
+        private void yearview_btnClose(object sender, EventArgs e)
+        {
+            hideAllDtPickers();
+            CheckValidDateTime();
+        }
+
+        private void yearview_btnNextChange(object sender, EventArgs e)
+        {
+            showPicker(hourview);
+        }
+
+        private async void yearview_btnYearChange(object sender, EventArgs e)
+        {
+            Button btn = (Button)sender;
+            bd.Year = btn.Text;
+            btnyear.Text = btn.Text;
+            await Task.Delay(500);
+            showPicker(hourview);
+        }
+
+        private void yearview_btnPreviousChange(object sender, EventArgs e)
+        {
+            showPicker(Monthview);
+        }
+
+        private async void hourview_btnHourChange(object sender, EventArgs e)
+        {
+            Button btn = (Button)sender;
+            bd.Hour = btn.Text;
+            btnHour.Text = btn.Text;
+            await Task.Delay(500);
+            showPicker(minutesview);
+        }
+
+        private void hourview_btnClose(object sender, EventArgs e)
+        {
+            hideAllDtPickers();
+        }
+
+        private void hourview_btnNextChange(object sender, EventArgs e)
+        {
+            showPicker(minutesview);
+        }
+
+        private void hourview_btnPreviousChange(object sender, EventArgs e)
+        {
+            showPicker(yearview);
+        }
+
+        private void minutesview_btnNextChange(object sender, EventArgs e)
+        {
+            showPicker(secondsview);
+        }
+
+        private void minutesview_btnClose(object sender, EventArgs e)
+        {
+            hideAllDtPickers();
+        }
+
+        private void minutesview_btnPreviousChange(object sender, EventArgs e)
+        {
+            showPicker(hourview);
+        }
+
+        private async void minutesview_btnMinutes(object sender, EventArgs e)
+        {
+            Button btn = (Button)sender;
+            bd.Minutes = btn.Text;
+            btnMinutes.Text = btn.Text;
+            await Task.Delay(500);
+            showPicker(secondsview);
+        }
+
+        private void secondsview_btnClose(object sender, EventArgs e)
+        {
+            hideAllDtPickers();
+        }
+
+        private void secondsview_btnPreviousChange(object sender, EventArgs e)
+        {
+            showPicker(minutesview);
+        }
+
+        private void secondsview_btnSeconds(object sender, EventArgs e)
+        {
+            Button btn = (Button)sender;
+            bd.Seconds = btn.Text;
+            btnSeconds.Text = btn.Text;
+            hideAllDtPickers();
+        }
 
         /// <summary>
         /// Builds the whole page in code. The picker overlays and the activity indicator are added

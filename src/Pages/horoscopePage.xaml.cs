@@ -123,8 +123,7 @@ namespace torsaTro.Pages {
             } else if (CurrentPage is pgDasha) {
                 pageDasha.setData();
             } else if (CurrentPage is pgAntarDasha) {
-                // An Antar Dasha page on screen refreshes pageDasha, not pageAntar.
-                pageDasha.setData();
+                pageAntar.setData();
             } else if (CurrentPage is pgSudarshanChakra) {
                 pgSudarshan.setData();
             } else if (CurrentPage is pgDrashayGrah) {
@@ -192,7 +191,7 @@ namespace torsaTro.Pages {
         /// </summary>
         void Draw(RenderStack stack) {
             stack.OnDrawing?.Invoke(bytes => {
-                var stream = new MemoryStream(bytes);
+                DependencyService.Get<Interfaces.IShareImage>().share(ImageSource.FromStream(() => new MemoryStream(bytes)));
             });
         }
 
@@ -231,7 +230,7 @@ namespace torsaTro.Pages {
         }
 
         void next_Clicked(object sender, EventArgs e) {
-            if (pkrPage.Items.Count != pkrPage.SelectedIndex- 1) {
+            if (pkrPage.Items.Count - 1 != pkrPage.SelectedIndex) {
                 pkrPage.SelectedIndex = pkrPage.SelectedIndex + 1;
             }
         }
@@ -309,7 +308,7 @@ namespace torsaTro.Pages {
             var Panchang = HTML;
 
                 Panchang += "🌞🌞🌞🌞🌞🌞🌞🌞\n"+
-                            dtofb+bd.Place + ", "+ bd.Place + ", " + bd.Country;
+                            dtofb+bd.Place + ", "+ bd.City + ", " + bd.Country + "\n";
 
                 Panchang += "------------ *"+ clsLanguage.getLanguageString("Panchang")+"* -----------\n" +
                             clsLanguage.getLanguageString ("Vikram Samvat")+":        "+(clsLanguage.getLanguageString ((string)jsonObject.SelectToken("Vikram_Samvat")))+ "\n"+

@@ -1,5 +1,3 @@
-using BControl.Services;
-using torsaTro.Utility;
 using FFImageLoading.Forms;
 using System;
 using Xamarin.Forms;
@@ -7,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace torsaTro.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class match : ContentPage
     {
         private StackLayout stkTitle;
@@ -56,11 +53,6 @@ namespace torsaTro.Pages
         private DateTimePicker.Date dateviewFemale;
         private DateTimePicker.Month MonthviewFemale;
         private DateTimePicker.Year yearviewFemale;
-
-        public match()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Builds the whole page in code. The picker overlays are added to mainGrid after the

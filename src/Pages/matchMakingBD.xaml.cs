@@ -5,6 +5,7 @@ using Rg.Plugins.Popup.Services;
 using Rg.Plugins.Popup.Extensions;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
+using System.Linq;
 using torsaTro.Popups;
 using torsaTro.Models;
 using torsaTro.Gen_Classes;
@@ -158,7 +159,7 @@ namespace torsaTro.Pages
 			mm.MLongitude = bdfirst.Longitude;
 			mm.MPlace = bdfirst.Place;
 			mm.MWarTimeHour = bdfirst.WarTimeHour;
-			mm.MWarTimeMin = bdfirst.WarTimeHour;
+			mm.MWarTimeMin = bdfirst.WarTimeMin;
 			mm.MWartimeSign = bdfirst.WartimeSign;
 			mm.Mayanmasa = bdfirst.ayanmasa;
 			mm.Mtruerahuketu = bdfirst.truerahuketu;
@@ -184,7 +185,7 @@ namespace torsaTro.Pages
 			mm.FCity = bdSecond.City;
 
 			mm.FWarTimeHour = bdSecond.WarTimeHour;
-			mm.FWarTimeMin = bdSecond.WarTimeHour;
+			mm.FWarTimeMin = bdSecond.WarTimeMin;
 			mm.FWartimeSign = bdSecond.WartimeSign;
 			mm.Fayanmasa = bdSecond.ayanmasa;
 			mm.Ftruerahuketu = bdSecond.truerahuketu;
@@ -275,6 +276,10 @@ namespace torsaTro.Pages
 		{
 			string dtTime = bd.Name + "  " + bd.Date + "/" + bd.Month + "/" + bd.Year + " " + bd.Hour + ":" + bd.Minutes + ":" + bd.Seconds + "\n";
             dtTime = dtTime + bd.Place + " " + bd.City + " " + bd.Country;
+			// Records exist only for filled rows, in row order, so a row's record sits after the
+			// records of the filled rows above it; a row filled before has its record replaced.
+			int pos = lstSecondPerson.Take(index).Count(x => x != "");
+			bool filled = lstSecondPerson[index] != "";
 			// Replaces the placeholder text at index in place, so index must be a valid position
 			// in lstSecondPerson.
 			lstSecondPerson.RemoveAt(index);
@@ -282,9 +287,10 @@ namespace torsaTro.Pages
 			// ItemsSource is reset to null and back to force the view to redraw the replaced row.
 			cvSecondPerson.ItemsSource = null;
 			cvSecondPerson.ItemsSource = lstSecondPerson;
-			// This inserts rather than replaces, so filling the same slot twice adds a second
-			// record and shifts later ones.
-			torsatroVals.Insert(index, bd);
+			if (filled)
+				torsatroVals[pos] = bd;
+			else
+				torsatroVals.Insert(pos, bd);
 		}
 
 		private void btnOpen_Clicked(object sender, EventArgs e)
@@ -302,7 +308,8 @@ namespace torsaTro.Pages
 
 		private void btnAddNewSecondPerson_Clicked(object sender, EventArgs e)
 		{
-			// New rows go to the top, which shifts every existing row's index by one.
+			// New rows go to the top, which shifts every existing row's index by one; records
+			// follow the filled rows' order, so they keep their places.
 			lstSecondPerson.Insert(0,"");
 		}
 

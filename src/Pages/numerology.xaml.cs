@@ -1,7 +1,6 @@
 using torsaTro.DateTimePicker;
 using torsaTro.Gen_Classes;
 using torsaTro.Models;
-using torsaTro.NumerologyCalcs;
 using torsaTro.Pages.Numerology;
 using Newtonsoft.Json;
 
@@ -10,7 +9,6 @@ using System.Collections.Generic;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static torsaTro.NumerologyCalcs.Numerologycalc;
 
 namespace torsaTro.Pages
 {

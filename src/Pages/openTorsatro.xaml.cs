@@ -73,6 +73,7 @@ namespace torsaTro.Pages
             
         }
         Random rnd = new Random();
+        Dictionary<string, Color> dictColor;
         private void GeneratedictColor(List<string> lstusrs)
         {
             dictColor = new Dictionary<string, Color>();
@@ -110,15 +111,15 @@ namespace torsaTro.Pages
                     }
                     else
                     {
-                        syncNow(userpref);
+                        await syncNow(userpref);
                     }
                     // Any read or parse error falls into the empty catch, and the finally block
                     // still sorts and selects.
                     allgroups = JsonConvert.DeserializeObject<List<clsGroup>>(File.ReadAllText(clsAPItorsatromethods.torsatrofoldersfile));
                     lstbd = JsonConvert.DeserializeObject<List<torsatro>>(File.ReadAllText(clsAPItorsatromethods.torsatrofile));
                     linkedAccounts = JsonConvert.DeserializeObject<List<linkedAccounts>>(File.ReadAllText(clsAPItorsatromethods.userAccountLinked));
-                    loadAppsPicker();
                 });
+                loadAppsPicker();
                 
                 
             }
@@ -128,6 +129,7 @@ namespace torsaTro.Pages
                 // OrderByDescending followed by Reverse gives ascending order by catname. For
                 // example, "B", "A", "C" becomes C, B, A and then A, B, C. Groups with equal names
                 // end up in reverse of their original order.
+                GeneratedictColor(lstfoldernames.Select(x => x.userid).Distinct().ToList());
                 lstfoldernames = lstfoldernames.OrderByDescending(x => x.catname).Reverse().ToList();
                 if (lstfoldernames.Count > 0)
                 {
@@ -150,7 +152,7 @@ namespace torsaTro.Pages
             pkrapps.SelectedIndex = 0;
         }
 
-        private async void syncNow(clsUserDetails userpref)
+        private async Task syncNow(clsUserDetails userpref)
         {
             // When offline this returns before any file is read or written.
             if (!clsGen.NetConnected)
@@ -401,16 +403,16 @@ namespace torsaTro.Pages
                 {
                     clsUserDetails userpref = App.userdet;
                     clsGen.startindicator();
-                await Task.Run(() =>
+                await Task.Run(async () =>
                 {
                     
-                    syncNow(userpref);
+                    await syncNow(userpref);
                 });
                 }
                 catch { }
                 finally
                 {
-                   
+                    GeneratedictColor(lstfoldernames.Select(x => x.userid).Distinct().ToList());
                     lstfoldernames = lstfoldernames.OrderByDescending(x => x.catname).Reverse().ToList();
                     if (lstfoldernames.Count > 0)
                     {

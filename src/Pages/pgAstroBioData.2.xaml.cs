@@ -31,9 +31,7 @@ namespace torsaTro.Pages
                     intializeBioData();
                     if (retyppe == RefType.Qualification)
                     {
-                        // Qualification is the only kind added to its list without a row being put
-                        // on the page here, so stkQualification does not show the new entry. Marks
-                        // is not set, so getQualificationStk shows an empty label for it.
+                        // Marks is not set, so getQualificationStk shows an empty label for it.
                         clsQualification obj = new clsQualification
                         {
                             QName = popupcommon.pkrEducation.SelectedItem.ToString(),
@@ -43,6 +41,7 @@ namespace torsaTro.Pages
                             Details = popupcommon.enteduotherDetails.Text
                         };
                         selectedBioData.lstQualification.Add(obj);
+                        stkQualification.Children.Add(getQualificationStk(obj));
                     }
                     else if (retyppe == RefType.Service)
                     {

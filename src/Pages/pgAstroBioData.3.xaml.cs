@@ -1,4 +1,3 @@
-using MCPG.CCA.Util;
 using Rg.Plugins.Popup.Extensions;
 using RestSharp;
 using System.Collections.Generic;
@@ -124,9 +123,8 @@ namespace torsaTro.Pages
         public string deathdate { get; set; }
     }
     /// <summary>
-    /// Root record for one saved biodata profile; it has no initializers, so every list and
-    /// personalprofile stays null until assigned, and readers must handle null as well as empty
-    /// lists.
+    /// Root record for one saved biodata profile. Every list starts empty, so entries can be added
+    /// and checked at once; personalprofile stays null until the profile is saved.
     /// </summary>
     public class clsAstroBiodata
     {
@@ -136,17 +134,17 @@ namespace torsaTro.Pages
         public string Token { get; set; }
         public string Userid { get; set; }
         public PersonalPrfile personalprofile { get; set; }
-        public List<clsService> lstService { get; set; }
-        public List<clsMarriagedispute> lstMarriagedespute { get; set; }
-        public List<clsLegalDespute> lstLegal { get; set; }
-        public List<clsmaritialstatus> lstMarriage { get; set; }
+        public List<clsService> lstService { get; set; } = new List<clsService>();
+        public List<clsMarriagedispute> lstMarriagedespute { get; set; } = new List<clsMarriagedispute>();
+        public List<clsLegalDespute> lstLegal { get; set; } = new List<clsLegalDespute>();
+        public List<clsmaritialstatus> lstMarriage { get; set; } = new List<clsmaritialstatus>();
         /// <summary>
         /// Holds further PersonalDetails entries alongside the main profile; each entry carries its
         /// own type value to tell the entries apart.
         /// </summary>
-        public List<PersonalDetails> lstPersonal { get; set; }
-        public List<clsForeginTour> lstForeginTour { get; set; }
-        public List<clsIncident> lstIncident { get; set; }
-        public List<clsQualification> lstQualification { get; set; }
+        public List<PersonalDetails> lstPersonal { get; set; } = new List<PersonalDetails>();
+        public List<clsForeginTour> lstForeginTour { get; set; } = new List<clsForeginTour>();
+        public List<clsIncident> lstIncident { get; set; } = new List<clsIncident>();
+        public List<clsQualification> lstQualification { get; set; } = new List<clsQualification>();
     }
 }

@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using Xamarin.Forms;
 using torsaTro.Gen_Classes;
 using Xamarin.Forms.Xaml;
-using torsaTro.AstroBioDataModel;
 using torsaTro.Popups;
 using torsaTro.Render;
 using Newtonsoft.Json.Linq;
@@ -45,16 +44,20 @@ namespace torsaTro.Pages
             if (!appear)
             {
                 loadpickerValues();
+                getAllBioData();
                 appear = true;
             }
-            if (clsGen.CheckPropertiesContains("AstroBioData"))
+            // openTorsatro("AstroBioData") stores the picked record under "selectedAstroBioData".
+            if (clsGen.CheckPropertiesContains("selectedAstroBioData"))
             {
                 currentSelectedTorsatro =
-                    JsonConvert.DeserializeObject<torsatro>(Application.Current.Properties["AstroBioData"]
+                    JsonConvert.DeserializeObject<torsatro>(Application.Current.Properties["selectedAstroBioData"]
                         .ToString());
                 // The stored birth data is removed once read, so it is applied on one appearance
                 // only and not reloaded on later returns.
-                Application.Current.Properties.Remove("AstroBioData");
+                Application.Current.Properties.Remove("selectedAstroBioData");
+                entName.Text = currentSelectedTorsatro.Name;
+                bntBirthPlace.Text = currentSelectedTorsatro.Place + ", " + currentSelectedTorsatro.City + ", " + currentSelectedTorsatro.Country;
             }
 
             // A popup closed while the page was hidden is handled here, on return, by its result.
@@ -110,17 +113,17 @@ namespace torsaTro.Pages
             bntBirthPlace.Text = pl.placename + ", " + pl.cityname + ", " + pl.country;
 
 
-            // The list starts at 4ft 1inch and runs 49 entries. When i is a multiple of 12, the
-            // inch resets and the feet go up. So i=12 gives "4ft  12inch" and i=13 gives "5ft
-            // 1inch", and the last entry, i=49, is "8ft  1inch".
+            // The list starts at 4ft 1inch and runs 49 entries. After 11 inches the inch resets to
+            // 0 and the feet go up. So i=11 gives "4ft  11inch" and i=12 gives "5ft  0inch", and
+            // the last entry, i=49, is "8ft  1inch".
             int feet = 4;
             int inch = 1;
             for (int i = 1; i < 50; i++)
             {
                 pkrHeight.Items.Add(feet.ToString() + "ft  " + inch.ToString() + "inch");
-                if (i % 12 == 0)
+                if (i % 12 == 11)
                 {
-                    inch = 1;
+                    inch = 0;
                     feet++;
                 }
                 else
@@ -198,6 +201,13 @@ namespace torsaTro.Pages
                 PersonalPrfile personalprofile = new PersonalPrfile();
                 personalprofile.type = RefType.self;
                 personalprofile.Name = entName.Text;
+                // Birth date and time come from the record opened through "Open", if any.
+                if (currentSelectedTorsatro != null)
+                {
+                    personalprofile.DOB = currentSelectedTorsatro.Date + "-" + currentSelectedTorsatro.Month + "-" + currentSelectedTorsatro.Year;
+                    personalprofile.TOB = currentSelectedTorsatro.Hour + ":" + currentSelectedTorsatro.Minutes + ":" + currentSelectedTorsatro.Seconds + " Hrs";
+                }
+                personalprofile.height = pkrHeight.SelectedItem.ToString();
 
 
                 personalprofile.maritalstatus = pkrmaritalstatus.SelectedItem.ToString();
@@ -238,15 +248,15 @@ namespace torsaTro.Pages
 
                 if (rbtnDietNo.IsChecked)
                 {
-                    personalprofile.drink = "Vegetarian";
+                    personalprofile.diet = "Vegetarian";
                 }
                 else if (rbtnDietOcc.IsChecked)
                 {
-                    personalprofile.drink = "Non-Vegetarian";
+                    personalprofile.diet = "Non-Vegetarian";
                 }
                 else
                 {
-                    personalprofile.drink = "Both";
+                    personalprofile.diet = "Both";
                 }
 
                 if (rbtnIndian.IsChecked)
@@ -264,17 +274,17 @@ namespace torsaTro.Pages
 
                 selectedBioData.personalprofile = personalprofile;
 
-                // The profile name is asked for only on the first save of a profile. Any close
-                // result other than "Ok" falls back to the person's own name, so the name is never
-                // left empty here.
+                // The profile name is asked for only on the first save of a profile. The popup
+                // completes with the typed name when saved; otherwise the person's own name is
+                // used, so the name is never left empty here.
                 if (string.IsNullOrEmpty(selectedBioData.ProfileName))
                 {
                     PopupAddFolder addname = new PopupAddFolder(false, null, "Enter Profile Name");
                     await PopupNavigation.Instance.PushAsync(addname, true);
                     await addname.PopupClosedTask;
-                    if (addname.PopupClosedTask.Result == "Ok")
+                    if (addname.save)
                     {
-                        selectedBioData.ProfileName = addname.Foldername;
+                        selectedBioData.ProfileName = addname.PopupClosedTask.Result;
                     }
                     else
                     {
@@ -337,6 +347,9 @@ namespace torsaTro.Pages
                 blnOpen = true;
                 if (popup.saved)
                 {
+                    // selectedBioData and its lists must exist before the father or mother entry
+                    // is written to lstPersonal.
+                    intializeBioData();
                     var objdetails = popup.detail;
                     if (popup.reffamily == RefType.father)
                     {

@@ -5,7 +5,6 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static torsaTro.Resx.Languageresources;
 using static torsaTro.AstroClasses.clsAstroCalc;
 
 namespace torsaTro.Pages

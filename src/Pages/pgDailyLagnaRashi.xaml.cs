@@ -89,9 +89,9 @@ namespace torsaTro.Pages
             DateTime dtend;
             int startingmonth = pktmonth.SelectedIndex + 1;
             dtstart = new DateTime(Convert.ToInt32(pktYear.SelectedItem.ToString()), startingmonth, 1);
-            // The end is the last day of the period. For example, starting March 2024 with period
-            // index 0 runs to 31 March 2024, and index 1 runs to 30 April 2024.
-            dtend = dtstart.AddMonths(pktmonths.SelectedIndex + 1).AddDays(-1);
+            // The end is the last day of the period. The picker offers 1, 2, 3, 6 and 12 months, so
+            // starting March 2024 with "1 Month" runs to 31 March 2024 and "6 Months" to 31 August.
+            dtend = dtstart.AddMonths(new int[] { 1, 2, 3, 6, 12 }[pktmonths.SelectedIndex]).AddDays(-1);
             arr[0] = dtstart.Day.ToString();
             arr[1] = dtstart.Month.ToString();
             arr[2] = dtstart.Year.ToString();
@@ -242,7 +242,6 @@ namespace torsaTro.Pages
             lbl.Margin = new Thickness(5, -7, 0, 0);
             Grid.SetColumn(lbl, 0);
             addlabel(lbl, ref row, 0, false);
-            gridLagnaVeiw.Children.Add(lbl);
             for (int col = 1; col <= 12; col++)
             {
                 if (rashino >= 12)

@@ -65,11 +65,11 @@ namespace torsaTro.Pages
                 var gravhphal = JsonConvert.DeserializeObject<List<string>>(dic[i+"-Grahphal"]);
                 var upaay = JsonConvert.DeserializeObject<List<string>>(dic[i + "-Upaay"]);
                 ((Label)this.FindByName("lblpl"+i)).Text = p[i];
-                // Text is appended, not replaced, so a second run would double the effects; the
-                // appear flag keeps setData from running twice.
+                // Text is replaced, not appended, so a run for new birth data does not keep or
+                // double the earlier effects.
                 if (gravhphal.Any(x => !string.IsNullOrEmpty(x)))
                 {
-                    ((Label)this.FindByName("lbl1Grhph" + i)).Text += string.Join("\n", gravhphal);
+                    ((Label)this.FindByName("lbl1Grhph" + i)).Text = string.Join("\n", gravhphal);
                 }
                 if (upaay.Any(x => !string.IsNullOrEmpty(x)))
                 {

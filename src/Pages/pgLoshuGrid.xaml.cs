@@ -124,14 +124,20 @@ namespace torsaTro.Pages
                 stk.Children.Clear();
                 lblName.Text = popup.name;
                 lblDOB.Text = popup.dd + "/" + popup.mm + "/" + popup.yy;
-                // The redrawn grid gets only the date parts, and numero is not updated, so a later
-                // edit opens with the earlier values.
+                // numero takes the edited values, so a later edit opens with them, and the redrawn
+                // grid keeps the name and missing numbers like the first one.
+                numero.Name = popup.name;
+                numero.Date = popup.dd;
+                numero.Month = popup.mm;
+                numero.Year = popup.yy;
                 stk.Children.Add(new torsaTro.ContentViews.Loshugrid()
                 {
 
                     dd = popup.dd,
                     mm = popup.mm,
                     yy = popup.yy,
+                    name = popup.name,
+                    showmissingnumbers = true
 
                 });
             }

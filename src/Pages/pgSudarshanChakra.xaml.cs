@@ -43,7 +43,8 @@ namespace torsaTro.Pages
         public void setData()
         {
             // The two diagonals are stretched to the grid's current size so that they cross from
-            // corner to corner over the whole chart.
+            // corner to corner over the whole chart; their Aspect Fill keeps them so before the
+            // grid has been laid out, while Height and Width are still -1.
             double hgt = SunchartGrid.Height;
             double wd = SunchartGrid.Width;
             line1.Y2 = hgt;
@@ -58,8 +59,8 @@ namespace torsaTro.Pages
             var hgt2 = gridLagnaChart.Height;
             var wd2 = gridLagnaChart.Width;
             var dictlagna = lst[0];
-            var suchartaria = lst.FirstOrDefault(x => x["Planets"].Contains("2"));
-            var moonchartaria = lst.FirstOrDefault(x => x["Planets"].Contains("1"));
+            var suchartaria = lst.FirstOrDefault(x => x["Planets"] == "2");
+            var moonchartaria = lst.FirstOrDefault(x => x["Planets"] == "1");
 
             if (torsaTro.Models.clsAppSettings.ChartStyle == Models.chartstyle.North)
             {
@@ -90,7 +91,9 @@ namespace torsaTro.Pages
             setData(lst, startingindex2, "S");
 
             // Rows 1–3 sit under the header row 0. The last argument is the index into arrplFull
-            // and the planet colour for that row.
+            // and the planet colour for that row. Rows of an earlier run are removed first, so a
+            // Quickshow rebuild does not stack a second set of labels.
+            foreach (var v in griddetails.Children.Where(x => Grid.GetRow(x) > 0).ToList()) griddetails.Children.Remove(v);
             setDetailsofPlanets(1, dictlagna, 0);
             setDetailsofPlanets(2, moonchartaria, 1);
             setDetailsofPlanets(3, suchartaria, 2);

@@ -99,10 +99,15 @@ namespace torsaTro.Pages
                     string res = clsApi.webResponseGet("https://dev.api-host.example/apps/AppsandAccounts?userid=" + clsGen.userid);
                     string[] arr = JsonConvert.DeserializeObject<string[]>(res);
                     // The reply is a JSON string array in which element 0 holds the JSON of all
-                    // apps and element 1 holds the JSON of the linked accounts. Both setters run
-                    // inside Task.Run, so their change notifications are raised off the UI thread.
-                    lst = JsonConvert.DeserializeObject<List<linkedAccounts>>(arr[1]);
-                    lstAllApps = JsonConvert.DeserializeObject<List<clsApps>>(arr[0]);                 
+                    // apps and element 1 holds the JSON of the linked accounts. The bound lists
+                    // are set on the UI thread, since their change notifications redraw the list.
+                    var accounts = JsonConvert.DeserializeObject<List<linkedAccounts>>(arr[1]);
+                    var apps = JsonConvert.DeserializeObject<List<clsApps>>(arr[0]);
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        lst = accounts;
+                        lstAllApps = apps;
+                    });
                 });
             }
             catch (Exception)

@@ -13,11 +13,11 @@ namespace torsaTro.Pages
 		}
         protected override void OnAppearing()
         {
-            // Views are rebuilt from the current clsAstroCalc data on every appearance while
-            // appear is false.
+            // Views are built from the current clsAstroCalc data on the first appearance only.
             if(!appear)
             {
                 setData();
+                appear = true;
             }
         }
         private void setData()

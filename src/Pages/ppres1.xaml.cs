@@ -35,7 +35,7 @@ namespace torsaTro.Pages
                 await Task.Delay(200);
                 if (Application.Current.Properties.ContainsKey("bd"))
                 {
-                    bd = (torsatro)Application.Current.Properties["bd"];
+                    bd = JsonConvert.DeserializeObject<torsatro>(Application.Current.Properties["bd"].ToString());
 
                     string _json = JsonConvert.SerializeObject(setbdShortVal());
                     string _res = ApiService.PostApijson("horo/getPP", _json);

@@ -62,6 +62,7 @@ namespace torsaTro.Pages
             if (await DisplayAlert("Kundli Chakra Lite", "Ara You Sure You want to Logout?", "Ok", "Cancel") == true)
             {
                 Preferences.Remove("LoginCredential");
+                torsaTro.Gen_Classes.clsGen.isUserLogin = false;
                 await Navigation.PushModalAsync(new loginuser(false));
             }
 
@@ -103,6 +104,9 @@ namespace torsaTro.Pages
                 stopindicator();
                 if (ss.Equals("Successfull"))
                 {
+                    // The stored credentials carry the new password, so a later change on a new
+                    // page compares against it.
+                    Preferences.Set("LoginCredential", JsonConvert.SerializeObject(logindetails));
                     DependencyService.Get<Interfaces.IToastMessage>().Show("Password Changed Successfully");
                 }
             }

@@ -14,7 +14,7 @@ namespace torsaTro.Popups
     {
 
         /// <summary>
-        /// Completes with the entered name only when Create is pressed with text.
+        /// Completes with the entered name when Create is pressed with text, or "Cancel".
         /// </summary>
         public Task<string> PopupClosedTask
         {
@@ -59,6 +59,7 @@ namespace torsaTro.Popups
         private void Cancel_Click(object sender, EventArgs e)
         {
             save = false;
+            taskCompletionSource.SetResult("Cancel");
             PopupNavigation.Instance.PopAsync(true);
         }
 
@@ -68,6 +69,7 @@ namespace torsaTro.Popups
             if (!string.IsNullOrEmpty(entFolderName.Text))
             {
                 save = true;
+                Foldername = entFolderName.Text;
                 taskCompletionSource.SetResult(entFolderName.Text);
                 PopupNavigation.Instance.PopAsync(true);
             }

@@ -6,13 +6,10 @@ using System.Threading.Tasks;
 using torsaTro.AstroClasses;
 using torsaTro.Gen_Classes;
 using torsaTro.Interfaces;
-using torsaTro.Languagedll;
 using torsaTro.Models;
 using torsaTro.Pages;
-using ConfigFile;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
-using SkiaSharp;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -59,6 +56,8 @@ namespace torsaTro.Popups
                         if (pkrWtHours.SelectedIndex == 0 && pkrWtMin.SelectedIndex == 0)
                         {
                             await chkWartime();
+                            // The stored record takes the war time correction applied above.
+                            Application.Current.Properties["bd"] = JsonConvert.SerializeObject(bd);
                         }
                     }
                   
@@ -347,6 +346,8 @@ namespace torsaTro.Popups
             {
                  Navigation.PushAsync(new loginuser(true));
                 PopupNavigation.Instance.PopAsync();
+                // The caller shows this popup again after login.
+                taskCompletionSource.SetResult("Save");
             }
 
 

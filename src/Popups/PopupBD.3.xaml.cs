@@ -20,7 +20,6 @@ using Xamarin.Forms.Xaml;
 
 namespace torsaTro.Popups
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PopupBD : Rg.Plugins.Popup.Pages.PopupPage, INotifyPropertyChanged
     {
         #region PropertyChanged
@@ -81,7 +80,7 @@ namespace torsaTro.Popups
             bd.TransitHour = tdate.Hour.ToString();
             bd.TransitMinutes = tdate.Minute.ToString();
             bd.TransitSeconds = tdate.Second.ToString();
-            bd.TransitDate = bd.Date.ToString();
+            bd.TransitDate = tdate.Day.ToString();
             bd.TransitMonth = tdate.Month.ToString();
             bd.TransitYear = tdate.Year.ToString();
             bd.TransitLattitude = tobj.latitude + tobj.latsign;
@@ -354,10 +353,14 @@ namespace torsaTro.Popups
                 var position = await locator.GetPositionAsync();
                 var lat = position.Latitude;
                 var lon = position.Longitude;
-                // Only the hemisphere pickers are set from the position. The degree entries are
-                // left as they were.
+                // The hemisphere pickers and the degree and minute entries are set from the
+                // position, since setBdValues builds the coordinates from them.
                 pkrLattSign.SelectedItem = lat < 0 ? "S" : "N";
                 pkrLongSign.SelectedItem = lon < 0 ? "W" : "E";
+                entLatt1.Text = ((int)Math.Abs(lat)).ToString();
+                entLatt2.Text = ((int)(Math.Abs(lat) % 1 * 60)).ToString("00");
+                entLongt1.Text = ((int)Math.Abs(lon)).ToString();
+                entLong2.Text = ((int)(Math.Abs(lon) % 1 * 60)).ToString("00");
                 Xamarin.Forms.Maps.Geocoder geoCoder = new Xamarin.Forms.Maps.Geocoder();
                 Xamarin.Forms.Maps.Position post = new Xamarin.Forms.Maps.Position(position.Latitude, position.Longitude);
                 var possibleAddress = await geoCoder.GetAddressesForPositionAsync(post);
@@ -372,8 +375,8 @@ namespace torsaTro.Popups
                     btnSearchPlace.Text = bd.Place + ", " + bd.Country;
                 }
                 // These are signed decimals, for example -33.8688 becomes "-33.87", unlike the
-                // letter-suffixed form setBdValues builds. setBdValues later overwrites both from
-                // the entry fields.
+                // letter-suffixed form setBdValues builds. setBdValues later rebuilds both from
+                // the entry fields set above.
                 bd.Lattitude = lat.ToString("0.00");
                 bd.Longitude = lon.ToString("0.00");
             }
@@ -592,7 +595,7 @@ namespace torsaTro.Popups
             catch (Exception)
             {
                 entDate.Text = e.OldTextValue;
-                btnDate.Text = e.NewTextValue;
+                btnDate.Text = e.OldTextValue;
             }
         }
 
@@ -615,7 +618,7 @@ namespace torsaTro.Popups
             catch (Exception)
             {
                 entMonth.Text = e.OldTextValue;
-                btnMonth.Text = e.NewTextValue;
+                btnMonth.Text = e.OldTextValue;
             }
         }
 
@@ -639,7 +642,7 @@ namespace torsaTro.Popups
             catch (Exception)
             {
                 entYear.Text = e.OldTextValue;
-                btnyear.Text = e.NewTextValue;
+                btnyear.Text = e.OldTextValue;
             }
         }
 
@@ -661,8 +664,8 @@ namespace torsaTro.Popups
             }
             catch (Exception)
             {
+                entHour.Text = e.OldTextValue;
                 btnHour.Text = e.OldTextValue;
-                entHour.Text = e.NewTextValue;
             }
         }
 
@@ -685,7 +688,7 @@ namespace torsaTro.Popups
             catch (Exception)
             {
                 entminutes.Text = e.OldTextValue;
-                btnMinutes.Text = e.NewTextValue;
+                btnMinutes.Text = e.OldTextValue;
             }
         }
 
@@ -711,7 +714,7 @@ namespace torsaTro.Popups
             catch (Exception)
             {
                 entsSeconds.Text = e.OldTextValue;
-                btnSeconds.Text = e.NewTextValue;
+                btnSeconds.Text = e.OldTextValue;
             }
         }
 

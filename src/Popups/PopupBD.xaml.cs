@@ -12,7 +12,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.ComponentModel;
-using Android.Runtime;
 
 namespace torsaTro.Popups
 {
@@ -391,6 +390,7 @@ namespace torsaTro.Popups
             // If the check fails, the record is not submitted.
             if (!connection)
             {
+                DependencyService.Get<IActivityIndicator>().HideLoadingPage();
                 await DisplayAlert("Kundli Chakra 2021", "Internet Required to continue with torsatro", "Ok");
                 return;
             }
@@ -410,6 +410,7 @@ namespace torsaTro.Popups
           
             if (!connection)
             {
+                DependencyService.Get<IActivityIndicator>().HideLoadingPage();
                 await DisplayAlert("Kundli Chakra 2021", "Permission Required to continue with torsatro", "Ok");
                 return;
             }

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using torsaTro.Gen_Classes;
-using torsaTro.Gen_Class;
 using torsaTro.Interfaces;
 using torsaTro.Models;
 using torsaTro.Pages;
@@ -200,6 +199,7 @@ namespace torsaTro.Popups
                         DependencyService.Get<IToastMessage>().Show("Error While Adding Group", true);
                     }
                     reassignListItemSource();
+                    clsAPItorsatromethods.createGroupfile(clsGen.FolderCategory);
                 }
             }
             catch (Exception ex)
@@ -245,6 +245,7 @@ namespace torsaTro.Popups
                         {
                             clsGen.FolderCategory.FirstOrDefault(x => x.catid == selecteditem.catid&&x.userid==selecteditem.userid).catname = s;
                             reassignListItemSource();
+                            clsAPItorsatromethods.createGroupfile(clsGen.FolderCategory);
                         }
                     }
                 }

@@ -60,7 +60,8 @@ namespace torsaTro.Popups
                 // Parsing the reply as a list of torsatro before touching the cache means a reply
                 // that fails to parse throws here and the existing cache file is left in place.
                 var deserializedProduct = JsonConvert.DeserializeObject<List<torsatro>>(response);
-                string filepath = Path.Combine(Gen_Classes.clsAPItorsatromethods.torsatrofile, "Allbd.txt");
+                // torsatrofile is the file of all records itself (…/TorsaTro.txt), not a folder.
+                string filepath = Gen_Classes.clsAPItorsatromethods.torsatrofile;
                 if (File.Exists(filepath))
                 {
                     File.Delete(filepath);

@@ -45,6 +45,17 @@ namespace torsaTro.Popups
             addControls();
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // QuickShow keeps this popup in clsGen.popQkKundli and shows it again, so it redraws
+            // from the birth data loaded since.
+            bd = clsAstroCalc.currentBirthdta;
+            lstchart = clsAstroCalc.lagnachart;
+            ppos = astro.getpp(clsAstroCalc.pp, true);
+            addControls();
+        }
+
         void addControls()
         {          
             editornotes.Text = bd.Notes;

@@ -61,11 +61,12 @@ namespace torsaTro.Popups
                 // Moving every sign by (ascendant - moon) puts the moon's sign where the ascendant
                 // was. Example: ascendant 3, moon 7 gives offset -4, and moon 7 + (-4) - 1 = 2.
                 int offset = ascendantrashi - moonrashi;
-                foreach (var item in lstchart)
+                // The moon chart gets its own copy of the rows, so the shared clsAstroCalc.lagnachart
+                // and the lagna chart above keep their signs.
+                var moonchart = lstchart.Select(x => new Dictionary<string, string>(x)).ToList();
+                foreach (var item in moonchart)
                 {
                     // The extra -1 shifts to the 0-11 range that the wrap checks below expect.
-                    // This changes the "Rashi" values of lstchart itself, and chart was already
-                    // built from that same list.
                     int rashi = Convert.ToInt32(item["Rashi"]) + offset - 1;//Adjustment done in Moon rashi form Ascendant rashi , so that always moon rashi is in 1 sq 
                     if (rashi >= 12)///Adjustment done if sign is beyond  range 1-12 then subtract 12 from it
                     {
@@ -77,7 +78,7 @@ namespace torsaTro.Popups
                     }
                     item["Rashi"] = rashi.ToString();
                 }
-                ContentViews.NorthChart1 chart2 = new ContentViews.NorthChart1(lstchart, 0, chart2Name, false, 0d, 0d, Tooltype.lagnachart, false, true);
+                ContentViews.NorthChart1 chart2 = new ContentViews.NorthChart1(moonchart, 0, chart2Name, false, 0d, 0d, Tooltype.lagnachart, false, true);
                 ///populate the first chart into grid
                 gridLagnaChart.Children.Add(chart);
                 ///populate the second chart into grid
@@ -176,8 +177,7 @@ namespace torsaTro.Popups
                 clsAstroCalc.lagnachart = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(basedic["lagnachartdetailed"]);
                 clsAstroCalc.currentBirthdta = bd;
                 clsAstroCalc.Tithi = Convert.ToInt32(basedic["Tithi"]);
-                // addControls must run after lstchart is replaced, because the North branch
-                // reorders lstchart in place.
+                // addControls must run after lstchart is replaced, so the charts show the new rows.
                 addControls();
             }
             catch (Exception)

@@ -74,7 +74,7 @@ namespace torsaTro.Popups
                 {
                     DependencyService.Get<IToastMessage>().Show("Enter Valid Date");
                     if (e.NewTextValue.Length > 2)
-                        entDateM.Text = e.OldTextValue;
+                        entDateMLD.Text = e.OldTextValue;
                     return;
                 }
                 // Two digits complete the day, so focus moves to the month field.
@@ -83,7 +83,7 @@ namespace torsaTro.Popups
             }
             catch (Exception ex)
             {
-                entDateML.Text = e.OldTextValue;
+                entDateMLD.Text = e.OldTextValue;
             }
 
         }

@@ -1,10 +1,8 @@
-using MCPG.CCA.Model;
 using Rg.Plugins.Popup.Pages;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static torsaTro.Pages.DetailPage;
 
 namespace torsaTro.Popups
 {

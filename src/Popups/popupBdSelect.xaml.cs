@@ -54,9 +54,9 @@ namespace torsaTro.Popups
         }
         Dictionary<string, string> readAllGroup()
         {
-            // The file holds a map of group id to group name. The ids become checkbox ClassIds and
-            // are matched against catid on Save.
-            return JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(clsAPItorsatromethods.torsatrofoldersfile));
+            // The file holds the list of groups (clsGroup), mapped here to group id and group name.
+            // The ids become checkbox ClassIds and are matched against catid on Save.
+            return JsonConvert.DeserializeObject<List<clsGroup>>(File.ReadAllText(clsAPItorsatromethods.torsatrofoldersfile)).ToDictionary(x => x.catid, x => x.catname);
         }
         Dictionary<string, string> readAllTorsaTro()
         {

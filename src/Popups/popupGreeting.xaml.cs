@@ -77,7 +77,7 @@ namespace torsaTro.Popups
                 }
                 Device.OpenUri(new Uri(url));
             }
-            catch (Android.Content.ActivityNotFoundException)
+            catch (Exception)
             {
                
 

@@ -67,7 +67,7 @@ namespace torsaTro.ViewModels
         {
             // Subjects is loaded first, so the category picker has data before the page binds.
             getCategory();
-            var dat =new torsaTro.Models.clsUserDetails();
+            var dat = App.userdet ?? new torsaTro.Models.clsUserDetails();
             var auth = new torsaTro.Models.auth();
             auth.secretKey = clsApi.secretKey;
            auth.apiKey = clsApi.apiKey;
@@ -182,7 +182,7 @@ namespace torsaTro.ViewModels
                 DependencyService.Get<torsaTro.Interfaces.IToastMessage>().Show("Mobile No. Cannot be Blank", false);
                 return false; }
             DateTime dob = ask.dob;
-            DateTime tob = ask.tob;
+            TimeSpan tob = ask.tob;
             return true;
             
         }

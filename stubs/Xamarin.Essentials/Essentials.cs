@@ -28,6 +28,18 @@ namespace Xamarin.Essentials
     {
     }
 
+    public static class ColorConverters
+    {
+        /// <summary>#RGB, #RRGGBB or #AARRGGBB.</summary>
+        public static System.Drawing.Color FromHex(string hex)
+        {
+            hex = hex.TrimStart('#');
+            if (hex.Length == 3) hex = string.Concat(hex.Select(c => new string(c, 2)));
+            if (hex.Length == 6) hex = "FF" + hex;
+            return System.Drawing.Color.FromArgb(Convert.ToInt32(hex, 16));
+        }
+    }
+
     public static class Preferences
     {
         static readonly Dictionary<string, string> values = new Dictionary<string, string>();

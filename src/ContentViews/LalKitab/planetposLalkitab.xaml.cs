@@ -90,11 +90,8 @@ namespace torsaTro.ContentViews.Lalkitab
                 var count2 = dict2.Count;
             }
             bool isRepeated = false;
-            if (dict.Keys.Contains("takravkegrah"))
+            if (dict.Keys.Contains("soyahuagrah"))
             {
-                // The sleep list is read from "soyahuagrah" but guarded by the "takravkegrah" key;
-                // if that key exists without "soyahuagrah", the indexer throws
-                // KeyNotFoundException.
                 arrSoya = JsonConvert.DeserializeObject<int[]>(dict["soyahuagrah"]);
                 if( arrSoya != null )
                     isRepeated = true;
@@ -120,6 +117,7 @@ namespace torsaTro.ContentViews.Lalkitab
                 if (planetNamesIndex > 0)
                 {
                     int[][] sthlg = clsLalkitab.arrrashiMalikGrah.SelectMany(row => row, (row, value) => new { row, value }).Where(a => a.value == planetNamesIndex).Select(a => a.row).ToArray();
+                    setLabel(string.Join(",", sthlg.Select(r => Array.IndexOf(clsLalkitab.arrrashiMalikGrah, r) + 1)), planetNamesIndex + 1, 2);
 
                     if (clsLalkitab.arrGrahPakkeGhar[house-1].Contains(planetNamesIndex))
                         setLabel(clsLanguage.getLanguageString("Yes"), planetNamesIndex + 1, 3);

@@ -64,7 +64,7 @@ namespace torsaTro.ContentViews.LalKitab
                 int[] tempex = arrrashiucchGrah[i];
                 setLabel(tempex, i + 1, 4);
 
-                int[] tempdb = arrrashiMalikGrah[i];
+                int[] tempdb = arrrashineechGrah[i];
                 setLabel(tempdb, i + 1, 5);
 
                 int tempk = arrKismat[i];

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;
 using Newtonsoft.Json;
 using torsaTro.Gen_Classes;
@@ -104,7 +103,7 @@ namespace torsaTro.Pages.DashaPages
                 antarDasha = obj.kd_ANTAR;
                 DashaPLNames = obj.DashaPlanets;
                 Application.Current.Properties["MahaDasha"] = obj.kd_Maha;
-                Application.Current.Properties["AntarDasha"] = antarDasha;
+                Application.Current.Properties["AntarDasha"] = JsonConvert.SerializeObject(antarDasha);
                 Application.Current.Properties["PratyantarDasha"] = obj.kd_Pratya;
                 Application.Current.Properties["SookshamDasha"] = obj.kd_Sooksh;
 
@@ -143,6 +142,8 @@ namespace torsaTro.Pages.DashaPages
 
         private void Quickshow_ChangeData(object sender, EventArgs e)
         {
+            // The chart changed, so the cached periods are of the old chart.
+            Application.Current.Properties.Remove("AntarDasha");
             setData();
         }
     }

@@ -1,5 +1,4 @@
 using torsaTro.AstroClasses;
-using torsaTro.Classes;
 using torsaTro.Gen_Classes;
 using torsaTro.Popups;
 using Rg.Plugins.Popup.Services;
@@ -80,6 +79,8 @@ namespace torsaTro.Pages.LalKitab
             pg2.appear = false;
             pg3.appear = false;
             pg4.appear = false;
+            pg2_1.appear = false;
+            pg2_2.appear = false;
             if (CurrentPage is Lalkitab)
             {
                 pg1.appearPage();
@@ -95,6 +96,14 @@ namespace torsaTro.Pages.LalKitab
             else if (CurrentPage is pgLalkitabhosuePos)
             {
                 pg4.appearPage();
+            }
+            else if (CurrentPage is pgGrahphal2)
+            {
+                pg2_1.appearPage();
+            }
+            else if (CurrentPage is pgGrahphal3)
+            {
+                pg2_2.appearPage();
             }
         }
 
@@ -120,11 +129,11 @@ namespace torsaTro.Pages.LalKitab
             }
             else if (selectedpage == 1)
             {
-                pg3.appearPage();
+                pg2.appearPage();
             }
             else if (selectedpage == 2)
             {
-                pg2.appearPage();
+                pg3.appearPage();
             }
             else if (selectedpage == 3)
             {

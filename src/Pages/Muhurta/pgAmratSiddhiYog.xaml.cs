@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using torsaTro.Gen_Classes;
 using torsaTro.Models;
-using torsaTro.Pages.Astrology;
-using torsaTro.Pages.Extented_Match_Making;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Essentials;
@@ -43,6 +41,26 @@ namespace torsaTro.Pages.Muhurta
                 return;
             }
             base.OnAppearing();
+            placeList p = getPlace();
+            // The sign is appended after the numeric text, so the service receives values like the
+            // coordinate followed by its hemisphere sign.
+            bd.Lattitude = p.latitude + p.latsign;
+            bd.Longitude = p.longitude + p.longsign;
+            bd.Place = p.placename;
+            bd.Country = p.country;
+            bd.TimeZone = p.Timezone;
+            bd.City = p.cityname;
+            bd.WartimeSign = p.wtSign;
+            bd.WarTimeHour = p.wtHour;
+            bd.WarTimeMin = p.wtMinute;
+            btnSearchPlace.Text = bd.Place + "," + bd.City + "," + bd.Country;
+            appear = true;
+        }
+        /// <summary>
+        /// The place of the muhurta pages (also Sarvarth Siddhi and Hindu Parv).
+        /// </summary>
+        internal static placeList getPlace()
+        {
             placeList p;
             // A place passed in "HoraPlace" is used once and then removed. After that the saved
             // "TransitPlace", or the default place, takes over on later appearances.
@@ -59,19 +77,7 @@ namespace torsaTro.Pages.Muhurta
             {
                 p = clsGen.GetDefaultPlace();
             }
-            // The sign is appended after the numeric text, so the service receives values like the
-            // coordinate followed by its hemisphere sign.
-            bd.Lattitude = p.latitude + p.latsign;
-            bd.Longitude = p.longitude + p.longsign;
-            bd.Place = p.placename;
-            bd.Country = p.country;
-            bd.TimeZone = p.Timezone;
-            bd.City = p.cityname;
-            bd.WartimeSign = p.wtSign;
-            bd.WarTimeHour = p.wtHour;
-            bd.WarTimeMin = p.wtMinute;
-            btnSearchPlace.Text = bd.Place + "," + bd.City + "," + bd.Country;
-            appear = true;
+            return p;
         }
         public async void setData()
         {
@@ -136,7 +142,7 @@ namespace torsaTro.Pages.Muhurta
                 {
                     showResultInGrid(vish, gridVish);
                     lblNoResult.IsVisible = false;
-                    spAmritYog.IsVisible = false;
+                    spAmritYog.IsVisible = amrit.Count > 0;
                     spVishYog.IsVisible = true;
                 }
                 // The no-result label is shown only when both lists are empty.
@@ -155,7 +161,7 @@ namespace torsaTro.Pages.Muhurta
         /// order. Entry 0 supplies the date heading and the first time, and entry 1 is compared
         /// against entry 0, so the service's key order has to be kept.
         /// </summary>
-        private void showResultInGrid(List<Dictionary<string, DateTime>> result,Grid grid)
+        internal static void showResultInGrid(List<Dictionary<string, DateTime>> result,Grid grid)
         {
             for (int i = 0; i < result.Count; i++)
             {

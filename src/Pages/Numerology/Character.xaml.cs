@@ -13,7 +13,7 @@ namespace torsaTro.Pages.Numerology
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Character : ContentPage
     {
-        bool appear = false;
+        public bool appear = false;
         public string[] text
         {
             get
@@ -53,15 +53,18 @@ namespace torsaTro.Pages.Numerology
             }
             bdshort numero = (bdshort)Application.Current.Properties["NumerologyInput"];
             lblh.Text = Gen_Classes.clsLanguage.getLanguageString("Character");
+            lbltext.Text = "";
             // A leading zero is dropped so the id matches, e.g. "05" becomes "5" and the id
             // becomes "character5". Only "01" to "09" reach this branch, and each has just the one
             // zero. An empty Date throws here.
-            if (numero.Date[0].ToString() == "0")
+            // Stripped in a copy: numero is the shared "NumerologyInput" of the other tabs.
+            string date = numero.Date;
+            if (date[0].ToString() == "0")
             {
-                numero.Date = numero.Date.Replace("0", "");
+                date = date.Replace("0", "");
             }
 
-            JsonConvert.DeserializeObject<List<clsnumprediction>>(prediction).Where(x => x.id == "character" + numero.Date).ToList().ForEach(x =>
+            JsonConvert.DeserializeObject<List<clsnumprediction>>(prediction).Where(x => x.id == "character" + date).ToList().ForEach(x =>
             {
 
                 lbltext.Text = lbltext.Text + x.prediction + "\n";

@@ -80,14 +80,19 @@ namespace torsaTro.Pages.Numerology
                 numero.Date = popup.dd;
                 numero.Month = popup.mm;
                 numero.Year = popup.yy;
+                numero.Name = popup.name;
+                numero.gender = popup.gender;
                 // numero is changed in place and stored back so later readers of NumerologyInput
-                // get the new date. Name and gender are not copied back.
+                // get the new name, date and gender.
                 Xamarin.Forms.Application.Current.Properties["NumerologyInput"] = numero;
                 reloadCurrentPage();
             }
         }
         private void reloadCurrentPage()
         {
+            // The other tabs still show the earlier person; they reload when next shown.
+            pg1.appear = pgyourname.appear = pg4.appear = pg5.appear = pg6.appear = false;
+            pg7.appear = pg8.appear = pg9.appear = pg10.appear = false;
             if (currentpageindex == 0)
             {
                 if (CurrentPage is numres)

@@ -167,9 +167,9 @@ namespace torsaTro.Pages.Numerology
             no2s.RemoveAll(p => no1s.Find(p2 => p2 == p) != null);
             if (no2s.Count > 0)
             {
-                // This label sits between the two grids and lists the numbers the second person
-                // supplies for the first.
-                lbl.Text = "Number Fulfilled by Partner " + EntName1.Text + " for " + EntName.Text + " : " + string.Join(",", no2s);
+                // This label sits between the two grids and lists the numbers the first person
+                // supplies for the second (nos holds the numbers missing from a grid).
+                lbl.Text = "Number Fulfilled by Partner " + EntName.Text + " for " + EntName1.Text + " : " + string.Join(",", no2s);
                 frm.IsVisible = true;
             }
             else { frm.IsVisible = false; lbl.Text = ""; }
@@ -181,9 +181,9 @@ namespace torsaTro.Pages.Numerology
             if (nos.Count > 0)
             {
                 framelbl.IsVisible = true;
-                // This label sits in the frame below both grids and lists the numbers the first
-                // person supplies for the second.
-                lblfulfilled.Text = "Number Fulfilled by Partner " + EntName.Text + " for " + EntName1.Text + " : " + string.Join(",", nos);
+                // This label sits in the frame below both grids and lists the numbers the second
+                // person supplies for the first.
+                lblfulfilled.Text = "Number Fulfilled by Partner " + EntName1.Text + " for " + EntName.Text + " : " + string.Join(",", nos);
             }
             else { framelbl.IsVisible = false; lblfulfilled.Text = ""; }
         }

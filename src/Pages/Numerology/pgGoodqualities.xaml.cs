@@ -13,7 +13,7 @@ namespace torsaTro.Pages.Numerology
         /// Set only after a successful load, so a page first shown offline will retry the load the
         /// next time it appears.
         /// </summary>
-        bool appear;
+        public bool appear;
         #endregion
         #region
         /// <summary>
@@ -63,6 +63,7 @@ namespace torsaTro.Pages.Numerology
             {
                 lblh1.Text = Gen_Classes.clsLanguage.getLanguageString("Good Qualities");
                 lblh2.Text = Gen_Classes.clsLanguage.getLanguageString("Drawbacks");
+                lbltext.Text = lbltextdraw.Text = "";
                 var input = (Models.bdshort)Application.Current.Properties["NumerologyInput"];
                 var val = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Models.clsnumprediction>>(result);
                 // Matches any id containing "qg" or "qd", not only a prefix, and keeps the order

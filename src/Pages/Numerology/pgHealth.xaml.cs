@@ -9,7 +9,7 @@ using torsaTro.Models;
 namespace torsaTro.Pages.Numerology {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class pgHealth : ContentPage{
-        bool appear = false;
+        public bool appear = false;
         bool openfromMatch = false;
         public string[] text {
             // Appends "." to the first label's text; the second entry comes from the hidden
@@ -60,6 +60,7 @@ namespace torsaTro.Pages.Numerology {
 
             try {
                 lblh.Text = clsLanguage.getLanguageString("Health");
+                lbltext.Text = "";
                 bdshort KI = (bdshort)Application.Current.Properties["NumerologyInput"];
                 List<clsnumprediction> dtl = JsonConvert.DeserializeObject<List<clsnumprediction>>(res).Where(x => x.id.Contains("health")).ToList();
                 // Each health prediction is appended on its own line after the label's existing

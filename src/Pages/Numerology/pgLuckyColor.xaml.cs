@@ -39,9 +39,7 @@ namespace torsaTro.Pages.Numerology
                     var csb_items = NumP.Where(x => x.id.Contains("luckycolors")).ToList();
                     foreach (var item in csb_items)
                     {
-                        // Assignment, not append: with several matching items only the last
-                        // prediction stays visible.
-                        lbltext.Text = item.prediction + "\n";
+                        lbltext.Text += item.prediction + "\n";
                     }
 
                 }

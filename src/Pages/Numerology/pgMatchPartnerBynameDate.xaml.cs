@@ -223,8 +223,8 @@ namespace torsaTro.Pages.Numerology
                 return;
             try
             {
-                if (e.NewTextValue.Length > 12)
-                    DependencyService.Get<Interfaces.IToastMessage>().Show("Enter Valid Month");
+                if (e.NewTextValue.Length > 4)
+                    DependencyService.Get<Interfaces.IToastMessage>().Show("Enter Valid Year");
 
             }
             catch (Exception x)
@@ -260,6 +260,13 @@ namespace torsaTro.Pages.Numerology
             // The name number is recomputed from the edited name so that later name matches
             // compare against it.
             lblvibrationno.Text = clsNumerology.getNameNum(lblName.Text, true, false);
+            // Date matches and the next edit use the edited person too.
+            numero.Name = popup.name;
+            numero.Date = popup.dd;
+            numero.Month = popup.mm;
+            numero.Year = popup.yy;
+            lifepathno.Text = clsNumerology.calNumberTotal(numero.Date + numero.Month + numero.Year).ToString();
+            birthno.Text = clsNumerology.calNumberTotal(numero.Date).ToString();
         }
         void imgHome_Tapped(object sender, EventArgs e)
         {

@@ -22,7 +22,6 @@ namespace torsaTro.Pages.Numerology
             loadlang();
 
             //Page Load
-            String name = "";
 
             // The birth details come from the first source found: the stored "NumerologyInput"
             // object, then the saved "bd" JSON, and otherwise a fixed default person.
@@ -173,7 +172,7 @@ namespace torsaTro.Pages.Numerology
             string response = await popup.PopupClosedTask;
             if (response == "save")
             {
-                var name = popup.name;
+                name = popup.name;
                 var DOB = popup.DOB;
                 lblName.Text = popup.name;
                 lblDOB.Text = popup.dd + "/" + popup.mm + "/" + popup.yy;

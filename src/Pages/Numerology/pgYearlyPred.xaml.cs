@@ -4,6 +4,7 @@ using Xamarin.Forms.Xaml;
 
 
 using torsaTro.Gen_Classes;
+using torsaTro.AstroClasses;
 using Newtonsoft.Json;
 
 
@@ -49,7 +50,7 @@ namespace torsaTro.Pages.Numerology
             }
             catch (Exception)
             {
-                clsNumerology.getnumPRedictionres();
+                clsPredictions.getDailyPredictionres();
             }
             try
             {

@@ -42,9 +42,7 @@ namespace torsaTro.Pages.Numerology
 
 					foreach (var item in (JsonConvert.DeserializeObject<List<Models.clsnumprediction>>(result)).Where(x=>x.id.Contains("finance")).ToList())
 					{
-						// Assignment replaces the label text each pass, so only the last finance
-						// entry stays shown.
-						lbltext.Text = item.prediction + "\n";
+						lbltext.Text += item.prediction + "\n";
 					}
 				}
                 catch (Exception)

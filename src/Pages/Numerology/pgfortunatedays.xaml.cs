@@ -15,7 +15,7 @@ namespace torsaTro.Pages.Numerology
         /// Set only after a successful load while online, so a page first shown offline retries on
         /// its next appearance instead of staying blank.
         /// </summary>
-        private bool appear;
+        public bool appear;
 
         public pgfortunatedays()
         {
@@ -66,6 +66,7 @@ namespace torsaTro.Pages.Numerology
                 lblh2.Text = clsLanguage.getLanguageString("Lucky Colours");
                 lblh3.Text = clsLanguage.getLanguageString("Important Years");
                 lblh4.Text = clsLanguage.getLanguageString("Lucky Jewellery");
+                lbltext.Text = lbltextcolor.Text = lbltextyears.Text = lbltextnum.Text = "";
 
                 // This cast throws when the key is absent, and the empty catch below then leaves
                 // every result label unfilled.

@@ -16,7 +16,7 @@ namespace torsaTro.Pages.Numerology
         /// Set only after a load completes, so the page fills once per instance; while offline it
         /// stays false and the next appearance checks the connection again.
         /// </summary>
-        bool appear;
+        public bool appear;
         public pgmarragenadfriends ()
 		{
 			InitializeComponent ();
@@ -50,6 +50,7 @@ namespace torsaTro.Pages.Numerology
             {
                
                 lblh.Text = clsLanguage.getLanguageString("Marriage & Friends");
+                lbltext.Text = "";
                 var numterologyin = (bdshort)Application.Current.Properties["NumerologyInput"];
                 var predict = JsonConvert.DeserializeObject<List<clsnumprediction>>(prediction);
                 // Appends to lbltext rather than replacing, so each matching entry becomes its own

@@ -11,7 +11,7 @@ namespace torsaTro.Pages.Numerology
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class pgmarriedlife : ContentPage
     {
-        bool appear;
+        public bool appear;
         public pgmarriedlife()
         {
             InitializeComponent();
@@ -59,6 +59,7 @@ namespace torsaTro.Pages.Numerology
             try
             {
                 lblh.Text = Gen_Classes.clsLanguage.getLanguageString("Married Life");
+                lbltext.Text = "";
                 bdshort bdnum = (bdshort)App.Current.Properties["NumerologyInput"];
                 List<clsnumprediction> lstpred = JsonConvert.DeserializeObject<List<clsnumprediction>>(predictionres);
                 List<clsnumprediction> selpred;

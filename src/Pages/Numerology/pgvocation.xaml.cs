@@ -17,7 +17,7 @@ namespace torsaTro.Pages.Numerology
         /// Set only after a connected first showing, so an offline showing leaves it false and the
         /// check and load run again on the next appearance.
         /// </summary>
-        private bool appear;
+        public bool appear;
         public pgvocation()
         {
             InitializeComponent();
@@ -66,6 +66,7 @@ namespace torsaTro.Pages.Numerology
             try
             {
                 lblh.Text = clsLanguage.getLanguageString("Vocation");
+                lbltext.Text = "";
                 var res = (bdshort)Application.Current.Properties["NumerologyInput"];
                 var rs = JsonConvert.DeserializeObject<List<clsnumprediction>>(jsonRes);
                 // Every entry whose id contains "vocation" is appended in list order, each on its

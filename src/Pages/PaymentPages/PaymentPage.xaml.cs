@@ -35,13 +35,25 @@ namespace torsaTro.Pages.PaymentPages
             order.Phone = App.userdet.Phone;
             order.Plan_id = plan.Plan_Id;
             order.Userid = App.userdet.Userid;
-            order.Payment_Status= true;
+            // Paid only once the gateway reports success (WvPay_Navigated).
+            order.Payment_Status= false;
             order.Duration = plan.Duration;
             DateTime dt = DateTime.Now;
             order.requesttime = new DateTime(dt.Year,dt.Month,dt.Day,dt.Hour,dt.Minute,dt.Second);
 
         }
         protected override void OnAppearing()
+        {
+            // The gateway form carries the transaction id and amount, which GetPostString also
+            // writes into the order sent below.
+            wvPay.PostData = GetPostString();
+            postOrder();
+        }
+        /// <summary>
+        /// Sends the order with its payment state: once when the page opens (not paid yet) and
+        /// again when the gateway reports success or failure.
+        /// </summary>
+        void postOrder()
         {
             string postdata = JsonConvert.SerializeObject(order);
             string resultstr = clsApi.PostApijson("subscription/purchaseplan",postdata , "http://api.example/");
@@ -84,6 +96,7 @@ namespace torsaTro.Pages.PaymentPages
                         order.Payment_Status = false;
                     }
                 }
+                postOrder();
             }
         }
         private string GetPostString()

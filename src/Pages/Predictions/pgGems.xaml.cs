@@ -77,7 +77,7 @@ namespace torsaTro.Pages.Predictions
                 //Assign the values to fields 
                 lblrashidetails.Text = "Sign of First House is "+rRashilist[Convert.ToInt32(sPrediction[0,1])] + " " +
                     "and Its lord is " + planet +"\n\n" +
-                    "Sign of Second House is " + rRashilist[Convert.ToInt32(sPrediction[1,1])] + " " +
+                    "Sign of Fifth House is " + rRashilist[Convert.ToInt32(sPrediction[1,1])] + " " +
                     "and Its lord is " + planet1 + "\n\n" +
                     "Sign of Ninth House is " + rRashilist[Convert.ToInt32(sPrediction[2,1])] + " " +
                     "and Its lord is " + planet2 ;

@@ -94,11 +94,12 @@ namespace torsaTro.Pages.Predictions
 
                 List<string> ss = JsonConvert.DeserializeObject<List<string>>(ds.Value);
 
-                // Text is appended, not replaced, so a second call adds the forecast again.
+                // Replaced, not appended, so a second call (PredictionCarosl.setPage) shows the
+                // new chart's forecast once.
                 if (ss.Any(x => !string.IsNullOrEmpty(x)))
                 {
 
-                    (this.FindByName<Label>("lbl1Rasph" + i.ToString())).Text += string.Join("\n", ss);
+                    (this.FindByName<Label>("lbl1Rasph" + i.ToString())).Text = string.Join("\n", ss);
                 }
 
                 i = i + 1;

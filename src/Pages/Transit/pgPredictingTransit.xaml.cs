@@ -1,6 +1,7 @@
 using torsaTro.AstroClasses;
 using torsaTro.ContentViews;
 using torsaTro.Models;
+using torsaTro.Gen_Classes;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -12,9 +12,8 @@ namespace torsaTro_Lordenex.Popups {
     public partial class deleteConfirmation : PopupPage {
 
         /// <summary>
-        /// Completed exactly once per popup by either button; a second SetResult would throw
-        /// InvalidOperationException, so a double tap or pressing both buttons must not reach it
-        /// twice.
+        /// Completed by the first button pressed; TrySetResult keeps that answer, so a double tap
+        /// or pressing both buttons does not throw.
         /// </summary>
         TaskCompletionSource<bool> taskCompletionSource;
         public Task<bool> PopupClosedTask => taskCompletionSource.Task;
@@ -33,11 +32,11 @@ namespace torsaTro_Lordenex.Popups {
             // Only a first status element of "1" counts as confirmed; any other reply reports
             // false and closes just this popup, while success closes every open popup.
             if (chkConfirm[0] == "1") {
-                taskCompletionSource.SetResult(true);
+                taskCompletionSource.TrySetResult(true);
                 Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync();
             }
             else {
-                taskCompletionSource.SetResult(false);
+                taskCompletionSource.TrySetResult(false);
                 Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
             }
         }
@@ -46,7 +45,7 @@ namespace torsaTro_Lordenex.Popups {
             // The restore reply is not checked: the caller always gets false, the same result as a
             // failed deletion.
             string[] chkConfirm = torsaTro.clsApi.chkErrstatus(torsaTro.clsApi.webResponsePost(JsonConvert.SerializeObject(deletedBD), "http://dev.api.example/bd/restoreBD"));
-            taskCompletionSource.SetResult(false);
+            taskCompletionSource.TrySetResult(false);
             Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
         }
     }

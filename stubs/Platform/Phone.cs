@@ -1,0 +1,216 @@
+// Stand-in for the phone: starts Forms headless, registers the platform's device services, raises
+// Appearing/Disappearing as the shown page changes, and records and answers the dialogs a user would see.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Rg.Plugins.Popup.Pages;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace torsaTro.Headless
+{
+    public class Dialog
+    {
+        public string Kind, Title, Message;
+        public string[] Buttons;
+        public override string ToString() => $"{Kind}: {Title} | {Message} [{string.Join(", ", Buttons)}]";
+    }
+
+    public static class Phone
+    {
+        public static readonly List<string> Toasts = new List<string>();
+        public static readonly List<string> Shared = new List<string>();
+        public static readonly List<string> OpenedLinks = new List<string>();
+        /// <summary>Payments the app asked the billing sheet for (none is ever completed).</summary>
+        public static readonly List<string> Payments = new List<string>();
+        public static readonly List<Dialog> Dialogs = new List<Dialog>();
+        /// <summary>Answers the user gives to the next dialogs, in order: a button's text, or a prompt's input.</summary>
+        public static readonly Queue<string> Answers = new Queue<string>();
+        public static bool Quit;
+        public static bool Loading;
+        public static string Imei = "356938035643809";
+        /// <summary>The phone's own documents folder (HOME), emptied at every start.</summary>
+        public static string DataDir { get; private set; }
+
+        static readonly object sync = new object();
+        static List<Page> shown = new List<Page>();
+        static readonly HashSet<Page> hooked = new HashSet<Page>();
+        static bool refreshing, dirty;
+
+        public static void Record(List<string> list, string item) { lock (list) list.Add(item); }
+
+        /// <summary>What the Android head does before it loads the app: Forms' services, the device services, a clean phone.</summary>
+        public static void Start(string dataDir = null)
+        {
+            DataDir = dataDir ?? DataDir ?? Path.Combine(Path.GetTempPath(), "torsaTro-phone-" + Environment.ProcessId);
+            if (Directory.Exists(DataDir)) Directory.Delete(DataDir, true);
+            Directory.CreateDirectory(DataDir);
+            Environment.SetEnvironmentVariable("HOME", DataDir);
+
+            Device.PlatformServices = new HeadlessPlatformServices();
+            Device.Info = new HeadlessDeviceInfo();
+            Device.SetIdiom(TargetIdiom.Phone);
+            DependencyService.Register<ISystemResourcesProvider, HeadlessResources>();
+            DeviceServices.Register();
+
+            foreach (var list in new[] { Toasts, Shared, OpenedLinks, Payments }) lock (list) list.Clear();
+            lock (Dialogs) Dialogs.Clear();
+            Answers.Clear();
+            Quit = Loading = false;
+            Xamarin.Essentials.Preferences.Clear();
+            Xamarin.Essentials.SecureStorage.RemoveAll();
+            Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet);
+            lock (sync) { shown = new List<Page>(); hooked.Clear(); }
+
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(typeof(Phone), Page.AlertSignalName);
+            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(typeof(Phone), Page.ActionSheetSignalName);
+            MessagingCenter.Unsubscribe<Page, PromptArguments>(typeof(Phone), Page.PromptSignalName);
+            MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Phone), Page.AlertSignalName, (p, a) =>
+                a.SetResult(Answer("Alert", a.Title, a.Message, new[] { a.Accept, a.Cancel }.Where(b => b != null).ToArray()) is string s ? s == a.Accept || a.Cancel == null : true));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(typeof(Phone), Page.ActionSheetSignalName, (p, a) =>
+                a.SetResult(Answer("ActionSheet", a.Title, null, a.Buttons.Concat(new[] { a.Destruction, a.Cancel }).Where(b => b != null).ToArray()) ?? a.Cancel));
+            MessagingCenter.Subscribe<Page, PromptArguments>(typeof(Phone), Page.PromptSignalName, (p, a) =>
+                a.SetResult(Answer("Prompt", a.Title, a.Message, new[] { a.Accept, a.Cancel })));
+            Application.Current = null;
+        }
+
+        static string Answer(string kind, string title, string message, string[] buttons)
+        {
+            lock (Dialogs) Dialogs.Add(new Dialog { Kind = kind, Title = title, Message = message, Buttons = buttons });
+            lock (Answers) return Answers.Count > 0 ? Answers.Dequeue() : null;
+        }
+
+        /// <summary>Loads the app the way the Android head's main activity does, and shows its first page.</summary>
+        public static App Launch()
+        {
+            var app = new App();
+            Attach(app);
+            app.SendStart();
+            return app;
+        }
+
+        public static void Attach(Application app)
+        {
+            Application.Current = app;
+            app.PropertyChanged += (s, e) => { if (e.PropertyName == "MainPage") Refresh(); };
+            app.DescendantAdded += (s, e) => Hook(e.Element as Page);
+            app.ModalPushed += (s, e) => { Hook(e.Modal); Refresh(); };
+            app.ModalPopped += (s, e) => Refresh();
+            Hook(app.MainPage);
+            Refresh();
+        }
+
+        static void Hook(Page page)
+        {
+            if (page == null) return;
+            lock (sync) if (!hooked.Add(page)) return;
+            page.PropertyChanged += (s, e) => { if (e.PropertyName == "CurrentPage" || e.PropertyName == "Detail") Refresh(); };
+            foreach (var child in page.Descendants().OfType<Page>()) Hook(child);
+        }
+
+        /// <summary>The pages the user sees now, outermost first: the main page's chain, under any modal pages; a popup lies over the page below it.</summary>
+        static List<Page> Visible()
+        {
+            var app = Application.Current;
+            var result = new List<Page>();
+            if (app?.MainPage == null) return result;
+            var modals = app.MainPage.Navigation.ModalStack.ToList();
+            int firstCovering = modals.FindLastIndex(m => !(m is PopupPage));
+            if (firstCovering < 0) Chain(app.MainPage, result);
+            foreach (var modal in modals.Skip(Math.Max(firstCovering, 0))) Chain(modal, result);
+            return result;
+        }
+
+        static void Chain(Page page, List<Page> into)
+        {
+            while (page != null)
+            {
+                into.Add(page);
+                page = page is IPageContainer<Page> c ? c.CurrentPage
+                     : page is FlyoutPage f ? f.Detail
+#pragma warning disable CS0618
+                     : page is MasterDetailPage md ? md.Detail
+#pragma warning restore CS0618
+                     : null;
+            }
+        }
+
+        /// <summary>Raises Disappearing on the pages no longer seen and Appearing on the new ones, as a renderer would.</summary>
+        public static void Refresh()
+        {
+            lock (sync)
+            {
+                if (refreshing) { dirty = true; return; }
+                refreshing = true;
+            }
+            try
+            {
+                do
+                {
+                    dirty = false;
+                    var now = Visible();
+                    List<Page> before;
+                    lock (sync) { before = shown; shown = now; }
+                    foreach (var page in before.Where(p => !now.Contains(p)).Reverse()) page.SendDisappearing();
+                    foreach (var page in now)
+                    {
+                        page.IsPlatformEnabled = true;
+                        if (!before.Contains(page)) page.SendAppearing();
+                    }
+                } while (dirty);
+            }
+            finally { lock (sync) refreshing = false; }
+        }
+
+        /// <summary>The innermost page the user sees (a popup when one is open).</summary>
+        public static Page Current { get { lock (sync) return shown.LastOrDefault(); } }
+
+        /// <summary>Waits (polling) until the condition holds, as a user waits for the screen to change.</summary>
+        public static bool WaitUntil(Func<bool> condition, int milliseconds = 10000)
+        {
+            var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
+            while (DateTime.UtcNow < end)
+            {
+                try { if (condition()) return true; } catch (Exception) { }
+                Thread.Sleep(20);
+            }
+            return condition();
+        }
+
+        /// <summary>The texts on a page as a user reads them: labels, buttons, spans and list cells, in tree order.</summary>
+        public static List<string> Texts(Element root)
+        {
+            var texts = new List<string>();
+            void Walk(Element e)
+            {
+                if (e is VisualElement v && !v.IsVisible) return;
+                switch (e)
+                {
+                    case Label l when l.FormattedText != null: texts.Add(string.Concat(l.FormattedText.Spans.Select(s => s.Text))); break;
+                    case Label l when !string.IsNullOrEmpty(l.Text): texts.Add(l.Text); break;
+                    case Button b when !string.IsNullOrEmpty(b.Text): texts.Add(b.Text); break;
+                    case Entry en when !string.IsNullOrEmpty(en.Text): texts.Add(en.Text); break;
+                }
+                if (e is ListView lv)
+                    foreach (var cell in lv.TemplatedItems) Walk(cell);
+                else if (e is ViewCell vc) Walk(vc.View);
+                else if (e is TextCell tc) { if (!string.IsNullOrEmpty(tc.Text)) texts.Add(tc.Text); }
+                else if (e is IElementController ec) foreach (var child in ec.LogicalChildren) Walk(child);
+            }
+            Walk(root);
+            return texts;
+        }
+
+        /// <summary>Taps a view: its first tap gesture, or its Clicked event for a button.</summary>
+        public static void Tap(View view)
+        {
+            if (view is Button button) { ((IButtonController)button).SendClicked(); return; }
+            var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault()
+                ?? throw new InvalidOperationException("Nothing to tap on " + view);
+            tap.SendTapped(view);
+        }
+    }
+}

@@ -1,0 +1,30 @@
+// Stand-in for the app's backend servers: starts the loopback server and runs until stdin closes or Ctrl+C.
+namespace torsaTro.Server
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            int port = 5080;
+            if (args.Length > 0 && !int.TryParse(args[0], out port))
+            {
+                Console.Error.WriteLine("usage: torsaTro.Server [port]   (default 5080, 0 = any free port)");
+                return 2;
+            }
+            using var server = StandInServer.Start(port);
+            Console.WriteLine(server.BaseUrl);
+            Console.Out.Flush();
+
+            var stop = new ManualResetEventSlim(false);
+            Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
+            var stdin = new Thread(() =>
+            {
+                try { while (Console.In.ReadLine() != null) { } } catch { }
+                stop.Set();
+            }) { IsBackground = true };
+            stdin.Start();
+            stop.Wait();
+            return 0;
+        }
+    }
+}
