@@ -69,11 +69,16 @@ namespace torsaTro.ContentViews
                 plandnak.Add((i - 1).ToString(), clsAstroCalc.GetNakNumSBC(pp[i], true).ToString());
             }
 
+            // The tree is built in code, so the cells are taken from their fields (FindByName
+            // needs a XAML name scope).
+            var cells = new StackLayout[] { stkNak1, stkNak2, stkNak3, stkNak4, stkNak5, stkNak6, stkNak7, stkNak8, stkNak9, stkNak10,
+                stkNak11, stkNak12, stkNak13, stkNak14, stkNak15, stkNak16, stkNak17, stkNak18, stkNak19, stkNak20,
+                stkNak21, stkNak22, stkNak23, stkNak24, stkNak25, stkNak26, stkNak27, stkNak28 };
             int nak = clsAstroCalc.GetNakNumSBC(pp[1], true);
             for (int i = 1; i <= 28; i++)
             {
                 if (nak > 28) { nak = nak - 28; }
-                var sk = (StackLayout)FindByName("stkNak" + i.ToString());
+                var sk = cells[i - 1];
                 sk.Children.Clear();
                 sk.Children.Add(new Label
                 {

@@ -1,25 +1,60 @@
 using System;
+using System.Threading.Tasks;
 using torsaTro.Gen_Classes;
+using torsaTro.Interfaces;
+using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace torsaTro.Pages
 {
     /// <summary>
-    /// Shows one remedy topic picked in RemediesCategory: the topic text (the key of the
-    /// getTopics reply) and its remedy (the value), under the category name.
+    /// Shows the remedy of one topic picked in RemediesCategory: the topic text (the key of the
+    /// getTopics reply) under the category name, and the remedy lines of its topic id (the value),
+    /// read from the same remedies service.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ViewRemedy : ContentPage
     {
-        public ViewRemedy(string topic, string remedy, string category)
+        string topicid;
+        bool appear;
+
+        public ViewRemedy(string topic, string topicid, string category)
         {
             InitializeComponent();
             clsGen.CurrentPage = "ViewRemedy";
+            this.topicid = topicid;
             Title = category;
             lblTopic.Text = topic;
             lblRemedyHeading.Text = clsLanguage.getLanguageString("Remedies");
-            lblRemedy.Text = remedy;
+        }
+
+        async Task startindicator()
+        {
+            DependencyService.Get<IActivityIndicator>().ShowLoadingPage("Loading...");
+            await Task.Delay(20);
+        }
+
+        void stopindicator()
+        {
+            DependencyService.Get<IActivityIndicator>().HideLoadingPage();
+        }
+
+        private async void ContentPage_Appearing(object sender, EventArgs e)
+        {
+            if (!appear)
+            {
+                await startindicator();
+                string output = clsApi.PostApijson("remedies/getRemedy?Token=YOUR_API_TOKEN&topicid=" + topicid + "&lang=" + clsGen.getselectLangIndex().ToString(), "", "http://dev.service.example/");
+                try
+                {
+                    string[] remedy = JsonConvert.DeserializeObject<string[]>(output);
+                    lblRemedy.Text = string.Join("\n", remedy);
+                    appear = true;
+                }
+                catch (Exception ee) { }
+                stopindicator();
+            }
         }
 
         private void imgHome_Tapped(object sender, EventArgs e)

@@ -18,7 +18,7 @@ namespace torsaTro.Pages
             clsGen.CurrentPage = "tabpageMatchbyname";
             Title = clsLanguage.getLanguageString("Match Making");
             pgCompatibility.Title = clsLanguage.getLanguageString("Compatibility");
-            pgCompatibility.appear(string.Join("\n\n", result.Values));
+            pgCompatibility.appear(string.Join("\n", result.Values));
         }
     }
 }

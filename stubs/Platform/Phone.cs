@@ -19,22 +19,41 @@ namespace torsaTro.Headless
         public override string ToString() => $"{Kind}: {Title} | {Message} [{string.Join(", ", Buttons)}]";
     }
 
+    /// <summary>The UI thread's context: continuations of the app's async handlers run on the thread pool, and an
+    /// exception escaping an async void handler is recorded in Phone.Crashes instead of ending the process.</summary>
+    class MainThreadContext : SynchronizationContext
+    {
+        public override void Post(SendOrPostCallback d, object state) => ThreadPool.QueueUserWorkItem(_ =>
+        {
+            SetSynchronizationContext(this);
+            try { d(state); }
+            catch (Exception e) { Phone.Record(Phone.Crashes, e.ToString()); }
+        });
+
+        public override SynchronizationContext CreateCopy() => this;
+    }
+
     public static class Phone
     {
         public static readonly List<string> Toasts = new List<string>();
         public static readonly List<string> Shared = new List<string>();
         public static readonly List<string> OpenedLinks = new List<string>();
+        /// <summary>Exceptions that escaped the app's event handlers (on the phone, each would end the app).</summary>
+        public static readonly List<string> Crashes = new List<string>();
         /// <summary>Payments the app asked the billing sheet for (none is ever completed).</summary>
         public static readonly List<string> Payments = new List<string>();
         public static readonly List<Dialog> Dialogs = new List<Dialog>();
         /// <summary>Answers the user gives to the next dialogs, in order: a button's text, or a prompt's input.</summary>
         public static readonly Queue<string> Answers = new Queue<string>();
+        /// <summary>While set, dialogs stay open: recorded, not answered (the user is still reading them).</summary>
+        public static bool Hold;
         public static bool Quit;
         public static bool Loading;
         public static string Imei = "356938035643809";
         /// <summary>The phone's own documents folder (HOME), emptied at every start.</summary>
         public static string DataDir { get; private set; }
 
+        static readonly MainThreadContext mainThread = new MainThreadContext();
         static readonly object sync = new object();
         static List<Page> shown = new List<Page>();
         static readonly HashSet<Page> hooked = new HashSet<Page>();
@@ -56,10 +75,10 @@ namespace torsaTro.Headless
             DependencyService.Register<ISystemResourcesProvider, HeadlessResources>();
             DeviceServices.Register();
 
-            foreach (var list in new[] { Toasts, Shared, OpenedLinks, Payments }) lock (list) list.Clear();
+            foreach (var list in new[] { Toasts, Shared, OpenedLinks, Payments, Crashes }) lock (list) list.Clear();
             lock (Dialogs) Dialogs.Clear();
             Answers.Clear();
-            Quit = Loading = false;
+            Quit = Loading = Hold = false;
             Xamarin.Essentials.Preferences.Clear();
             Xamarin.Essentials.SecureStorage.RemoveAll();
             Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet);
@@ -69,11 +88,20 @@ namespace torsaTro.Headless
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(typeof(Phone), Page.ActionSheetSignalName);
             MessagingCenter.Unsubscribe<Page, PromptArguments>(typeof(Phone), Page.PromptSignalName);
             MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Phone), Page.AlertSignalName, (p, a) =>
-                a.SetResult(Answer("Alert", a.Title, a.Message, new[] { a.Accept, a.Cancel }.Where(b => b != null).ToArray()) is string s ? s == a.Accept || a.Cancel == null : true));
+            {
+                var answer = Answer("Alert", a.Title, a.Message, new[] { a.Accept, a.Cancel }.Where(b => b != null).ToArray());
+                if (!Hold) a.SetResult(answer == null || answer == a.Accept || a.Cancel == null);
+            });
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(typeof(Phone), Page.ActionSheetSignalName, (p, a) =>
-                a.SetResult(Answer("ActionSheet", a.Title, null, a.Buttons.Concat(new[] { a.Destruction, a.Cancel }).Where(b => b != null).ToArray()) ?? a.Cancel));
+            {
+                var answer = Answer("ActionSheet", a.Title, null, a.Buttons.Concat(new[] { a.Destruction, a.Cancel }).Where(b => b != null).ToArray());
+                if (!Hold) a.SetResult(answer ?? a.Cancel);
+            });
             MessagingCenter.Subscribe<Page, PromptArguments>(typeof(Phone), Page.PromptSignalName, (p, a) =>
-                a.SetResult(Answer("Prompt", a.Title, a.Message, new[] { a.Accept, a.Cancel })));
+            {
+                var answer = Answer("Prompt", a.Title, a.Message, new[] { a.Accept, a.Cancel });
+                if (!Hold) a.SetResult(answer);
+            });
             Application.Current = null;
         }
 
@@ -86,16 +114,29 @@ namespace torsaTro.Headless
         /// <summary>Loads the app the way the Android head's main activity does, and shows its first page.</summary>
         public static App Launch()
         {
-            var app = new App();
-            Attach(app);
-            app.SendStart();
+            App app = null;
+            Do(() =>
+            {
+                app = new App();
+                Attach(app);
+                app.SendStart();
+            });
             return app;
+        }
+
+        /// <summary>Runs a user's action on the UI thread's context, so the app's async handlers continue there.</summary>
+        public static void Do(Action action)
+        {
+            var before = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(mainThread);
+            try { action(); }
+            finally { SynchronizationContext.SetSynchronizationContext(before); }
         }
 
         public static void Attach(Application app)
         {
             Application.Current = app;
-            app.PropertyChanged += (s, e) => { if (e.PropertyName == "MainPage") Refresh(); };
+            app.PropertyChanged += (s, e) => { if (e.PropertyName == "MainPage") { Hook(app.MainPage); Refresh(); } };
             app.DescendantAdded += (s, e) => Hook(e.Element as Page);
             app.ModalPushed += (s, e) => { Hook(e.Modal); Refresh(); };
             app.ModalPopped += (s, e) => Refresh();
@@ -207,10 +248,10 @@ namespace torsaTro.Headless
         /// <summary>Taps a view: its first tap gesture, or its Clicked event for a button.</summary>
         public static void Tap(View view)
         {
-            if (view is Button button) { ((IButtonController)button).SendClicked(); return; }
+            if (view is Button button) { Do(() => ((IButtonController)button).SendClicked()); return; }
             var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault()
                 ?? throw new InvalidOperationException("Nothing to tap on " + view);
-            tap.SendTapped(view);
+            Do(() => tap.SendTapped(view));
         }
     }
 }

@@ -84,6 +84,8 @@ namespace Rg.Plugins.Popup.Services
         {
             stack.Add(page);
             await Navigation.PushModalAsync(page, animate);
+            // A popup lies over the main page: navigation from inside it reaches the app's own stack.
+            page.NavigationProxy.Inner = Application.Current.MainPage.NavigationProxy;
         }
 
         public Task PopAsync(bool animate = true)

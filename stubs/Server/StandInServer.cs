@@ -72,6 +72,12 @@ namespace torsaTro.Server
         /// <summary>Test hook: marks the latest order of the user with this e-mail as paid.</summary>
         public void MarkOrderPaid(string email) => store.MarkOrderPaid(email);
 
+        /// <summary>Test hook: an account that registered on the given day.</summary>
+        public void AddAccount(string name, string email, string password, DateTime registered)
+        {
+            lock (store.Sync) store.AddUser(name, email, password, "9999900001").RegisterDate = registered;
+        }
+
         public void Dispose()
         {
             stopping.Cancel();
