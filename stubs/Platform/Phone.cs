@@ -209,6 +209,9 @@ namespace torsaTro.Headless
         /// <summary>The innermost page the user sees (a popup when one is open).</summary>
         public static Page Current { get { lock (sync) return shown.LastOrDefault(); } }
 
+        /// <summary>The pages the user sees, outermost first (containers and the page inside them).</summary>
+        public static List<Page> Shown { get { lock (sync) return shown.ToList(); } }
+
         /// <summary>Waits (polling) until the condition holds, as a user waits for the screen to change.</summary>
         public static bool WaitUntil(Func<bool> condition, int milliseconds = 10000)
         {

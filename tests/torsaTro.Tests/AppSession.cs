@@ -35,8 +35,8 @@ namespace torsaTro.Tests
 
         protected static T Page<T>(int ms = 15000) where T : Page
         {
-            Assert.True(Phone.WaitUntil(() => Phone.Current is T, ms), $"expected {typeof(T).Name}, shown: {Phone.Current?.GetType().Name}");
-            return (T)Phone.Current;
+            Assert.True(Phone.WaitUntil(() => Phone.Shown.OfType<T>().Any(), ms), $"expected {typeof(T).Name}, shown: {Phone.Current?.GetType().Name}");
+            return Phone.Shown.OfType<T>().Last();
         }
 
         protected static T Find<T>(Element page, string name) where T : Element
