@@ -1,4 +1,4 @@
-// Stand-in for the app's backend servers: starts the loopback server and runs until stdin closes or Ctrl+C.
+// Stand-in for the app's backend servers: starts the loopback server and runs until Ctrl+C or kill.
 namespace torsaTro.Server
 {
     public static class Program
@@ -17,12 +17,6 @@ namespace torsaTro.Server
 
             var stop = new ManualResetEventSlim(false);
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
-            var stdin = new Thread(() =>
-            {
-                try { while (Console.In.ReadLine() != null) { } } catch { }
-                stop.Set();
-            }) { IsBackground = true };
-            stdin.Start();
             stop.Wait();
             return 0;
         }
