@@ -78,7 +78,9 @@ namespace torsaTro.Popups
                     }
                     item["Rashi"] = rashi.ToString();
                 }
-                ContentViews.NorthChart1 chart2 = new ContentViews.NorthChart1(moonchart, 0, chart2Name, false, 0d, 0d, Tooltype.lagnachart, false, true);
+                // The moved rows put the moon at sign index ascendantrashi - 1, that is sign number
+                // ascendantrashi, so that sign heads the first house.
+                ContentViews.NorthChart1 chart2 = new ContentViews.NorthChart1(moonchart, ascendantrashi, chart2Name, false, 0d, 0d, Tooltype.lagnachart, false, true);
                 ///populate the first chart into grid
                 gridLagnaChart.Children.Add(chart);
                 ///populate the second chart into grid

@@ -26,8 +26,10 @@ namespace torsaTro.Headless
         public override void Post(SendOrPostCallback d, object state) => ThreadPool.QueueUserWorkItem(_ =>
         {
             SetSynchronizationContext(this);
-            try { d(state); }
-            catch (Exception e) { Phone.Record(Phone.Crashes, e.ToString()); }
+            // One UI thread: a continuation waits until the handler that posted it has returned.
+            lock (Phone.UiThread)
+                try { d(state); }
+                catch (Exception e) { Phone.Record(Phone.Crashes, e.ToString()); }
         });
 
         public override SynchronizationContext CreateCopy() => this;
@@ -54,10 +56,12 @@ namespace torsaTro.Headless
         public static string DataDir { get; private set; }
 
         static readonly MainThreadContext mainThread = new MainThreadContext();
+        internal static readonly object UiThread = new object();
         static readonly object sync = new object();
         static List<Page> shown = new List<Page>();
         static readonly HashSet<Page> hooked = new HashSet<Page>();
         static bool refreshing, dirty;
+        static readonly object refreshLock = new object();
 
         public static void Record(List<string> list, string item) { lock (list) list.Add(item); }
 
@@ -67,6 +71,8 @@ namespace torsaTro.Headless
             DataDir = dataDir ?? DataDir ?? Path.Combine(Path.GetTempPath(), "torsaTro-phone-" + Environment.ProcessId);
             if (Directory.Exists(DataDir)) Directory.Delete(DataDir, true);
             Directory.CreateDirectory(DataDir);
+            // The app's documents folder (SpecialFolder.MyDocuments is "" on Linux while HOME/Documents is missing).
+            Directory.CreateDirectory(Path.Combine(DataDir, "Documents"));
             Environment.SetEnvironmentVariable("HOME", DataDir);
 
             Device.PlatformServices = new HeadlessPlatformServices();
@@ -129,7 +135,7 @@ namespace torsaTro.Headless
         {
             var before = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(mainThread);
-            try { action(); }
+            try { lock (UiThread) action(); }
             finally { SynchronizationContext.SetSynchronizationContext(before); }
         }
 
@@ -149,6 +155,8 @@ namespace torsaTro.Headless
             if (page == null) return;
             lock (sync) if (!hooked.Add(page)) return;
             page.PropertyChanged += (s, e) => { if (e.PropertyName == "CurrentPage" || e.PropertyName == "Detail") Refresh(); };
+            // A view added to a page on screen gets its renderer at once.
+            page.DescendantAdded += (s, e) => { if (page.IsPlatformEnabled && e.Element is VisualElement v) v.IsPlatformEnabled = true; };
             foreach (var child in page.Descendants().OfType<Page>()) Hook(child);
         }
 
@@ -182,6 +190,9 @@ namespace torsaTro.Headless
         /// <summary>Raises Disappearing on the pages no longer seen and Appearing on the new ones, as a renderer would.</summary>
         public static void Refresh()
         {
+            // A push from another thread waits for a running refresh, so its page has appeared when the push returns.
+            lock (refreshLock)
+            {
             lock (sync)
             {
                 if (refreshing) { dirty = true; return; }
@@ -201,9 +212,16 @@ namespace torsaTro.Headless
                         page.IsPlatformEnabled = true;
                         if (!before.Contains(page)) page.SendAppearing();
                     }
+                    // A renderer lays out a page once it is on screen (after Appearing): sizes, SizeChanged, LayoutChanged.
+                    foreach (var page in now.Where(p => p.Width <= 0))
+                    {
+                        foreach (var v in page.Descendants().OfType<VisualElement>()) v.IsPlatformEnabled = true;
+                        page.Layout(new Rectangle(0, 0, 360, 640));
+                    }
                 } while (dirty);
             }
             finally { lock (sync) refreshing = false; }
+            }
         }
 
         /// <summary>The innermost page the user sees (a popup when one is open).</summary>
@@ -226,6 +244,17 @@ namespace torsaTro.Headless
 
         /// <summary>The texts on a page as a user reads them: labels, buttons, spans and list cells, in tree order.</summary>
         public static List<string> Texts(Element root)
+        {
+            // The app's handlers go on changing the tree on other threads: read again when it changed under us.
+            for (int attempt = 0; ; attempt++)
+            {
+                try { return ReadTexts(root); }
+                catch (InvalidOperationException) when (attempt < 20) { Thread.Sleep(20); }
+                catch (ArgumentOutOfRangeException) when (attempt < 20) { Thread.Sleep(20); }
+            }
+        }
+
+        static List<string> ReadTexts(Element root)
         {
             var texts = new List<string>();
             void Walk(Element e)
@@ -252,6 +281,7 @@ namespace torsaTro.Headless
         public static void Tap(View view)
         {
             if (view is Button button) { Do(() => ((IButtonController)button).SendClicked()); return; }
+            if (view is ImageButton image) { Do(() => ((IButtonController)image).SendClicked()); return; }
             var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault()
                 ?? throw new InvalidOperationException("Nothing to tap on " + view);
             Do(() => tap.SendTapped(view));

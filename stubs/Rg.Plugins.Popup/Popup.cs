@@ -101,10 +101,25 @@ namespace Rg.Plugins.Popup.Services
                 await RemovePageAsync(stack[stack.Count - 1], animate);
         }
 
-        public async Task RemovePageAsync(PopupPage page, bool animate = true)
+        readonly Dictionary<PopupPage, Task> removing = new Dictionary<PopupPage, Task>();
+
+        /// <summary>As the plugin does: a page leaves the stack when its closing animation has run (after the
+        /// handler that closed it); closing it again meanwhile joins that removal.</summary>
+        public Task RemovePageAsync(PopupPage page, bool animate = true)
         {
-            if (!stack.Remove(page))
-                return;
+            lock (removing)
+            {
+                if (removing.TryGetValue(page, out var running)) return running;
+                if (!stack.Contains(page)) return Task.CompletedTask;
+                return removing[page] = Remove(page, animate);
+            }
+        }
+
+        async Task Remove(PopupPage page, bool animate)
+        {
+            await Task.Yield();
+            stack.Remove(page);
+            lock (removing) removing.Remove(page);
             var modals = Navigation.ModalStack;
             if (modals.Count > 0 && modals[modals.Count - 1] == page)
                 await Navigation.PopModalAsync(animate);

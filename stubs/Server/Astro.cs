@@ -198,10 +198,10 @@ namespace torsaTro.Server
             double jd = c.Jd;
             int tithi = TithiAt(jd);
             var basic = new List<Dictionary<string, string>>();
-            for (int p = 1; p < 13; p++)
+            for (int p = 0; p < 13; p++)   // one-based rows from the Ascendant: the app's planet index + 1
                 basic.Add(new Dictionary<string, string>
                 {
-                    ["Planet"] = p.ToString(), ["Rashi"] = (c.Sign(p) + 1).ToString(),
+                    ["Planet"] = (p + 1).ToString(), ["Rashi"] = (c.Sign(p) + 1).ToString(),
                     ["Planet_Name"] = Names.Planet[p], ["Rashi_Name"] = Names.Sign[c.Sign(p)],
                 });
             Ephemeris.SunRiseSet(c.In.Local.Date, c.In.Lat, c.In.Lon, c.In.Zone, out var rise, out var set);

@@ -8,35 +8,32 @@ namespace torsaTro.Tests
 {
     public abstract partial class ChartSession : AppSession
     {
-        /// <summary>A person born at Mumbai (18.58N, 72.50E, zone 5.30).</summary>
+        /// <summary>A person born at Mumbai (18.58N, 72.50E, zone 82.30E = 5:30).</summary>
         protected static readonly DateTime Birth = new DateTime(1990, 3, 15, 10, 45, 30);
 
-        /// <summary>Logs in, taps the home tile and fills the birth-data popup with typed input, then taps the
-        /// popup's Show or OK; returns the popup (for its own checks) once it has been filled.</summary>
+        /// <summary>Logs in, taps the home tile and types the birth data into the popup once it has filled in its
+        /// defaults; returns the popup, ready for its Show or OK.</summary>
         protected PopupBD FillBirthData(string tile, string name, DateTime birth)
         {
             LogIn();
             var home = Page<torsaTro.Pages.HomePage>();
             TapText(home, tile);
             var popup = Page<PopupBD>();
-            Assert.True(Phone.WaitUntil(() => !string.IsNullOrEmpty(Find<Entry>(popup, "entName").Text)), "the popup did not fill in");
-            Phone.Do(() => Find<CheckBox>(popup, "cbeasyinput").IsChecked = true);
+            Assert.True(Phone.WaitUntil(() => popup.appear && !Phone.Loading && !string.IsNullOrEmpty(Find<Entry>(popup, "entLatt2").Text)), "the popup did not fill in");
             Type(popup, "entName", name);
-            Type(popup, "entDate", birth.Day.ToString());
-            Type(popup, "entMonth", birth.Month.ToString());
+            Type(popup, "entDate", birth.Day.ToString("00"));
+            Type(popup, "entMonth", birth.Month.ToString("00"));
             Type(popup, "entYear", birth.Year.ToString());
-            Type(popup, "entHour", birth.Hour.ToString());
-            Type(popup, "entminutes", birth.Minute.ToString());
-            Type(popup, "entsSeconds", birth.Second.ToString());
+            Type(popup, "entHour", birth.Hour.ToString("00"));
+            Type(popup, "entminutes", birth.Minute.ToString("00"));
+            Type(popup, "entsSeconds", birth.Second.ToString("00"));
             Type(popup, "entLatt1", "18");
             Type(popup, "entLatt2", "58");
+            Pick(popup, "pkrLattSign", 0);
             Type(popup, "entLongt1", "72");
             Type(popup, "entLong2", "50");
-            Type(popup, "entZone1", "5.30");
-            Pick(popup, "pkrLattSign", 0);
             Pick(popup, "pkrLongSign", 0);
-            Pick(popup, "pkrWtHours", 0);
-            Pick(popup, "pkrWtMin", 0);
+            Type(popup, "entZone1", "82.30E");   // the zone's meridian: 82°30' E is IST, 5:30
             return popup;
         }
 
