@@ -1,10 +1,12 @@
 // Stand-in for the phone: starts Forms headless, registers the platform's device services, raises
 // Appearing/Disappearing as the shown page changes, and records and answers the dialogs a user would see.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
@@ -19,20 +21,54 @@ namespace torsaTro.Headless
         public override string ToString() => $"{Kind}: {Title} | {Message} [{string.Join(", ", Buttons)}]";
     }
 
-    /// <summary>The UI thread's context: continuations of the app's async handlers run on the thread pool, and an
-    /// exception escaping an async void handler is recorded in Phone.Crashes instead of ending the process.</summary>
-    class MainThreadContext : SynchronizationContext
+    /// <summary>The phone's UI thread: one thread runs every UI action in order, as the Android main looper does.
+    /// An exception escaping an action (an async void handler) is recorded in Phone.Crashes instead of ending the process.</summary>
+    public static class UiThread
     {
-        public override void Post(SendOrPostCallback d, object state) => ThreadPool.QueueUserWorkItem(_ =>
-        {
-            SetSynchronizationContext(this);
-            // One UI thread: a continuation waits until the handler that posted it has returned.
-            lock (Phone.UiThread)
-                try { d(state); }
-                catch (Exception e) { Phone.Record(Phone.Crashes, e.ToString()); }
-        });
+        static Thread thread;
+        static BlockingCollection<Action> queue;
+        static readonly MainThreadContext context = new MainThreadContext();
 
-        public override SynchronizationContext CreateCopy() => this;
+        public static bool IsCurrent => Thread.CurrentThread == thread;
+
+        internal static void Start()
+        {
+            queue?.CompleteAdding();
+            var q = queue = new BlockingCollection<Action>();
+            thread = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+                foreach (var action in q.GetConsumingEnumerable())
+                {
+                    try { action(); }
+                    catch (Exception e) { Phone.Record(Phone.Crashes, e.ToString()); }
+                }
+            }) { IsBackground = true, Name = "UI" };
+            thread.Start();
+        }
+
+        public static void Post(Action action)
+        {
+            try { queue.Add(action); } catch (InvalidOperationException) { }
+        }
+
+        /// <summary>Runs the action on the UI thread and waits for it.</summary>
+        public static void Send(Action action)
+        {
+            if (IsCurrent) { action(); return; }
+            Exception error = null;
+            using var done = new ManualResetEventSlim();
+            Post(() => { try { action(); } catch (Exception e) { error = e; } finally { done.Set(); } });
+            if (!done.Wait(TimeSpan.FromSeconds(120))) throw new TimeoutException("The UI thread is busy");
+            if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
+        }
+
+        class MainThreadContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => UiThread.Post(() => d(state));
+            public override void Send(SendOrPostCallback d, object state) => UiThread.Send(() => d(state));
+            public override SynchronizationContext CreateCopy() => this;
+        }
     }
 
     public static class Phone
@@ -55,8 +91,6 @@ namespace torsaTro.Headless
         /// <summary>The phone's own documents folder (HOME), emptied at every start.</summary>
         public static string DataDir { get; private set; }
 
-        static readonly MainThreadContext mainThread = new MainThreadContext();
-        internal static readonly object UiThread = new object();
         static readonly object sync = new object();
         static List<Page> shown = new List<Page>();
         static readonly HashSet<Page> hooked = new HashSet<Page>();
@@ -75,6 +109,7 @@ namespace torsaTro.Headless
             Directory.CreateDirectory(Path.Combine(DataDir, "Documents"));
             Environment.SetEnvironmentVariable("HOME", DataDir);
 
+            UiThread.Start();
             Device.PlatformServices = new HeadlessPlatformServices();
             Device.Info = new HeadlessDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);
@@ -130,14 +165,8 @@ namespace torsaTro.Headless
             return app;
         }
 
-        /// <summary>Runs a user's action on the UI thread's context, so the app's async handlers continue there.</summary>
-        public static void Do(Action action)
-        {
-            var before = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(mainThread);
-            try { lock (UiThread) action(); }
-            finally { SynchronizationContext.SetSynchronizationContext(before); }
-        }
+        /// <summary>Runs a user's action on the UI thread, so the app's async handlers continue there.</summary>
+        public static void Do(Action action) => UiThread.Send(action);
 
         public static void Attach(Application app)
         {
@@ -190,6 +219,7 @@ namespace torsaTro.Headless
         /// <summary>Raises Disappearing on the pages no longer seen and Appearing on the new ones, as a renderer would.</summary>
         public static void Refresh()
         {
+            if (!UiThread.IsCurrent) { UiThread.Send(Refresh); return; }
             // A push from another thread waits for a running refresh, so its page has appeared when the push returns.
             lock (refreshLock)
             {
@@ -236,22 +266,26 @@ namespace torsaTro.Headless
             var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
             while (DateTime.UtcNow < end)
             {
-                try { if (condition()) return true; } catch (Exception) { }
+                if (Holds(condition)) return true;
                 Thread.Sleep(20);
             }
-            return condition();
+            return Holds(condition);
+        }
+
+        /// <summary>The user looks at the screen between two UI actions.</summary>
+        static bool Holds(Func<bool> condition)
+        {
+            bool result = false;
+            try { UiThread.Send(() => result = condition()); } catch (Exception) { }
+            return result;
         }
 
         /// <summary>The texts on a page as a user reads them: labels, buttons, spans and list cells, in tree order.</summary>
         public static List<string> Texts(Element root)
         {
-            // The app's handlers go on changing the tree on other threads: read again when it changed under us.
-            for (int attempt = 0; ; attempt++)
-            {
-                try { return ReadTexts(root); }
-                catch (InvalidOperationException) when (attempt < 20) { Thread.Sleep(20); }
-                catch (ArgumentOutOfRangeException) when (attempt < 20) { Thread.Sleep(20); }
-            }
+            List<string> texts = null;
+            UiThread.Send(() => texts = ReadTexts(root));
+            return texts;
         }
 
         static List<string> ReadTexts(Element root)

@@ -1,5 +1,5 @@
 // Stand-in for the phone platform's Forms services (what Forms.Init sets up on Android), headless:
-// main-thread calls run at once, timers and the animation ticker run on thread-pool timers, sizes are estimates.
+// one UI thread runs main-thread calls, timers and the animation ticker in order; sizes are estimates.
 using System;
 using System.IO;
 using System.Linq;
@@ -16,11 +16,11 @@ namespace torsaTro.Headless
 {
     class HeadlessPlatformServices : IPlatformServices
     {
-        public bool IsInvokeRequired => false;
+        public bool IsInvokeRequired => !UiThread.IsCurrent;
         public string RuntimePlatform => Device.Android;
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
-        public void BeginInvokeOnMainThread(Action action) => action();
+        public void BeginInvokeOnMainThread(Action action) => UiThread.Post(action);
         public Ticker CreateTicker() => new TimerTicker();
         public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
         public string GetHash(string input) => GetMD5Hash(input);
@@ -56,13 +56,13 @@ namespace torsaTro.Headless
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
             Timer timer = null;
-            timer = new Timer(_ => { if (!callback()) timer.Dispose(); }, null, interval, interval);
+            timer = new Timer(_ => UiThread.Post(() => { if (!callback()) timer.Dispose(); }), null, interval, interval);
         }
 
         class TimerTicker : Ticker
         {
             Timer timer;
-            protected override void EnableTimer() => timer = new Timer(_ => SendSignals(), null, 0, 16);
+            protected override void EnableTimer() => timer = new Timer(_ => UiThread.Post(() => SendSignals()), null, 0, 16);
             protected override void DisableTimer() { timer?.Dispose(); timer = null; }
         }
     }

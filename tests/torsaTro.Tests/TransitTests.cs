@@ -1,0 +1,54 @@
+using System;
+using System.Linq;
+using torsaTro.Headless;
+using torsaTro.Pages;
+using torsaTro.Pages.Transit;
+using Xamarin.Forms;
+using Xunit;
+
+namespace torsaTro.Tests
+{
+    public class TransitTests : ChartSession
+    {
+        [Fact]
+        public void TransitOnLagnaSetsTodaysChartOnTheBirthAscendant()
+        {
+            var car = OpenChart<PredictionCarosl>("Predictions");   // the chart the user last opened (Taurus lagna)
+            Phone.Do(() => car.Navigation.PopAsync());
+            TapText(Page<HomePage>(), "Transit on Lagna");
+            var page = Page<TransitPage>();
+            Assert.True(Phone.WaitUntil(() => Texts(page).Any(t => t.StartsWith("Transit Planet Positions (") && t.Contains(DateTime.Now.Year.ToString())), 15000),
+                string.Join("|", Texts(page).Take(40)) + string.Join("|", Phone.Toasts));
+            var texts = Texts(page);
+            int birth = texts.IndexOf("Transit on Birth Lagna");
+            Assert.Equal("2", texts[birth + 3]);   // the first house holds the birth ascendant's sign
+        }
+
+        [Fact]
+        public void TransitInHouseCountsFromTheMoonSign()
+        {
+            var page = OpenChart<pgPredictingTransit>("Transit in House");
+            Assert.True(Phone.WaitUntil(() => Texts(page).Count(t => t.Contains("house from your Moon sign (Libra)")) == 9, 15000));
+            Assert.Contains("15 March 1990  10:45:30", string.Join("\n", Texts(page)));
+            Assert.Contains("Ascendant: Taurus 10°:05':44”", string.Join("\n", Texts(page)));
+        }
+
+        [Fact]
+        public void TransitInHouseDetailedCountsFromTheAscendant()
+        {
+            var page = OpenChart<pgPredictingTransitDetailed>("Transit in House Detailed");
+            Assert.True(Phone.WaitUntil(() => Texts(page).Count(t => t.Contains("house from your ascendant (Taurus)")) == 9, 15000));
+            Assert.Contains("⬤ At birth Sun was in the 11th house", string.Join("\n", Texts(page)));
+        }
+
+        [Fact]
+        public void TransitOnLagnaSaysSoWhenTheServiceFails()
+        {
+            LogIn();
+            clsSetting.serverBaseUrl = "http://127.0.0.1:9/";
+            TapText(Page<HomePage>(), "Transit on Lagna");
+            Page<TransitPage>();
+            Assert.True(Toasted("Error While Generating Charts"));
+        }
+    }
+}
