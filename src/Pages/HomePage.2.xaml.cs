@@ -513,6 +513,24 @@ namespace torsaTro.Pages
             }
         }
 
+        // The transit aspects page (TransitAspects) was opened by nothing: it reads the birth data like its siblings.
+        private async void transAspects_Tapped(object sender, EventArgs e)
+        {
+            if (clsAstroCalc.pp == null)
+            {
+                blnOpen = false;
+                if (popup == null || !PopupNavigation.Instance.PopupStack.Any(x => x == popup))
+                {
+                    popup = new torsaTro.Popups.PopupBD(9);
+                    await chkPopResult();
+                }
+            }
+            if (clsAstroCalc.pp != null)
+            {
+                Navigation.PushAsync(new TransitAspects());
+            }
+        }
+
         private void nameSearch_Tapped(object sender, EventArgs e)
         {
             pgNameCheck pgnamecheck = new pgNameCheck();

@@ -110,6 +110,12 @@ namespace torsaTro.Pages {
             pageAntar.appear=false;
             pageDrishayGrah.appear=false;
             retrogration.appear=false;
+            pageAvkahda.appear=false;
+            pageWesternWheel.appear=false;
+            pghouseaspects.appear=false;
+            pgSudarshan.appear=false;
+            yoginiDasha.blnAppear=false;
+            kotChakra.appear=false;
             if (CurrentPage is kund) {
                 pageLagnaDetails.setData();
             }else if (CurrentPage is PanchangDetails) {

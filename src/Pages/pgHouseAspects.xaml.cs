@@ -12,7 +12,7 @@ namespace torsaTro.Pages
 		/// Keeps the view from being rebuilt each time the page reappears, such as after returning
 		/// from a pushed page.
 		/// </summary>
-		bool appear;
+		public bool appear;
 		public pgHouseAspects()
 		{
 			InitializeComponent();

@@ -24,6 +24,7 @@ namespace torsaTro.Pages
 			{
 				// Setting the radio button raises CheckedChanged, which loads Design 1, so the
 				// chart is built here without calling load directly.
+				if (rbtn1.IsChecked) load(true);   // already checked after an edit: no CheckedChanged
 				rbtn1.IsChecked = true;
 				stkpp.Children.Clear();
 				stkpp.Children.Add(new PlanetPositions(clsAstroCalc.lstPP, clsLanguage.getLanguageString("Planet Positions"), true));

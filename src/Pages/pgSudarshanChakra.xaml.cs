@@ -14,7 +14,7 @@ namespace torsaTro.Pages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class pgSudarshanChakra : ContentPage
     {
-        private bool appear = false;
+        public bool appear = false;
         string[] arrplanets, arrRashi, arrnak, arrplFull;
         public pgSudarshanChakra()
         {

@@ -305,6 +305,13 @@ namespace torsaTro.Headless
                     foreach (var cell in lv.TemplatedItems) Walk(cell);
                 else if (e is ViewCell vc) Walk(vc.View);
                 else if (e is TextCell tc) { if (!string.IsNullOrEmpty(tc.Text)) texts.Add(tc.Text); }
+                else if (e is ItemsView iv && iv.ItemsSource != null)
+                    // A CollectionView shows each item through its template, as its renderer realises them.
+                    foreach (var item in iv.ItemsSource)
+                    {
+                        var template = iv.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, iv) : iv.ItemTemplate;
+                        if (template?.CreateContent() is View view) { view.BindingContext = item; Walk(view); }
+                    }
                 else if (e is IElementController ec) foreach (var child in ec.LogicalChildren) Walk(child);
             }
             Walk(root);

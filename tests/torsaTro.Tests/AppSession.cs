@@ -25,6 +25,8 @@ namespace torsaTro.Tests
             App.userdet = null;
             clsGen.isUserLogin = false;
             clsAstroCalc.pp = null;
+            clsGen.popQkKundli = null;
+            clsGen.FolderCategory = new List<clsGroup>();
         }
 
         public void Dispose()

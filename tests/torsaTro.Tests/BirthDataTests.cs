@@ -15,39 +15,11 @@ namespace torsaTro.Tests
 {
     public abstract partial class ChartSession
     {
-        /// <summary>Logs in, taps the home tile and types the birth data into the popup's own entries (easy input,
-        /// the zone as the popup shows it, e.g. "82.30E"), after the popup has put its defaults in.</summary>
-        protected PopupBD TypeBirthData(string tile, string name, DateTime birth, string lat = "18.58N", string lon = "72.50E", string zone = "82.30E")
-        {
-            LogIn();
-            TapText(Page<HomePage>(), tile);
-            var popup = Page<PopupBD>();
-            Assert.True(Phone.WaitUntil(() => popup.appear && !Phone.Loading && !string.IsNullOrEmpty(Find<Entry>(popup, "entLatt2").Text)), "the popup did not fill in");
-            Type(popup, "entName", name);
-            Type(popup, "entDate", birth.Day.ToString("00"));
-            Type(popup, "entMonth", birth.Month.ToString("00"));
-            Type(popup, "entYear", birth.Year.ToString());
-            Type(popup, "entHour", birth.Hour.ToString("00"));
-            Type(popup, "entminutes", birth.Minute.ToString("00"));
-            Type(popup, "entsSeconds", birth.Second.ToString("00"));
-            Type(popup, "entLatt1", lat.Split('.')[0]);
-            Type(popup, "entLatt2", lat.Split('.')[1].TrimEnd('N', 'S'));
-            Pick(popup, "pkrLattSign", lat.EndsWith("S") ? 1 : 0);
-            Type(popup, "entLongt1", lon.Split('.')[0]);
-            Type(popup, "entLong2", lon.Split('.')[1].TrimEnd('E', 'W'));
-            Pick(popup, "pkrLongSign", lon.EndsWith("W") ? 1 : 0);
-            Type(popup, "entZone1", zone);
-            return popup;
-        }
-
         protected static void Show(PopupBD popup) => Tap(popup, popup.FindByName<View>("spOK").IsVisible ? "spOK" : "spShowKundli");
     }
 
     public class BirthDataTests : ChartSession
     {
-        readonly ITestOutputHelper output;
-        public BirthDataTests(ITestOutputHelper o) { output = o; }
-
         /// <summary>The planet-position row of a planet: the texts that follow its name in the table.</summary>
         static List<string> Row(List<string> texts, string planet, int after = 0)
         {
@@ -67,7 +39,7 @@ namespace torsaTro.Tests
         [Fact]
         public void ShowOnTheSpsTileDrawsTheTypedBirthChartAndCachesIt()
         {
-            var page = ShowKund(TypeBirthData("SPS", "Ravi Kumar", Birth));
+            var page = ShowKund(FillBirthData("SPS", "Ravi Kumar", Birth));
             var texts = Texts(page);
             Assert.Contains("Lagna Chart  (15 March 1990)", texts);
             Assert.Equal(new[] { "Taurus", "10:05:44", "Rohini", "1" }, Row(texts, "Ascendant"));
@@ -87,7 +59,7 @@ namespace torsaTro.Tests
         [Fact]
         public void ANewChartWithoutNetworkIsRefusedButACachedOneOpens()
         {
-            var kund = ShowKund(TypeBirthData("SPS", "Ravi Kumar", Birth));
+            var kund = ShowKund(FillBirthData("SPS", "Ravi Kumar", Birth));
             Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.None);
             clsAstroCalc.pp = null;
             Phone.Do(() => kund.Navigation.PopAsync());
@@ -110,7 +82,7 @@ namespace torsaTro.Tests
         [Fact]
         public void ABadDateOrZoneGivesTheCodesMessage()
         {
-            var popup = TypeBirthData("SPS", "Ravi Kumar", new DateTime(1990, 4, 30, 10, 45, 30));
+            var popup = FillBirthData("SPS", "Ravi Kumar", new DateTime(1990, 4, 30, 10, 45, 30));
             Type(popup, "entDate", "31");
             Show(popup);
             Assert.True(Toasted("Enter Valid Datetime"));
@@ -126,7 +98,7 @@ namespace torsaTro.Tests
         [Fact]
         public void WarTimeFoundForTheBirthIsAskedAndApplied()
         {
-            var popup = TypeBirthData("SPS", "Ravi Kumar", new DateTime(1943, 6, 10, 8, 0, 0));
+            var popup = FillBirthData("SPS", "Ravi Kumar", new DateTime(1943, 6, 10, 8, 0, 0));
             Phone.Answers.Enqueue("Apply");
             ShowKund(popup);
             Assert.True(Alerted("War/Summer Time Correction found"));
@@ -139,7 +111,7 @@ namespace torsaTro.Tests
         {
             try
             {
-                var popup = TypeBirthData("SPS", "Ravi Kumar", Birth);
+                var popup = FillBirthData("SPS", "Ravi Kumar", Birth);
                 Pick(popup, "PkrChart", 1);
                 var page = ShowKund(popup);
                 Assert.Single(page.Descendants().OfType<torsaTro.ContentViews.SouthChart>());
@@ -157,6 +129,105 @@ namespace torsaTro.Tests
                 Assert.Contains("Asc", string.Join("\n", Texts(page)).Split('\n', ' '));
             }
             finally { torsaTro.Models.clsAppSettings.ChartStyle = torsaTro.Models.chartstyle.North; }
+        }
+
+        static string[] Place(PopupBD popup)
+        {
+            string[] place = null;
+            Phone.Do(() => place = new[] { "entLatt1", "entLatt2", "entLongt1", "entLong2", "entZone1" }.Select(n => Find<Entry>(popup, n).Text)
+                .Concat(new[] { "pkrLattSign", "pkrLongSign" }.Select(n => (string)Find<Picker>(popup, n).SelectedItem)).ToArray());
+            return place;
+        }
+
+        [Fact]
+        public void APlaceSearchedFromThePopupFillsItsLatitudeLongitudeAndZone()
+        {
+            var popup = FillBirthData("SPS", "Ravi Kumar", Birth);
+            Tap(popup, "btnSearchPlace");
+            var search = Page<searchplace>();
+            Assert.True(Phone.WaitUntil(() => Find<Picker>(search, "pkrCountry").SelectedItem as string == "India"), "no country list");
+            Phone.Do(() => Find<Picker>(search, "pkrCountry").SelectedItem = "Nepal");
+            Type(search, "entPlace", "Kathmandu");
+            Tap(search, "btnSearch");
+            var places = Find<ListView>(search, "lstPlaces");
+            Assert.True(Phone.WaitUntil(() => (places.ItemsSource as System.Collections.IList)?.Count > 0), string.Join(" | ", Texts(search)));
+            Assert.Contains("Nepal", Texts(search));
+            Phone.Do(() => places.NotifyRowTapped(0, 0, null));
+
+            Assert.True(Phone.WaitUntil(() => Phone.Current is PopupBD p && Find<Entry>(p, "entLatt1").Text == "27"), "the popup did not come back with the place");
+            popup = (PopupBD)Phone.Current;
+            Assert.Equal(new[] { "27", "42", "85", "19", "86.15E", "N", "E" }, Place(popup));
+            Assert.Equal("Ravi Kumar", Find<Entry>(popup, "entName").Text);
+            Assert.StartsWith("Kathmandu", Find<Button>(popup, "btnSearchPlace").Text);
+        }
+
+        [Fact]
+        public void CurrentLocationFillsThePopupWithThePhonesPosition()
+        {
+            try
+            {
+                var popup = FillBirthData("SPS", "Ravi Kumar", Birth);
+                Xamarin.Essentials.Geolocation.Current = new Xamarin.Essentials.Location(-33.8688, 151.2093);
+                Tap(popup, "btnCurrentLocation");
+                Assert.True(Phone.WaitUntil(() => Find<Entry>(popup, "entLatt1").Text == "33"), "the position was not taken");
+                Assert.Equal(new[] { "33", "52", "151", "12", "82.30E", "S", "E" }, Place(popup));
+                Assert.Equal("-33.8688,  151.2093", Find<Button>(popup, "btnSearchPlace").Text);
+            }
+            finally { Xamarin.Essentials.Geolocation.Current = null; }
+        }
+
+        [Fact]
+        public void PersonalDetailsSavedInTheirPopupGoIntoTheRecord()
+        {
+            var popup = FillBirthData("SPS", "Ravi Kumar", Birth);
+            TapText(popup, Find<Label>(popup, "lblPersonal").Text);
+            var det = Page<personaldet>();
+            Type(det, "entGrandFather", "Mohan Kumar");
+            Type(det, "entGrandMother", "Sita Devi");
+            Type(det, "entPhone", "9820012345");
+            Type(det, "entEmail", "ravi@example.com");
+            Type(det, "entGotra", "Kashyap");
+            Type(det, "entCaste", "Kayastha");
+            Tap(det, "btnSave");
+            Assert.True(Phone.WaitUntil(() => Phone.Current is PopupBD), "the details popup stayed open");
+            ShowKund(popup);
+            var bd = clsAstroCalc.currentBirthdta;
+            Assert.Equal(new[] { "Mohan Kumar", "Sita Devi", "9820012345", "ravi@example.com", "Kashyap", "Kayastha" },
+                new[] { bd.GrandFather, bd.GrandMother, bd.Phone, bd.Email, bd.Gotra, bd.Cast });
+        }
+
+        [Fact]
+        public void QuickKundliStepsTheTimeRedrawsTheChartAndSavesNotes()
+        {
+            var popup = FillBirthData("SPS", "Ravi Kumar", Birth);
+            TapText(popup, "Save");
+            var save = Page<PopupSaveFolder>();
+            Assert.True(Phone.WaitUntil(() => Texts(save).Contains("TorsaTro")));
+            Phone.Do(() =>
+            {
+                var list = Find<CollectionView>(save, "lstFolders");
+                list.SelectedItem = ((System.Collections.IEnumerable)list.ItemsSource).Cast<object>().First();
+            });
+            TapText(save, "Save");
+            Assert.True(Alerted("Torsatro Saved"));
+            Assert.True(Phone.WaitUntil(() => Phone.Current is PopupBD));
+            var kund = ShowKund((PopupBD)Phone.Current);
+            Assert.Equal(new[] { "Taurus", "10:05:44", "Rohini", "1" }, Row(Texts(kund), "Ascendant"));
+
+            Phone.Tap((View)Find<torsaTro.ContentViews.QuickShow>(kund, "Quickshow").Content);
+            var quick = Page<popQuickKundli>();
+            Assert.Contains("Ravi Kumar 15/03/1990 10:45:30 Hrs", Texts(quick));
+            var plusHour = quick.Descendants().OfType<Button>().First(b => b.ClassId == "4" && b.Text == "+");
+            for (int i = 0; i < 3; i++) Phone.Tap(plusHour);
+            Assert.True(Phone.WaitUntil(() => clsAstroCalc.currentBirthdta.Hour == "13" && !Phone.Loading), clsAstroCalc.currentBirthdta.Hour);
+            Assert.Contains("Ravi Kumar 15/3/1990 13:45:30 Hrs", Texts(quick));
+            Assert.True(Phone.WaitUntil(() => Row(Texts(kund), "Ascendant")[0] != "Taurus"), "the chart did not reload");
+            Assert.Equal("Gemini", Row(Texts(kund), "Ascendant")[0]);
+
+            Type(quick, "editornotes", "Check the dasha in 2030");
+            Phone.Tap(quick.Descendants().OfType<ImageButton>().First());
+            Assert.True(Alerted("Notes Saved"));
+            Assert.Equal("Check the dasha in 2030", clsAstroCalc.currentBirthdta.Notes);
         }
     }
 }

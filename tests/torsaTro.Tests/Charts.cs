@@ -12,8 +12,8 @@ namespace torsaTro.Tests
         protected static readonly DateTime Birth = new DateTime(1990, 3, 15, 10, 45, 30);
 
         /// <summary>Logs in, taps the home tile and types the birth data into the popup once it has filled in its
-        /// defaults; returns the popup, ready for its Show or OK.</summary>
-        protected PopupBD FillBirthData(string tile, string name, DateTime birth)
+        /// defaults (the place as easy input, the zone as the popup shows it, e.g. "82.30E"); returns the popup, ready for its Show or OK.</summary>
+        protected PopupBD FillBirthData(string tile, string name, DateTime birth, string lat = "18.58N", string lon = "72.50E", string zone = "82.30E")
         {
             LogIn();
             var home = Page<torsaTro.Pages.HomePage>();
@@ -27,13 +27,13 @@ namespace torsaTro.Tests
             Type(popup, "entHour", birth.Hour.ToString("00"));
             Type(popup, "entminutes", birth.Minute.ToString("00"));
             Type(popup, "entsSeconds", birth.Second.ToString("00"));
-            Type(popup, "entLatt1", "18");
-            Type(popup, "entLatt2", "58");
-            Pick(popup, "pkrLattSign", 0);
-            Type(popup, "entLongt1", "72");
-            Type(popup, "entLong2", "50");
-            Pick(popup, "pkrLongSign", 0);
-            Type(popup, "entZone1", "82.30E");   // the zone's meridian: 82°30' E is IST, 5:30
+            Type(popup, "entLatt1", lat.Split('.')[0]);
+            Type(popup, "entLatt2", lat.Split('.')[1].TrimEnd('N', 'S'));
+            Pick(popup, "pkrLattSign", lat.EndsWith("S") ? 1 : 0);
+            Type(popup, "entLongt1", lon.Split('.')[0]);
+            Type(popup, "entLong2", lon.Split('.')[1].TrimEnd('E', 'W'));
+            Pick(popup, "pkrLongSign", lon.EndsWith("W") ? 1 : 0);
+            Type(popup, "entZone1", zone);   // the zone's meridian: 82°30' E is IST, 5:30
             return popup;
         }
 

@@ -262,5 +262,85 @@ namespace torsaTro.Tests
             Assert.DoesNotContain("Period: 06/03/2000 - 06/03/2016", Texts(page));
         }
 
+    
+        /// <summary>What the user reads on the dasha table's rows the search marks (the yellow-green band).</summary>
+        static List<string> Marked(DashaView view)
+        {
+            var rows = new List<string>();
+            Phone.Do(() =>
+            {
+                var grid = view.FindByName<Grid>("mainGrid");
+                foreach (var r in grid.Children.OfType<BoxView>().Where(b => b.Color == Color.FromHex("#e7ff89")).Select(b => Grid.GetRow(b)))
+                    rows.Add(string.Join(" ", grid.Children.Where(c => !(c is BoxView) && Grid.GetRow(c) == r).SelectMany(c => Texts(c))));
+            });
+            return rows;
+        }
+
+        static popupDashaSearch OpenSearch(DashaView view)
+        {
+            var search = view.Descendants().OfType<ImageButton>().First(b => (b.Source as FileImageSource)?.File == "searchicon.png");
+            Phone.Do(() => ((IButtonController)search).SendClicked());
+            return Page<popupDashaSearch>();
+        }
+
+        static void Search(popupDashaSearch popup, Action choose)
+        {
+            Phone.Do(choose);
+            TapText(popup, "Search");
+        }
+
+        [Fact]
+        public void DashaSearchByDatePlanetsAndCombinationMarksThePeriod()
+        {
+            var page = Show<pgDasha>(OpenHoroscope(), 9, "MD");
+            Assert.True(Phone.WaitUntil(() => Texts(page).Contains("06-03-2000")), Shown(page));
+            var view = page.Descendants().OfType<DashaView>().Single();
+
+            var popup = OpenSearch(view);   // 10 June 2005 falls in the Jupiter maha dasha
+            Search(popup, () => { Find<Button>(popup, "btnDate").Text = "10"; Find<Button>(popup, "btnMonth").Text = "6"; Find<Button>(popup, "btnyear").Text = "2005"; });
+            Assert.True(Phone.WaitUntil(() => Marked(view).SequenceEqual(new[] { "Jupiter 06-03-2000 06-03-2016" })), string.Join(";", Marked(view)));
+
+            popup = OpenSearch(view);       // Jupiter → Saturn: Jupiter's antar dashas, Saturn's marked
+            Search(popup, () => { Find<RadioButton>(popup, "rbtnDasha").IsChecked = true; Find<Picker>(popup, "pkrDs1").SelectedIndex = 7; Find<Picker>(popup, "pkrDs2").SelectedIndex = 8; });
+            Assert.True(Phone.WaitUntil(() => Marked(view).SequenceEqual(new[] { "Jupiter Saturn 24-04-2002 05-11-2004" })), string.Join(";", Marked(view)));
+            Assert.Contains("Vimshottari Antar Dasha", Texts(page));
+
+            popup = OpenSearch(view);       // Saturn with Mercury, in either order
+            Search(popup, () => { Find<RadioButton>(popup, "rbtnCombinationsearch").IsChecked = true; Find<Picker>(popup, "pkrcs1").SelectedIndex = 8; Find<Picker>(popup, "pkrcs2").SelectedIndex = 9; });
+            var list = Find<ListView>(popup, "lstcombinationalsearch");
+            Assert.True(Phone.WaitUntil(() => Texts(list).Count == 6), string.Join(" | ", Texts(list)));
+            Assert.Equal(new[] { "Saturn-Mercury", "10-03-2019", "17-11-2021", "Mercury-Saturn", "27-06-2049", "06-03-2052" }, Texts(list));
+            Phone.Do(() => list.NotifyRowTapped(0, (Cell)null));
+            Assert.True(Phone.WaitUntil(() => Marked(view).Count == 1 && Marked(view)[0].Contains("10-03-2019 17-11-2021")), string.Join(";", Marked(view)));
+            TapText(popup, "Cancel");
+            Assert.True(Phone.WaitUntil(() => !Phone.Shown.OfType<popupDashaSearch>().Any()));
+        }
+
+        [Fact]
+        public void EditingTheBirthDataRedrawsEveryPageShownAfterwards()
+        {
+            var horo = OpenHoroscope();
+            Show<pgAvkahda>(horo, 2, "Swati - 2");
+            Show<pgWesternWheel>(horo, 4, "Aspects");
+            Show<pgSudarshanChakra>(horo, 11, "Swati-2");
+            Show<pgYoginiDasha>(horo, 12, "Pingala");
+            Show<pgKotaChakra>(horo, 13, "15. Swat");
+            Pick(horo, "pkrPage", 0);
+            Phone.Tap(TitleButton(horo, 3));
+            var popup = Page<PopupBD>();
+            Assert.True(Phone.WaitUntil(() => Find<Entry>(popup, "entYear").Text == "1990"));
+            Type(popup, "entDate", "20");   // five days on the Moon is in Sagittarius
+            Tap(popup, "spShowKundli");
+            var kund = Page<kund>();
+            Assert.True(Phone.WaitUntil(() => Texts(kund).Contains("Lagna Chart  (20 March 1990)") && !Phone.Loading), Shown(kund));
+            // Pages seen before the edit carry the new chart too: the Moon now in Mula 4, Sagittarius.
+            var avk = Show<pgAvkahda>(horo, 2, "Mula - 4");
+            Assert.DoesNotContain("Swati - 2", Texts(avk));
+            Assert.Contains("Moon", After(Show<pgWesternWheel>(horo, 4, "Aspects"), "Sagittarius", 2));
+            Show<pgSudarshanChakra>(horo, 11, "Mula-4");
+            Assert.Equal(new[] { "Saturn", "20-03-1990", "22-08-1990" }, After(Show<pgYoginiDasha>(horo, 12, "Ulka"), "Ulka", 3));
+            var kota = Show<pgKotaChakra>(horo, 13, "Mula");
+            Assert.True(Phone.WaitUntil(() => After(kota, "19. Mula", 1)[0] == "Moon"), Shown(kota));
+        }
     }
 }

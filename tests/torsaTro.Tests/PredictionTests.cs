@@ -161,6 +161,7 @@ namespace torsaTro.Tests
             TapImage(tabs, "nextwhite");
             Assert.True(Phone.WaitUntil(() => Find<Label>(tabs, "lblcurrentYear").Text == (year + 1).ToString() && Covers(tabs.CurrentPage, year + 1), 15000));
             TapImage(tabs, "previouswhite");
+            Assert.True(Phone.WaitUntil(() => Find<Label>(tabs, "lblcurrentYear").Text == year.ToString() && Covers(tabs.CurrentPage, year) && !Phone.Loading, 15000));
             TapImage(tabs, "previouswhite");
             Assert.True(Phone.WaitUntil(() => Find<Label>(tabs, "lblcurrentYear").Text == (year - 1).ToString() && Covers(tabs.CurrentPage, year - 1), 15000));
 
@@ -178,6 +179,26 @@ namespace torsaTro.Tests
             Assert.True(Phone.WaitUntil(() => Find<StackLayout>(sbc, "stkN15C2").Children.OfType<Label>().Any(l => l.Text == "Mo" && l.TextColor == Color.Red)));
             Assert.True(Phone.WaitUntil(() => sbc.Descendants().OfType<Label>().Count(l => l.TextColor == Color.Blue && l.Text?.Length == 2) >= 13));
             System.Threading.Thread.Sleep(500);   // the user waits for the chakra to be drawn
+        }
+
+        [Fact]
+        public void SarvatobhadraTransitAndVedhaBoxesHideThePlanetsAndDrawTheLines()
+        {
+            var sbc = OpenTyped<torsaTro.ContentViews.viewSBC>("SBC", Born);
+            int Visible(string layer) { int n = 0; Phone.Do(() => n = sbc.Descendants().OfType<Label>().Count(l => l.ClassId == null ? false : l.ClassId.StartsWith("lbl" + layer) && l.IsVisible)); return n; }
+            int Lines() { int n = 0; Phone.Do(() => n = Find<AbsoluteLayout>(sbc, "uicanvas").Children.OfType<Xamarin.Forms.Shapes.Line>().Count()); return n; }
+            Assert.True(Phone.WaitUntil(() => Visible("Transit") >= 13 && Visible("Birth") >= 13 && Lines() > 0), $"{Visible("Birth")} {Visible("Transit")} {Lines()}");
+
+            Phone.Do(() => Find<CheckBox>(sbc, "chkTransit").IsChecked = false);   // also unticks the transit vedha
+            Assert.True(Phone.WaitUntil(() => Visible("Transit") == 0 && Lines() == 0 && Visible("Birth") >= 13), $"{Visible("Birth")} {Visible("Transit")} {Lines()}");
+            Assert.False(Find<CheckBox>(sbc, "chkVedhTransit").IsChecked);
+            Assert.False(Find<StackLayout>(sbc, "stkVedTransit").IsVisible);
+            // The birth Moon still reads "Mo" in Swati's second pada.
+            Assert.Contains("Mo", Texts(Find<StackLayout>(sbc, "stkN15C2")));
+
+            Phone.Do(() => Find<CheckBox>(sbc, "chkVedhBirth").IsChecked = true);
+            Assert.True(Phone.WaitUntil(() => Lines() > 0 && Visible("Birth") >= 13 && Visible("Transit") == 0), $"{Visible("Birth")} {Visible("Transit")} {Lines()}");
+            System.Threading.Thread.Sleep(500);
         }
 
         [Fact]

@@ -15,9 +15,6 @@ namespace torsaTro.Tests
 {
     public class SavedChartTests : ChartSession
     {
-        readonly ITestOutputHelper output;
-        public SavedChartTests(ITestOutputHelper o) { output = o; clsGen.FolderCategory = new List<clsGroup>(); }
-
         static void SelectGroup(PopupSaveFolder popup, string name) => Phone.Do(() =>
         {
             var list = Find<CollectionView>(popup, "lstFolders");
@@ -38,7 +35,7 @@ namespace torsaTro.Tests
         /// <summary>Saves the typed birth into a new group "Relatives" (added as "Family", then renamed), after adding and deleting a group "Temp".</summary>
         PopupBD SaveToANewGroup(string name, DateTime birth)
         {
-            var popup = TypeBirthData("SPS", name, birth);
+            var popup = FillBirthData("SPS", name, birth);
             TapText(popup, "Save");
             var save = Page<PopupSaveFolder>();
             Assert.True(Phone.WaitUntil(() => Groups(save).SequenceEqual(new[] { "TorsaTro", "Other" })), string.Join(",", Groups(save)));
@@ -68,7 +65,7 @@ namespace torsaTro.Tests
             SaveToANewGroup("Meera Iyer", new DateTime(1985, 7, 4, 6, 30, 0));
 
             Restart();
-            var popup = TypeBirthData("SPS", "Someone Else", Birth);
+            var popup = FillBirthData("SPS", "Someone Else", Birth);
             TapText(popup, "Open");
             var open = Page<openTorsatro>();
             var folders = Find<ListView>(open, "stkfolder");
@@ -105,7 +102,7 @@ namespace torsaTro.Tests
             Assert.True(Phone.WaitUntil(() => !Phone.Loading && Texts(open).Contains("Record Found: 0")));
             System.Threading.Thread.Sleep(300);
             Restart();
-            TapText(TypeBirthData("SPS", "Someone Else", Birth), "Open");
+            TapText(FillBirthData("SPS", "Someone Else", Birth), "Open");
             open = Page<openTorsatro>();
             folders = Find<ListView>(open, "stkfolder");
             Assert.True(Phone.WaitUntil(() => Texts(open).Contains("Relatives")));

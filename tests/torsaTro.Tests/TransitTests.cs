@@ -42,6 +42,19 @@ namespace torsaTro.Tests
         }
 
         [Fact]
+        public void TransitAspectsListTodaysAspectsToTheBirthPlanetsWithTheirDates()
+        {
+            var page = OpenChart<TransitAspects>("Transit Aspects");
+            Assert.True(Phone.WaitUntil(() => Texts(page).Count > 3, 15000), string.Join("|", Texts(page)) + string.Join("|", Phone.Toasts));
+            var texts = Texts(page);
+            // each aspect in force today: transit planet, aspect, natal planet; the days it is within orb; its reading
+            Assert.Matches(@"^(Sun|Moon|Mars|Mercury|Jupiter|Venus|Saturn) Transit [A-Z]{4} Natal \w+$", texts[0]);
+            var span = System.Text.RegularExpressions.Regex.Match(texts[1], @"From:- (\S+) .* to (\S+) ");
+            Assert.InRange(DateTime.Today, DateTime.Parse(span.Groups[1].Value).Date, DateTime.Parse(span.Groups[2].Value).Date);
+            Assert.StartsWith("⬤Transit " + texts[0].Split(' ')[0], texts[2]);
+        }
+
+        [Fact]
         public void TransitOnLagnaSaysSoWhenTheServiceFails()
         {
             LogIn();

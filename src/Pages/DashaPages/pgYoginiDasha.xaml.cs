@@ -7,7 +7,7 @@ namespace torsaTro.Pages.DashaPages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class pgYoginiDasha : ContentPage
     {
-        bool blnAppear;
+        public bool blnAppear;
         public pgYoginiDasha()
         {
             InitializeComponent();
