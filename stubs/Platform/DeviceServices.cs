@@ -57,7 +57,11 @@ namespace torsaTro.Headless
         {
             public void Share(string text) => Phone.Record(Phone.Shared, text);
             public void ShareUri(string uri) => Phone.Record(Phone.Shared, uri);
-            public void share(ImageSource imgsource) => Phone.Record(Phone.Shared, "image");
+            public void share(ImageSource imgsource)
+            {
+                using var stream = ((StreamImageSource)imgsource).Stream(System.Threading.CancellationToken.None).Result;
+                Phone.Record(Phone.Shared, "image: " + new StreamReader(stream).ReadToEnd());
+            }
         }
 
         /// <summary>Billing: the payment sheet is never completed here, so nothing is paid.</summary>

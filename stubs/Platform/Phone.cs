@@ -172,7 +172,13 @@ namespace torsaTro.Headless
         {
             Application.Current = app;
             app.PropertyChanged += (s, e) => { if (e.PropertyName == "MainPage") { Hook(app.MainPage); Refresh(); } };
-            app.DescendantAdded += (s, e) => Hook(e.Element as Page);
+            app.DescendantAdded += (s, e) =>
+            {
+                Hook(e.Element as Page);
+                // The Android head's renderer of RenderStack draws the view into an image; here the "drawing" is its texts.
+                if (e.Element is torsaTro.Render.RenderStack stack && stack.OnDrawing == null)
+                    stack.OnDrawing = done => done(System.Text.Encoding.UTF8.GetBytes(string.Join("\n", ReadTexts(stack))));
+            };
             app.ModalPushed += (s, e) => { Hook(e.Modal); Refresh(); };
             app.ModalPopped += (s, e) => Refresh();
             Hook(app.MainPage);

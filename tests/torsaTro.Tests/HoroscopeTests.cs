@@ -252,6 +252,18 @@ namespace torsaTro.Tests
         }
 
         [Fact]
+        public void ShareOnTheLagnaChartPageSharesItsDrawing()
+        {
+            var horo = OpenHoroscope();
+            var kund = Page<kund>();
+            Assert.True(Phone.WaitUntil(() => Texts(kund).Contains("House Positions (Chalit)")), Shown(kund));
+            Menu(horo, "Share");
+            Assert.True(Phone.WaitUntil(() => { lock (Phone.Shared) return Phone.Shared.Count > 0; }), string.Join("\n", Phone.Crashes));
+            Assert.StartsWith("image: ", Phone.Shared.Single());
+            Assert.Contains("Lagna Chart  (15 March 1990)", Phone.Shared.Single());
+        }
+
+        [Fact]
         public void QuickShowSwitchesTheChartOfTheAntarDashaPage()
         {
             var page = Show<pgAntarDasha>(OpenHoroscope(), 10, "Jup - 16 Year");
