@@ -72,6 +72,9 @@ namespace torsaTro.Server
         /// <summary>Test hook: marks the latest order of the user with this e-mail as paid.</summary>
         public void MarkOrderPaid(string email) => store.MarkOrderPaid(email);
 
+        /// <summary>Test hook: the exception reports the app has sent (loginregister/SaveException bodies).</summary>
+        public List<JObject> ExceptionReports { get { lock (store.Sync) return store.ExceptionLog.ToList(); } }
+
         /// <summary>Test hook: an account that registered on the given day.</summary>
         public void AddAccount(string name, string email, string password, DateTime registered)
         {

@@ -89,6 +89,24 @@ namespace torsaTro.Tests
         }
 
         [Fact]
+        public void AFaultAfterLoginIsReportedToTheServerWithTheDevice()
+        {
+            // the phone's storage fails: a file stands where the app keeps its data folder
+            File.WriteAllText(Path.Combine(Phone.DataDir, "Documents", "Data"), "");
+            Phone.Launch();
+            var login = Page<loginuser>();
+            Type(login, "entEmail", "demo@torsatro.example");
+            Type(login, "entPassword", "demo123");
+            Tap(login, "btnlogin");
+            Assert.True(Alerted("Error"));
+            Assert.True(Phone.WaitUntil(() => Server.ExceptionReports.Count == 1));
+            var report = Server.ExceptionReports.Single();
+            Assert.Equal("LoginPage", (string)report["exceptionPage"]);
+            Assert.Equal("Headless", (string)report["Model"]);
+            Assert.False(string.IsNullOrEmpty((string)report["ExceptionMsg"]));
+        }
+
+        [Fact]
         public void AForgottenPasswordIsResetThroughTheMailedOtp()
         {
             var mailbox = Path.Combine(Phone.DataDir, "mail");
