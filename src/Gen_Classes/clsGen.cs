@@ -55,8 +55,8 @@ namespace torsaTro.Gen_Classes
         public static ObservableCollection<Orders> AllOrders { get; internal set; }
         public static Color headingColor = (Color)ColorConverters.FromHex("#0068eb");
         public static string[] monthname = new string[] { "January", "February", "March", "April", "May", "June", "July", "August", "September", "October", "November", "December" };
-        public static string[] languageCode = new string[] { "en", "hi", "", "gu", "mr", "bn", "", "kn", "ml", "ta", "te", "fr", "de", "ur" };
-        public static string[] countryCode = new string[] { "IN", "IN", "IN", "IN", "IN", "IN", "IN", "IN", "IN", "IN", "IN", "FR", "DE", "PK" };
+        public static string[] languageCode = new string[] { "en", "hi", "", "gu", "mr", "bn", "", "kn", "ml", "ta", "te", "fr", "de", "nl", "es" };
+        public static string[] countryCode = new string[] { "IN", "IN", "IN", "IN", "IN", "IN", "IN", "IN", "IN", "IN", "IN", "FR", "DE", "NL", "ES" };
         public static string[] arrMonth = new string[] { "", "Jan", "Feb", "Mar", "Apr", "May", "Jun", "July", "Aug", "Sep", "Oct", "Nov", "Dec" };
         public static double getscreenwidth()
         {
