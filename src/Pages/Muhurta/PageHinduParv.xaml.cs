@@ -30,13 +30,7 @@ namespace torsaTro.Pages.Muhurta
             }
             base.OnAppearing();
             // Festival days follow the sunrise at the place.
-            placeList p = pgAmratSiddhiYog.getPlace();
-            bd.Lattitude = p.latitude + p.latsign;
-            bd.Longitude = p.longitude + p.longsign;
-            bd.Place = p.placename;
-            bd.Country = p.country;
-            bd.TimeZone = p.Timezone;
-            bd.City = p.cityname;
+            pgAmratSiddhiYog.setPlace(bd);
             btnSearchPlace.Text = bd.Place + "," + bd.City + "," + bd.Country;
             setData();
         }

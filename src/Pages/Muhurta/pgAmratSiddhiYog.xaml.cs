@@ -41,15 +41,7 @@ namespace torsaTro.Pages.Muhurta
                 return;
             }
             base.OnAppearing();
-            placeList p = getPlace();
-            // The sign is appended after the numeric text, so the service receives values like the
-            // coordinate followed by its hemisphere sign.
-            bd.Lattitude = p.latitude + p.latsign;
-            bd.Longitude = p.longitude + p.longsign;
-            bd.Place = p.placename;
-            bd.Country = p.country;
-            bd.TimeZone = p.Timezone;
-            bd.City = p.cityname;
+            placeList p = setPlace(bd);
             bd.WartimeSign = p.wtSign;
             bd.WarTimeHour = p.wtHour;
             bd.WarTimeMin = p.wtMinute;
@@ -57,9 +49,9 @@ namespace torsaTro.Pages.Muhurta
             appear = true;
         }
         /// <summary>
-        /// The place of the muhurta pages (also Sarvarth Siddhi and Hindu Parv).
+        /// Puts the place of the muhurta pages (also Sarvarth Siddhi and Hindu Parv) into the request.
         /// </summary>
-        internal static placeList getPlace()
+        internal static placeList setPlace(torsatro bd)
         {
             placeList p;
             // A place passed in "HoraPlace" is used once and then removed. After that the saved
@@ -77,6 +69,14 @@ namespace torsaTro.Pages.Muhurta
             {
                 p = clsGen.GetDefaultPlace();
             }
+            // The sign is appended after the numeric text, so the service receives values like the
+            // coordinate followed by its hemisphere sign.
+            bd.Lattitude = p.latitude + p.latsign;
+            bd.Longitude = p.longitude + p.longsign;
+            bd.Place = p.placename;
+            bd.Country = p.country;
+            bd.TimeZone = p.Timezone;
+            bd.City = p.cityname;
             return p;
         }
         public async void setData()

@@ -32,13 +32,7 @@ namespace torsaTro.Pages.Muhurta
                 return;
             }
             base.OnAppearing();
-            placeList p = pgAmratSiddhiYog.getPlace();
-            bd.Lattitude = p.latitude + p.latsign;
-            bd.Longitude = p.longitude + p.longsign;
-            bd.Place = p.placename;
-            bd.Country = p.country;
-            bd.TimeZone = p.Timezone;
-            bd.City = p.cityname;
+            pgAmratSiddhiYog.setPlace(bd);
             btnSearchPlace.Text = bd.Place + "," + bd.City + "," + bd.Country;
         }
         /// <summary>
