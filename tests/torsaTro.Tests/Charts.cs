@@ -19,7 +19,15 @@ namespace torsaTro.Tests
             var home = Page<torsaTro.Pages.HomePage>();
             TapText(home, tile);
             var popup = Page<PopupBD>();
-            Assert.True(Phone.WaitUntil(() => popup.appear && !Phone.Loading && !string.IsNullOrEmpty(Find<Entry>(popup, "entLatt2").Text)), "the popup did not fill in");
+            TypeBirthData(popup, name, birth, lat, lon, zone);
+            return popup;
+        }
+
+        /// <summary>Types the birth data into the popup shown once it has (re)loaded its record.</summary>
+        protected static void TypeBirthData(PopupBD popup, string name, DateTime birth, string lat = "18.58N", string lon = "72.50E", string zone = "82.30E")
+        {
+            Assert.True(Phone.WaitUntil(() => popup.appear && !Phone.Loading && !string.IsNullOrEmpty(Find<Entry>(popup, "entLatt2").Text)
+                && !string.IsNullOrEmpty(Find<Entry>(popup, "entName").Text)), "the popup did not fill in");
             Type(popup, "entName", name);
             Type(popup, "entDate", birth.Day.ToString("00"));
             Type(popup, "entMonth", birth.Month.ToString("00"));
@@ -34,7 +42,6 @@ namespace torsaTro.Tests
             Type(popup, "entLong2", lon.Split('.')[1].TrimEnd('E', 'W'));
             Pick(popup, "pkrLongSign", lon.EndsWith("W") ? 1 : 0);
             Type(popup, "entZone1", zone);   // the zone's meridian: 82°30' E is IST, 5:30
-            return popup;
         }
 
         /// <summary>The user goes from the home tile through the birth-data popup to the page it opens.</summary>

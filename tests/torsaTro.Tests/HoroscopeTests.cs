@@ -17,28 +17,10 @@ namespace torsaTro.Tests
     /// Moon in Libra (Swati 2).</summary>
     public class HoroscopeTests : ChartSession
     {
-        /// <summary>The user opens the horoscope from the home tile and types the birth data into the popup's
-        /// entries once it has put its defaults in (the "Date/Time Picker" box unticked; the zone as the popup
-        /// shows it).</summary>
+        /// <summary>The user opens the horoscope from the home tile and types the birth data into the popup.</summary>
         horoscopePage OpenHoroscope(string name = "Ravi Kumar")
         {
-            LogIn();
-            TapText(Page<HomePage>(), "Horoscope");
-            var popup = Page<PopupBD>();
-            Assert.True(Phone.WaitUntil(() => popup.appear && !Phone.Loading && !string.IsNullOrEmpty(Find<Entry>(popup, "entLatt2").Text)), "the popup did not fill in");
-            Phone.Do(() => Find<CheckBox>(popup, "cbeasyinput").IsChecked = false);
-            Type(popup, "entName", name);
-            Type(popup, "entDate", Birth.Day.ToString("00"));
-            Type(popup, "entMonth", Birth.Month.ToString("00"));
-            Type(popup, "entYear", Birth.Year.ToString());
-            Type(popup, "entHour", Birth.Hour.ToString("00"));
-            Type(popup, "entminutes", Birth.Minute.ToString("00"));
-            Type(popup, "entsSeconds", Birth.Second.ToString("00"));
-            Type(popup, "entLatt1", "18");
-            Type(popup, "entLatt2", "58");
-            Type(popup, "entLongt1", "72");
-            Type(popup, "entLong2", "50");
-            Type(popup, "entZone1", "82.30E");
+            var popup = FillBirthData("Horoscope", name, Birth);
             Tap(popup, "spShowKundli");
             var horo = Page<horoscopePage>(30000);
             // The first page builds the planet table (clsAstroCalc.lstPP) that later pages show: the user sees it first.

@@ -17,21 +17,8 @@ namespace torsaTro.Tests
         static void EnterPerson(string name, DateTime birth)
         {
             var popup = Page<PopupBD>();
-            // The same popup opens again for the next person: wait until it has loaded its record.
-            Assert.True(Phone.WaitUntil(() => !Phone.Loading && !string.IsNullOrEmpty(Find<Entry>(popup, "entName").Text)), "the popup did not fill in");
-            Phone.Do(() => Find<CheckBox>(popup, "cbeasyinput").IsChecked = true);
-            Type(popup, "entName", name);
-            Type(popup, "entDate", birth.Day.ToString("00"));
-            Type(popup, "entMonth", birth.Month.ToString("00"));
-            Type(popup, "entYear", birth.Year.ToString());
-            Type(popup, "entHour", birth.Hour.ToString("00"));
-            Type(popup, "entminutes", birth.Minute.ToString("00"));
-            Type(popup, "entsSeconds", birth.Second.ToString("00"));
-            Type(popup, "entLatt1", "18");
-            Type(popup, "entLatt2", "58");
-            Type(popup, "entLongt1", "72");
-            Type(popup, "entLong2", "50");
-            Type(popup, "entZone1", "5.30");
+            // The same popup opens again for the next person: TypeBirthData waits until it has loaded its record.
+            TypeBirthData(popup, name, birth);
             Tap(popup, "spOK");
             Assert.True(Phone.WaitUntil(() => !Phone.Shown.Contains(popup)), "the popup stayed open");
         }
