@@ -103,7 +103,10 @@ namespace torsaTro.Headless
         public static void Start(string dataDir = null)
         {
             DataDir = dataDir ?? DataDir ?? Path.Combine(Path.GetTempPath(), "torsaTro-phone-" + Environment.ProcessId);
-            if (Directory.Exists(DataDir)) Directory.Delete(DataDir, true);
+            // A task of the last run may still be writing there: try again until the folder is gone.
+            for (var tries = 0; Directory.Exists(DataDir); tries++)
+                try { Directory.Delete(DataDir, true); }
+                catch (IOException) when (tries < 50) { Thread.Sleep(100); }
             Directory.CreateDirectory(DataDir);
             // The app's documents folder (SpecialFolder.MyDocuments is "" on Linux while HOME/Documents is missing).
             Directory.CreateDirectory(Path.Combine(DataDir, "Documents"));
