@@ -372,12 +372,12 @@ namespace torsaTro.Pages
                 var position = await locator.GetPositionAsync();
                 double lat = Math.Abs(position.Latitude);
                 double lon = Math.Abs(position.Longitude);
-                // Degrees and minutes, e.g. 28.6667 gives "28" and "40".
+                // Degrees and whole minutes, as the birth-data popup takes them: 28.6667 gives "28" and "40".
                 entLatt1.Text = ((int)lat).ToString();
-                entLatt2.Text = ((int)Math.Round((lat - (int)lat) * 60)).ToString("00");
+                entLatt2.Text = ((int)(lat % 1 * 60)).ToString("00");
                 pkrLattSign.SelectedItem = position.Latitude < 0 ? "S" : "N";
                 entLongt1.Text = ((int)lon).ToString();
-                entLong2.Text = ((int)Math.Round((lon - (int)lon) * 60)).ToString("00");
+                entLong2.Text = ((int)(lon % 1 * 60)).ToString("00");
                 pkrLongSign.SelectedItem = position.Longitude < 0 ? "W" : "E";
                 Xamarin.Forms.Maps.Geocoder geoCoder = new Xamarin.Forms.Maps.Geocoder();
                 var possibleAddress = await geoCoder.GetAddressesForPositionAsync(new Xamarin.Forms.Maps.Position(position.Latitude, position.Longitude));
