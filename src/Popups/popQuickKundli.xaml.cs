@@ -35,21 +35,16 @@ namespace torsaTro.Popups
         public popQuickKundli()
         {
             InitializeComponent();
-            this.bd = clsAstroCalc.currentBirthdta;
-            lstchart = clsAstroCalc.lagnachart;
-            ppos = astro.getpp(clsAstroCalc.pp, true);
             lagnaheading = clsLanguage.getLanguageString("Lagna Chart");
             Moonheading = clsLanguage.getLanguageString("Moon Chart");
             Planetheading = clsLanguage.getLanguageString("Planet Positions");
-
-            addControls();
         }
 
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            // QuickShow keeps this popup in clsGen.popQkKundli and shows it again, so it redraws
-            // from the birth data loaded since.
+            // Drawn at every show: QuickShow keeps this popup in clsGen.popQkKundli and shows it
+            // again, so it draws the birth data loaded since.
             bd = clsAstroCalc.currentBirthdta;
             lstchart = clsAstroCalc.lagnachart;
             ppos = astro.getpp(clsAstroCalc.pp, true);
