@@ -1,7 +1,5 @@
 using System;
-using System.Threading.Tasks;
 using torsaTro.Gen_Classes;
-using torsaTro.Interfaces;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -29,22 +27,11 @@ namespace torsaTro.Pages
             lblRemedyHeading.Text = clsLanguage.getLanguageString("Remedies");
         }
 
-        async Task startindicator()
-        {
-            DependencyService.Get<IActivityIndicator>().ShowLoadingPage("Loading...");
-            await Task.Delay(20);
-        }
-
-        void stopindicator()
-        {
-            DependencyService.Get<IActivityIndicator>().HideLoadingPage();
-        }
-
         private async void ContentPage_Appearing(object sender, EventArgs e)
         {
             if (!appear)
             {
-                await startindicator();
+                await clsGen.startindicator();
                 string output = clsApi.PostApijson("remedies/getRemedy?Token=YOUR_API_TOKEN&topicid=" + topicid + "&lang=" + clsGen.getselectLangIndex().ToString(), "", "http://dev.service.example/");
                 try
                 {
@@ -53,7 +40,7 @@ namespace torsaTro.Pages
                     appear = true;
                 }
                 catch (Exception ee) { }
-                stopindicator();
+                clsGen.stopindicator();
             }
         }
 

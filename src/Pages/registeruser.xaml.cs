@@ -1,5 +1,4 @@
 using System;
-using System.Threading.Tasks;
 using torsaTro.Gen_Classes;
 using torsaTro.Interfaces;
 using torsaTro.Models;
@@ -22,17 +21,6 @@ namespace torsaTro.Pages
         {
             InitializeComponent();
             clsGen.CurrentPage = "RegisterPage";
-        }
-
-        async Task startindicator()
-        {
-            DependencyService.Get<IActivityIndicator>().ShowLoadingPage("Loading...");
-            await Task.Delay(200);
-        }
-
-        private void stopindicator()
-        {
-            DependencyService.Get<IActivityIndicator>().HideLoadingPage();
         }
 
         private bool CheckFields()
@@ -81,7 +69,7 @@ namespace torsaTro.Pages
             }
             try
             {
-                await startindicator();
+                await clsGen.startindicator();
                 DateTime RegisterDate = DateTime.Now;
                 clsUserDetails userDet = new clsUserDetails();
                 userDet.Name = entName.Text;
@@ -94,7 +82,7 @@ namespace torsaTro.Pages
                 userDet.logindate = userDet.registerdate;
                 string message = clsApi.webResponsePost(JsonConvert.SerializeObject(userDet), "https://dev.login-service.example/loginregister/register");
                 clsResponse clsres = JsonConvert.DeserializeObject<clsResponse>(message);
-                stopindicator();
+                clsGen.stopindicator();
                 if (clsres == null || clsres.Response == "Error")
                 {
                     // The server's message says why, e.g. that the email is already registered.
@@ -107,7 +95,7 @@ namespace torsaTro.Pages
             }
             catch (Exception)
             {
-                stopindicator();
+                clsGen.stopindicator();
                 DependencyService.Get<IToastMessage>().Show("Registration Failed");
             }
         }
