@@ -13,14 +13,12 @@ namespace torsaTro.Models
         string _direction;
 
         /// <summary>
-        /// Builds the commands and starts the compass, so Heading follows the readings from the
-        /// moment the Compass page creates its view model.
+        /// Builds the commands the compass pages start and stop the readings with.
         /// </summary>
         public MyCompassVM()
         {
             StartCommand = new Command(Start);
             StopCommand = new Command(Stop);
-            Start(null);
         }
         /// <summary>
         /// Returns early while already monitoring, so the reading handler is not attached twice. On
