@@ -24,7 +24,7 @@ namespace torsaTro
                 using (MailMessage mail = new MailMessage(clsSetting.smtpFrom, email))
                 using (SmtpClient client = new SmtpClient(clsSetting.smtpHost, clsSetting.smtpPort))
                 {
-                    mail.Subject = "Kundli Chakra 2021 - One Time Password";
+                    mail.Subject = Gen_Classes.clsGen.appname + " - One Time Password";
                     mail.Body = "Your One Time Password (OTP) to reset the password is " + otp.ToString() + ".\nThe OTP is valid for 30 minutes.";
                     if (string.IsNullOrEmpty(clsSetting.smtpPickupDirectory))
                     {

@@ -249,6 +249,10 @@ namespace torsaTro.Pages
                 {
                     text = pageGrahPhal.text;
                 }
+                else if (CurrentPage is Predictions.pgRashiPhal)
+                {
+                    text = pageRashiPhal.text;
+                }
 
                 // Picks the device voice matching the selected app language. If no voice matches,
                 // locale is null and the default voice is used.

@@ -317,7 +317,7 @@ namespace torsaTro.Pages
             }
             catch (Exception)
             {
-                await DisplayAlert("Kundli Chakra 2021", "Invalid Date", "Ok");
+                await DisplayAlert(clsGen.appname, "Invalid Date", "Ok");
                 showPicker(dateview);
             }
         }
@@ -471,7 +471,7 @@ namespace torsaTro.Pages
         {
             if (!clsGen.NetConnected)
             {
-                await DisplayAlert("Kundli Chakra 2021", "Internet Required to Continue", "Ok");
+                await DisplayAlert(clsGen.appname, "Internet Required to Continue", "Ok");
                 return;
             }
             if (!setBdValues())

@@ -64,7 +64,7 @@ namespace torsaTro.Pages
                 return;
             if (!clsGen.NetConnected)
             {
-                await DisplayAlert("Kundli Chakra 2021", "Internet Required to continue", "Ok");
+                await DisplayAlert(clsGen.appname, "Internet Required to continue", "Ok");
                 return;
             }
             try

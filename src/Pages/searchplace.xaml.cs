@@ -60,7 +60,7 @@ namespace torsaTro.Pages
         {
             if (string.IsNullOrWhiteSpace(entPlace.Text))
             {
-                await DisplayAlert("Kundli Chakra 2021", "Enter Place", "Ok");
+                await DisplayAlert(clsGen.appname, "Enter Place", "Ok");
                 return;
             }
             string country = pkrCountry.SelectedItem == null ? "" : pkrCountry.SelectedItem.ToString();

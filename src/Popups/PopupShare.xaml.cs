@@ -23,7 +23,7 @@ namespace torsaTro.Popups
         {
             InitializeComponent();
             taskCompletionSource = new TaskCompletionSource<string>();
-            shareText = "Kundli Chakra 2021\nhttps://play.google.com/store/apps/details?id=" + AppInfo.PackageName;
+            shareText = clsGen.appname + "\nhttps://play.google.com/store/apps/details?id=" + AppInfo.PackageName;
             lblheading.Text = clsLanguage.getLanguageString("Share");
             lblMessage.Text = shareText;
         }

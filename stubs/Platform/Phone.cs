@@ -174,7 +174,7 @@ namespace torsaTro.Headless
         public static void Attach(Application app)
         {
             Application.Current = app;
-            app.PropertyChanged += (s, e) => { if (e.PropertyName == "MainPage") { Hook(app.MainPage); Refresh(); } };
+            app.PropertyChanged += (s, e) => { if (e.PropertyName == "MainPage") { LeaveModals(app); Hook(app.MainPage); Refresh(); } };
             app.DescendantAdded += (s, e) =>
             {
                 Hook(e.Element as Page);
@@ -186,6 +186,14 @@ namespace torsaTro.Headless
             app.ModalPopped += (s, e) => Refresh();
             Hook(app.MainPage);
             Refresh();
+        }
+
+        /// <summary>A new main page leaves none of the old one's modal pages on screen; open popups stay over it.</summary>
+        static void LeaveModals(Application app)
+        {
+            if (app.MainPage?.Navigation.ModalStack is IList<Page> modals)
+                foreach (var modal in modals.Where(m => !Rg.Plugins.Popup.Services.PopupNavigation.PopupStack.Contains(m)).ToList())
+                    modals.Remove(modal);
         }
 
         static void Hook(Page page)

@@ -123,6 +123,8 @@ namespace Rg.Plugins.Popup.Services
             var modals = Navigation.ModalStack;
             if (modals.Count > 0 && modals[modals.Count - 1] == page)
                 await Navigation.PopModalAsync(animate);
+            else if (modals is IList<Page> under)
+                under.Remove(page);   // a popup closes wherever it lies, under a page pushed over it too
         }
     }
 }

@@ -322,7 +322,7 @@ namespace torsaTro.Server
         }
 
         static readonly (double angle, string name, int code)[] AspectKinds =
-            { (0, "Conj", 1), (180, "Oppo", 2), (90, "Squr", 3), (120, "Trin", 4), (60, "Sext", 5) };
+            { (0, "Conj", 1), (180, "Oppo", 2), (90, "Squr", 3), (60, "Sext", 4), (120, "Trin", 5) };
 
         /// <summary>Aspect code 1..5 between two longitudes within the orb, else 0.</summary>
         public static int AspectCode(double a, double b, double orb, out string name)

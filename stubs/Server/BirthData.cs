@@ -10,7 +10,7 @@ namespace torsaTro.Server
         // other devices), 3 deletion confirmed (removed silently), 5 restored copy.
         static readonly List<(string AppName, string publickey)> Apps = new()
         {
-            ("Kundli Chakra 2021", "KC2021"), ("TorsaTro Numerology", "TSNUM"), ("Lordenex Astro", "LDXAST"),
+            ("Horoscope App", "HORO"), ("Numerology App", "NUM"), ("Astro App", "ASTRO"),
         };
 
         public static void Register(StandInServer srv, Store st)
@@ -209,7 +209,7 @@ namespace torsaTro.Server
                         link = new Link { Owner = owner, userid = other.Userid };
                         st.Links.Add(link);
                     }
-                    link.AppName = b.S("AppName") ?? "Kundli Chakra 2021";
+                    link.AppName = b.S("AppName") ?? "Unnamed App";
                     link.publickey = b.S("publickey");
                     link.appkey = b.S("appkey");
                     link.Token = other.Token;
@@ -300,6 +300,8 @@ namespace torsaTro.Server
             if (catid != null && !st.Groups.Any(g => g.catid == catid && g.userid == owner.Userid))
                 return "Group not found";
             if (st.Records.TryGetValue(id, out var old) && old.Userid != owner.Userid) return "Not allowed";
+            // Of two copies the newer by its lastUpdatedt is kept (the sync then sends it back).
+            if (old != null && old.Data.D("lastUpdatedt") > b.D("lastUpdatedt")) return "A newer copy is held";
             var data = (JObject)b.DeepClone();
             data["Token"] = owner.Token;
             data["status"] = status;

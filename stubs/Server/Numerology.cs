@@ -210,11 +210,10 @@ namespace torsaTro.Server
             return rows;
         }
 
-        static IEnumerable<int> Friendly(int n)
-        {
-            var planetOf = new[] { 0, 1, 2, 5, 8, 4, 6, 9, 7, 3 };
-            return Enumerable.Range(1, 9).Where(k => k != n && Astro.NaturalRelation(planetOf[n], planetOf[k]) > 0);
-        }
+        // The numbers friendly to 1..9, as the app's own summary (clsNumerology) lists them.
+        static readonly string[] FriendlyNums = { "", "1,2,3,9", "1,2,5", "1,2,3,9", "4,5,6,8", "1,5,6", "5,6,8", "1,2,3,7,9", "4,5,6,8", "1,2,3,7,9" };
+
+        static IEnumerable<string> Friendly(int n) => FriendlyNums[n].Split(',');
 
         static readonly string[] Personal =
         {

@@ -164,14 +164,15 @@ namespace torsaTro.Server
         public Order NewOrder(User u, Plan p, string name, string email, string phone, string mode)
         {
             var open = Orders.FirstOrDefault(o => u != null && o.Userid == u.Userid && o.Plan_id == p.Plan_Id && !o.Payment_Status);
-            if (open != null) { open.requesttime = Now(); return open; }
+            if (open != null) { open.requesttime = open.Start_Date = open.End_Date = Now(); return open; }
             var ord = new Order
             {
                 id = nextOrder++, Plan_id = p.Plan_Id, Plan_Name = p.Plan_Name, Duration = p.Duration, Amount = p.Price,
                 Name = name ?? u?.Name, Email = email ?? u?.Email, Phone = phone ?? u?.Phone, Userid = u?.Userid ?? email,
                 requesttime = Now(), payment_Mode = mode, PaymentGateway = mode == "Online" ? "PayU" : null, Payment_Status = false,
-                Start_Date = DateTime.MinValue, End_Date = DateTime.MinValue,
             };
+            // An unpaid order has not begun: it starts and ends on its request day.
+            ord.Start_Date = ord.End_Date = ord.requesttime;
             ord.request_id = "REQ" + ord.id;
             Orders.Add(ord);
             return ord;

@@ -96,8 +96,10 @@ namespace torsaTro.Tests
             Assert.DoesNotContain(clsGen.AllOrders ?? new System.Collections.ObjectModel.ObservableCollection<Models.Orders>(), o => o.Payment_Status);
             Phone.Do(() => Phone.Current.Navigation.PopToRootAsync());
             TapText(Page<HomePage>(), "Premium Plans");
-            Page<SubscribePremiumPage>();
+            premium = Page<SubscribePremiumPage>();
             Assert.DoesNotContain(clsGen.AllOrders, o => o.Payment_Status);
+            // the unpaid order has not begun: no days left, and expired
+            Assert.True(Phone.WaitUntil(() => string.Join("|", Texts(premium)).Contains("Days Left|0|Status|Expired")), string.Join("|", Texts(premium)));
         }
 
         [Fact]

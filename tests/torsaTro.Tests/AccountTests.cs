@@ -130,9 +130,11 @@ namespace torsaTro.Tests
             Tap(reset, "btnSubmit");
             Assert.True(Phone.WaitUntil(() => Phone.Current is loginuser));
 
-            Restart();
-            LogIn("demo@torsatro.example", "fresh99");
-            Page<HomePage>();
+            login = (loginuser)Phone.Current;
+            Type(login, "entEmail", "demo@torsatro.example");
+            Type(login, "entPassword", "fresh99");
+            Tap(login, "btnlogin");
+            Assert.True(Phone.WaitUntil(() => Phone.Current is HomePage), "shown: " + Phone.Current?.GetType().Name);
         }
     }
 }

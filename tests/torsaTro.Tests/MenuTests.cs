@@ -160,6 +160,33 @@ namespace torsaTro.Tests
         }
 
         [Fact]
+        public void AGuestsQuestionIsSavedForLoginAndShownWhenTheFormOpensAgain()
+        {
+            Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.None);
+            Phone.Launch();   // offline, the app opens without a login
+            var home = Page<HomePage>();
+            Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet);
+            TapText(home, "Ask Question");
+            var ask = Page<AskQuestions>();
+            Type(ask, "entname", "Kiran Das");
+            Type(ask, "rntemail", "kiran@torsatro.example");
+            Phone.Do(() => ask.Descendants().OfType<Editor>().First().Text = "Will I move abroad this year?");
+            var vm = (ViewModels.askQuestionVM)ask.BindingContext;
+            Pick(ask, "pkrsub", 0);
+            Assert.True(Phone.WaitUntil(() => vm.Questions?.Count > 0));
+            Phone.Do(() => vm.selectedQuestion = vm.Questions[0]);
+            TapText(ask, "Pay & Ask");
+            Page<loginuser>();
+            Phone.Do(() => Phone.Current.Navigation.PopToRootAsync());
+
+            TapText(Page<HomePage>(), "Ask Question");
+            ask = Page<AskQuestions>();
+            Assert.True(Phone.WaitUntil(() => Find<Entry>(ask, "entname").Text == "Kiran Das"));
+            Assert.Equal("kiran@torsatro.example", Find<Entry>(ask, "rntemail").Text);
+            Assert.Equal("Will I move abroad this year?", ask.Descendants().OfType<Editor>().First().Text);
+        }
+
+        [Fact]
         public void AQuestionShowsItsPriceAndGoesToBillingWhichLeavesItUnpaid()
         {
             var home = Home();

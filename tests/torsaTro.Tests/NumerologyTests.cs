@@ -92,6 +92,7 @@ namespace torsaTro.Tests
             Assert.True(Reads(health, "Number 6 people should guard the throat and kidneys"), Shown(health));
             var married = Tab<pgmarriedlife>(tabs);
             Assert.True(Reads(married, "As a husband, number 6"), Shown(married));
+            Assert.Contains("a partner born on 5, 6, 8 suits you", Shown(married));   // the Summary's friendly numbers
             var fortunate = Tab<pgfortunatedays>(tabs);
             Assert.True(Reads(fortunate, "Life path 1: dates 1, 10, 19, 28"), Shown(fortunate));
             var qualities = Tab<pgGoodqualities>(tabs);

@@ -55,10 +55,14 @@ namespace torsaTro.Tests
             TapImage(car, "nextwhite");
             Assert.True(Phone.WaitUntil(() => car.CurrentPage is pgRashiPhal));
             Assert.True(Shows(car.CurrentPage, "Moon (Libra)"));
+            int before = TextToSpeech.Spoken.Count;
+            TapImage(car, "play");
+            var reading = Find<Label>(car.CurrentPage, "lbl1Rasph1").Text;
+            Assert.True(Phone.WaitUntil(() => TextToSpeech.Spoken.Skip(before).Contains(reading + ".")));
             TapImage(car, "previouswhite");
             Assert.True(Phone.WaitUntil(() => car.CurrentPage is torsaTro.Pages.Numerology.pgNakPhal));
 
-            int before = TextToSpeech.Spoken.Count;
+            before = TextToSpeech.Spoken.Count;
             TapImage(car, "play");
             Assert.True(Phone.WaitUntil(() => TextToSpeech.Spoken.Skip(before).Any(t => t.Contains("Swati"))));
             Assert.True(Find<ImageButton>(car, "stopText").IsVisible);

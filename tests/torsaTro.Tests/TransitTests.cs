@@ -52,6 +52,10 @@ namespace torsaTro.Tests
             var span = System.Text.RegularExpressions.Regex.Match(texts[1], @"From:- (\S+) .* to (\S+) ");
             Assert.InRange(DateTime.Today, DateTime.Parse(span.Groups[1].Value).Date, DateTime.Parse(span.Groups[2].Value).Date);
             Assert.StartsWith("⬤Transit " + texts[0].Split(' ')[0], texts[2]);
+            // each heading names the aspect that its reading names
+            var headings = texts.Select((t, i) => (t, i)).Where(h => h.t.Contains(" Transit ") && h.t.Contains(" Natal ")).ToList();
+            foreach (var (heading, i) in headings)
+                Assert.Equal(heading.Split(' ')[2], texts.Skip(i).First(t => t.StartsWith("⬤Transit ")).Split(' ')[2].ToUpperInvariant());
         }
 
         [Fact]

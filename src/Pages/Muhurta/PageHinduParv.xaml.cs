@@ -25,7 +25,7 @@ namespace torsaTro.Pages.Muhurta
         {
             if (!clsGen.NetConnected)
             {
-                DisplayAlert("Kundli Chakra 2021", "Internet Required", "Ok");
+                DisplayAlert(clsGen.appname, "Internet Required", "Ok");
                 return;
             }
             base.OnAppearing();

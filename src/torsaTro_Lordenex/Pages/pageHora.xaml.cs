@@ -34,7 +34,7 @@ namespace torsaTro_Lordenex.Pages
                 return;
             if (!clsGen.NetConnected)
             {
-                await DisplayAlert("Kundli Chakra 2021", "Internet Required", "OK");
+                await DisplayAlert(clsGen.appname, "Internet Required", "OK");
                 return;
             }
             DateTime dt = DateTime.Now;
