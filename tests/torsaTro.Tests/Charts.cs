@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using torsaTro.Headless;
 using torsaTro.Popups;
 using Xamarin.Forms;
@@ -10,6 +11,14 @@ namespace torsaTro.Tests
     {
         /// <summary>A person born at Mumbai (18.58N, 72.50E, zone 82.30E = 5:30).</summary>
         protected static readonly DateTime Birth = new DateTime(1990, 3, 15, 10, 45, 30);
+
+        /// <summary>Picks a group in Open Torsatro once the page has loaded (its own pick of the first group comes at the end of loading).</summary>
+        protected static void PickGroup(torsaTro.Pages.openTorsatro open, string group)
+        {
+            var folders = Find<ListView>(open, "stkfolder");
+            Assert.True(Phone.WaitUntil(() => !Phone.Loading && Texts(open).Contains(group)), string.Join(" | ", Texts(open)));
+            Phone.Do(() => folders.SelectedItem = folders.ItemsSource.Cast<dynamic>().First(g => g.catname == group));
+        }
 
         /// <summary>Logs in, taps the home tile and types the birth data into the popup once it has filled in its
         /// defaults (the place as easy input, the zone as the popup shows it, e.g. "82.30E"); returns the popup, ready for its Show or OK.</summary>

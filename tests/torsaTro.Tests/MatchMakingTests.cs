@@ -92,9 +92,7 @@ namespace torsaTro.Tests
             var page = Page<matchMakingBD>();
             Tap(page, "btnOpen");
             var open = Page<openTorsatro>();
-            var folders = Find<ListView>(open, "stkfolder");
-            Assert.True(Phone.WaitUntil(() => !Phone.Loading && Texts(open).Contains("TorsaTro")), string.Join(" | ", Texts(open)));
-            Phone.Do(() => folders.SelectedItem = folders.ItemsSource.Cast<object>().First(g => ((dynamic)g).catname == "TorsaTro"));
+            PickGroup(open, "TorsaTro");
             Assert.True(Phone.WaitUntil(() => Texts(open).Contains("Meera Iyer")), string.Join(" | ", Texts(open)));
             Phone.Do(() => Find<ListView>(open, "lstFiles").NotifyRowTapped(0, 0, null));
 

@@ -68,9 +68,7 @@ namespace torsaTro.Tests
             var popup = FillBirthData("SPS", "Someone Else", Birth);
             TapText(popup, "Open");
             var open = Page<openTorsatro>();
-            var folders = Find<ListView>(open, "stkfolder");
-            Assert.True(Phone.WaitUntil(() => !Phone.Loading && Texts(open).Contains("Relatives")), string.Join(" | ", Texts(open)));
-            Phone.Do(() => folders.SelectedItem = folders.ItemsSource.Cast<object>().First(g => ((dynamic)g).catname == "Relatives"));
+            PickGroup(open, "Relatives");
             Assert.True(Phone.WaitUntil(() => Texts(open).Contains("Record Found: 1")), string.Join(" | ", Texts(open)));
             Assert.Contains("Meera Iyer", Texts(open));
             var files = Find<ListView>(open, "lstFiles");
@@ -87,9 +85,7 @@ namespace torsaTro.Tests
         {
             TapText(SaveToANewGroup("Meera Iyer", new DateTime(1985, 7, 4, 6, 30, 0)), "Open");
             var open = Page<openTorsatro>();
-            var folders = Find<ListView>(open, "stkfolder");
-            Assert.True(Phone.WaitUntil(() => !Phone.Loading && Texts(open).Contains("Relatives")));
-            Phone.Do(() => folders.SelectedItem = folders.ItemsSource.Cast<object>().First(g => ((dynamic)g).catname == "Relatives"));
+            PickGroup(open, "Relatives");
             Assert.True(Phone.WaitUntil(() => Texts(open).Contains("Record Found: 1")), string.Join(" | ", Texts(open)));
             var delete = Find<ListView>(open, "lstFiles").TemplatedItems.Cast<ViewCell>().First().View.Descendants().OfType<ImageButton>().First();
             Phone.Answers.Enqueue("Delete");
@@ -104,9 +100,7 @@ namespace torsaTro.Tests
             Restart();
             TapText(FillBirthData("SPS", "Someone Else", Birth), "Open");
             open = Page<openTorsatro>();
-            folders = Find<ListView>(open, "stkfolder");
-            Assert.True(Phone.WaitUntil(() => !Phone.Loading && Texts(open).Contains("Relatives")));
-            Phone.Do(() => folders.SelectedItem = folders.ItemsSource.Cast<object>().First(g => ((dynamic)g).catname == "Relatives"));
+            PickGroup(open, "Relatives");
             Assert.True(Phone.WaitUntil(() => Texts(open).Contains("Record Found: 0")), string.Join(" | ", Texts(open)));
         }
     }

@@ -66,9 +66,7 @@ namespace torsaTro.Tests
             Tap(DeletedElsewhereThenOpened(popup, id), "btnConfirm");
 
             open = Page<openTorsatro>();
-            var folders = Find<ListView>(open, "stkfolder");
-            Assert.True(Phone.WaitUntil(() => !Phone.Loading && Texts(open).Contains("Other")), string.Join(" | ", Texts(open)));
-            Phone.Do(() => folders.SelectedItem = folders.ItemsSource.Cast<dynamic>().First(g => g.catname == "Other"));
+            PickGroup(open, "Other");
             Assert.True(Phone.WaitUntil(() => Texts(open).Contains("Record Found: 0")), string.Join(" | ", Texts(open)));
             Assert.DoesNotContain(JArray.Parse(Post("bd/getall", user)), r => (string)r["torsatroId"] == id);
         }
