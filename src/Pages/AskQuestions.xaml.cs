@@ -92,7 +92,7 @@ namespace torsaTro.Pages
                     QuesSubject c = vm.Subjects.FirstOrDefault(x => x.sid == askques.catid);
                     vm.selectedQuesCat = c;
                    
-                    topics d = vm.Questions.FirstOrDefault(x => x.ID == askques.qid);
+                    topics d = vm.Questions?.FirstOrDefault(x => x.ID == askques.qid);
                     vm.selectedQuestion = d;
 
                     vm.ask.name = askques.name;

@@ -159,8 +159,10 @@ namespace torsaTro.Tests
             Assert.True(Phone.WaitUntil(() => Phone.Current is HomePage));
         }
 
-        [Fact]
-        public void AGuestsQuestionIsSavedForLoginAndShownWhenTheFormOpensAgain()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]   // saved before a category is chosen
+        public void AGuestsQuestionIsSavedForLoginAndShownWhenTheFormOpensAgain(bool withCategory)
         {
             Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.None);
             Phone.Launch();   // offline, the app opens without a login
@@ -172,9 +174,12 @@ namespace torsaTro.Tests
             Type(ask, "rntemail", "kiran@torsatro.example");
             Phone.Do(() => ask.Descendants().OfType<Editor>().First().Text = "Will I move abroad this year?");
             var vm = (ViewModels.askQuestionVM)ask.BindingContext;
-            Pick(ask, "pkrsub", 0);
-            Assert.True(Phone.WaitUntil(() => vm.Questions?.Count > 0));
-            Phone.Do(() => vm.selectedQuestion = vm.Questions[0]);
+            if (withCategory)
+            {
+                Pick(ask, "pkrsub", 0);
+                Assert.True(Phone.WaitUntil(() => vm.Questions?.Count > 0));
+                Phone.Do(() => vm.selectedQuestion = vm.Questions[0]);
+            }
             TapText(ask, "Pay & Ask");
             Page<loginuser>();
             Phone.Do(() => Phone.Current.Navigation.PopToRootAsync());
