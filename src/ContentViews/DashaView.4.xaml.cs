@@ -22,27 +22,30 @@ namespace torsaTro.ContentViews
         /// date. Every handler below reads and writes this instance.
         /// </summary>
         KundaliSastraViewModel kundaliSastraViewModel = new KundaliSastraViewModel();
+        string mdHeaderText;
+        Dictionary<Label, TapGestureRecognizer[]> dashaTapGestures = new Dictionary<Label, TapGestureRecognizer[]>();
         public DashaView()
         {
             InitializeComponent();
+            mdHeaderText = ((Label)mainGrid.FindByName("lblHMD")).Text;
         }
         private void btnPrevious_Clicked(object sender, EventArgs e)
         {
             kundaliSastraViewModel.BirthDate= kundaliSastraViewModel.BirthDate.AddYears(-10);
             LoadAndDisplayDasha(kundaliSastraViewModel.BirthDate);
-            ApplyDashadt(kundaliSastraViewModel.isBrithtimeAvailable, kundaliSastraViewModel.IsMahaDasha == true ? "MD" : "PD");
+            ApplyDashadt(kundaliSastraViewModel.isBrithtimeAvailable, kundaliSastraViewModel.IsMahaDasha == true ? "MD" : kundaliSastraViewModel.IsMahaDasha == false ? "AD" : "PD");
         }
         private void btnNext_Click(object sender, EventArgs e)
         {
             kundaliSastraViewModel.BirthDate= kundaliSastraViewModel.BirthDate.AddYears(10);
             LoadAndDisplayDasha(kundaliSastraViewModel.BirthDate);
-            ApplyDashadt(kundaliSastraViewModel.isBrithtimeAvailable, kundaliSastraViewModel.IsMahaDasha == true ? "MD" : "PD");
+            ApplyDashadt(kundaliSastraViewModel.isBrithtimeAvailable, kundaliSastraViewModel.IsMahaDasha == true ? "MD" : kundaliSastraViewModel.IsMahaDasha == false ? "AD" : "PD");
         }
         private void search_Clicked(object sender, EventArgs e)
         {
             kundaliSastraViewModel.BirthDate = torsaTro.Utilities.DasaUtilities.MaalimaPakshamEndDate;
             LoadAndDisplayDasha(kundaliSastraViewModel.BirthDate);
-            ApplyDashadt(kundaliSastraViewModel.isBrithtimeAvailable, kundaliSastraViewModel.IsMahaDasha == true ? "MD" : "PD");
+            ApplyDashadt(kundaliSastraViewModel.isBrithtimeAvailable, kundaliSastraViewModel.IsMahaDasha == true ? "MD" : kundaliSastraViewModel.IsMahaDasha == false ? "AD" : "PD");
         }
         /// <summary>
         /// Fills the nine grid rows for the current level. IsMahaDasha picks the column: true shows
@@ -82,6 +85,9 @@ namespace torsaTro.ContentViews
             // Restores the columns a run without birth time may have collapsed. Without this, a
             // later run with birth time would keep them hidden.
             lblHSD.IsVisible = true;
+            lblHAD.IsVisible = true;
+            lblHPD.IsVisible = true;
+            lblHMD.Text = mdHeaderText;
             colAD.Width = 65;
             colPD.Width = 65;
             colSD.Width = 65;
@@ -221,7 +227,7 @@ namespace torsaTro.ContentViews
             string selectedDataText = pType == "MD" ? "MD" : pType == "AD" ? "AD" : pType == "PD" ? "PD" : pType == "SD" ? "SD" : "";
             Label lblSelDt = new Label();
             // This one counter is shared by all nine labels through their closures. It separates a
-            // single tap from a double tap, and highlighted rows also add to it.
+            // single tap from a double tap. Highlighted rows add to it, and it is cleared after the loop.
             var doubleTapCount = 0;
             for (int n = 0; n < 9; n++)
             {
@@ -232,28 +238,28 @@ namespace torsaTro.ContentViews
                 if (kundaliSastraViewModel.isBrithtimeAvailable)
                 {
                     DateTime endDt = new DateTime();
-                    // All four levels read the same journeyDateTimes entry here, so endDt equals
-                    // the row's start date.
+                    // Each level takes the row's end date from the next entry of its own date
+                    // list, as the rows do.
                     if (pType == "MD")
                     {
-                        endDt = journeyDateTimes[i];
+                        endDt = DateTime.Parse(kundaliSastraViewModel.alMahaDaaSaaDaate[i + 1].ToString());
                     }
                     else if (pType == "AD")
                     {
-                        endDt = journeyDateTimes[i];
+                        endDt = DateTime.Parse(kundaliSastraViewModel.alAntarDasaDate[i + 1].ToString());
                     }
                     else if (pType == "PD")
                     {
-                        endDt = journeyDateTimes[i];
+                        endDt = DateTime.Parse(kundaliSastraViewModel.alPrytantarDasaDate[i + 1].ToString());
                     }
                     else if (pType == "SD")
                     {
-                        endDt = journeyDateTimes[i];
+                        endDt = DateTime.Parse(kundaliSastraViewModel.alSooshamDasaDate[i + 1].ToString());
                     }
 
-                    // With endDt equal to journeyDateTimes[i], this holds only when today is
-                    // exactly that date. Such a row is drawn larger and red, its ClassId is
-                    // replaced by the marker, and the shared tap counter goes up by one.
+                    // This holds when today falls within the row's period. Such a row is drawn
+                    // larger and red, its ClassId is replaced by the marker, and the shared tap
+                    // counter goes up by one.
                     if (DateTime.Today >= journeyDateTimes[i] && DateTime.Today <= endDt)
                     {
                         lblDt.FontSize = 18;
@@ -383,9 +389,9 @@ namespace torsaTro.ContentViews
                     // The first tap adds 1 and then another 1 if the count was below 2, so a lone
                     // tap sets the count to 2 and waits one second before showing the alert. A
                     // second tap during that wait sees 2 and returns early, and that early return
-                    // also clears the count. Each highlighted row starts the count at 1, so the
-                    // first tap then finds 2 and shows no alert. A double tap also sets the count
-                    // to 0, but the waiting single tap has already passed its check.
+                    // also clears the count. The count is cleared after setup, so highlighted rows
+                    // do not hold back the first tap. A double tap also sets the count to 0, and
+                    // the waiting single tap then shows no alert.
                     singleTapGesture.Tapped += async (s, e) =>
                     {
                         doubleTapCount++;
@@ -393,6 +399,8 @@ namespace torsaTro.ContentViews
                         {
                             doubleTapCount++;
                             await Task.Delay(1000);
+                            if (doubleTapCount == 0)
+                                return;
                             
                                 // The value part is taken before the label text is rewritten, so
                                 // the alert shows only the number to the left of the slash.
@@ -438,7 +446,7 @@ namespace torsaTro.ContentViews
                                 }
 
                             // The alert states the row number, the item name and the start and end
-                            // dates. The end date here is the same value as the start date.
+                            // dates. The end date is where the row's period ends.
                             lblDtVal = lblDtVal + "->" + (i + 1) + " is " + DashaEngine.VdhanaDasakItems[i] + " running from " + journeyDateTimes[i].ToString("dd-MM-yyyy") + " to " + endDt.ToString("dd-MM-yyyy");
 
                             // The Yes or No answer is not used. The alert is only informational.
@@ -446,10 +454,17 @@ namespace torsaTro.ContentViews
                         }
                         doubleTapCount = 0;
                     };
+                    if (dashaTapGestures.TryGetValue(lblDt, out TapGestureRecognizer[] oldTapGestures))
+                    {
+                        foreach (TapGestureRecognizer oldTapGesture in oldTapGestures)
+                            lblDt.GestureRecognizers.Remove(oldTapGesture);
+                    }
+                    dashaTapGestures[lblDt] = new[] { singleTapGesture, doubleTapGesture };
                     lblDt.GestureRecognizers.Add(singleTapGesture);
                     lblDt.GestureRecognizers.Add(doubleTapGesture);
                 }
             }
+            doubleTapCount = 0;
         }
         /// <summary>
         /// Sign and SPS exclude each other, and the SPS/KP choice is locked while either box is
@@ -491,10 +506,10 @@ namespace torsaTro.ContentViews
                dashaCalculator2.Minute, dashaCalculator2.Sec, dashaCalculator2.Lat, dashaCalculator2.Lon, dashaCalculator2.Spsm,
                dashaCalculator2.IsSignDsa, dashaCalculator2.IsDrekanaAdv);
 
-            // Only "MD" or "PD" is passed from here. Any level other than MD is drawn with the PD
-            // labels.
+            // The level passed matches the column LoadAndDisplayDasha draws: MD, AD, or PD for
+            // null.
             LoadAndDisplayDasha(kundaliSastraViewModel.BirthDate);
-            ApplyDashadt(kundaliSastraViewModel.isBrithtimeAvailable, kundaliSastraViewModel.IsMahaDasha == true ? "MD" : "PD");
+            ApplyDashadt(kundaliSastraViewModel.isBrithtimeAvailable, kundaliSastraViewModel.IsMahaDasha == true ? "MD" : kundaliSastraViewModel.IsMahaDasha == false ? "AD" : "PD");
         }
         /// <summary>
         /// This is the mirror of the sign handler. Checking SPS clears sign and locks the method
@@ -532,7 +547,7 @@ namespace torsaTro.ContentViews
                dashaCalculator2.Minute, dashaCalculator2.Sec, dashaCalculator2.Lat, dashaCalculator2.Lon, dashaCalculator2.Spsm,
                dashaCalculator2.IsSignDsa, dashaCalculator2.IsDrekanaAdv);
             LoadAndDisplayDasha(kundaliSastraViewModel.BirthDate);
-            ApplyDashadt(kundaliSastraViewModel.isBrithtimeAvailable, kundaliSastraViewModel.IsMahaDasha == true ? "MD" : "PD");
+            ApplyDashadt(kundaliSastraViewModel.isBrithtimeAvailable, kundaliSastraViewModel.IsMahaDasha == true ? "MD" : kundaliSastraViewModel.IsMahaDasha == false ? "AD" : "PD");
         }
         /// <summary>
         /// Switching between the radio buttons fires the unchecked one and the checked one, so each
@@ -559,7 +574,7 @@ namespace torsaTro.ContentViews
                dashaCalculator2.Minute, dashaCalculator2.Sec, dashaCalculator2.Lat, dashaCalculator2.Lon, dashaCalculator2.Spsm,
                dashaCalculator2.IsSignDsa, dashaCalculator2.IsDrekanaAdv);
             LoadAndDisplayDasha(kundaliSastraViewModel.BirthDate);
-            ApplyDashadt(kundaliSastraViewModel.isBrithtimeAvailable, kundaliSastraViewModel.IsMahaDasha == true ? "MD" : "PD");
+            ApplyDashadt(kundaliSastraViewModel.isBrithtimeAvailable, kundaliSastraViewModel.IsMahaDasha == true ? "MD" : kundaliSastraViewModel.IsMahaDasha == false ? "AD" : "PD");
         }
         private void rbtnKP_Checked(object sender, CheckedChangedEventArgs e)
         {
@@ -582,7 +597,7 @@ namespace torsaTro.ContentViews
                dashaCalculator2.Minute, dashaCalculator2.Sec, dashaCalculator2.Lat, dashaCalculator2.Lon, dashaCalculator2.Spsm,
                dashaCalculator2.IsSignDsa, dashaCalculator2.IsDrekanaAdv);
             LoadAndDisplayDasha(kundaliSastraViewModel.BirthDate);
-            ApplyDashadt(kundaliSastraViewModel.isBrithtimeAvailable, kundaliSastraViewModel.IsMahaDasha == true ? "MD" : "PD");
+            ApplyDashadt(kundaliSastraViewModel.isBrithtimeAvailable, kundaliSastraViewModel.IsMahaDasha == true ? "MD" : kundaliSastraViewModel.IsMahaDasha == false ? "AD" : "PD");
         }
         /// <summary>
         /// The MD header returns to the top level and resets every deeper index, so later totals
@@ -645,13 +660,13 @@ namespace torsaTro.ContentViews
             kundaliSastraViewModel.Instance.AntharDasaIndex = 0;
             kundaliSastraViewModel.Instance.PrytantarDaaSaaIndex = 0;
             kundaliSastraViewModel.Instance.SooshamDaaSaaIndex = 0;
-            var selMDDt = DateTime.Parse(kundaliSastraViewModel.alMahaDaaSaaDaate[int.Parse(clickedLabelText.ClassId)].ToString()).AddMinutes(7);
+            var selMDDt = DateTime.Parse(kundaliSastraViewModel.alMahaDaaSaaDaate[MdRowOf(clickedLabelText)].ToString()).AddMinutes(7);
             LoadAndDisplayDasha(selMDDt);
 
             ApplyDashadt(kundaliSastraViewModel.isBrithtimeAvailable, kundaliSastraViewModel.IsMahaDasha == true ? "MD" : "PD");
             // The tapped row is marked after reloading, with font 20 instead of the 18 used
             // elsewhere. The reload would otherwise reset it.
-            Label lblSelMd = (Label)mainGrid.FindByName("lblMD" + (int.Parse(clickedLabelText.ClassId) + 1));
+            Label lblSelMd = (Label)mainGrid.FindByName("lblMD" + (MdRowOf(clickedLabelText) + 1));
 
             lblSelMd.FontSize = 20;
             lblSelMd.SetClassId("¶");
@@ -710,6 +725,15 @@ namespace torsaTro.ContentViews
             lblSelSd.FontSize = 20;
             lblSelSd.SetClassId("¶");
             lblSelSd.TextColor = Color.Red;
+        }
+        private int MdRowOf(Label lbl)
+        {
+            for (int k = 0; k < 9; k++)
+            {
+                if (mainGrid.FindByName("lblMD" + (k + 1)) == lbl)
+                    return k;
+            }
+            return int.Parse(lbl.ClassId);
         }
     }
 }
