@@ -300,7 +300,7 @@ namespace torsaTro.ContentViews
                 // label is added to the cell either way.
                 if ((prefixtb == "Birth" && chkVedhBirth.IsChecked) || (prefixtb == "Transit" && chkVedhTransit.IsChecked))
                 {
-                    if (arrPP.Contains(plNo.ToString()))
+                    if (arrPP.Contains((plNo + 1).ToString()))
                     {
                         for (int i = 0; i < arrvednak.Length; i++)
                         {
@@ -625,6 +625,8 @@ namespace torsaTro.ContentViews
                 {
                     // Birth is drawn before transit. For each planet, GetLabel replaces the tblist
                     // entry, so transit labels are the latest ones once both layers are drawn.
+                    ClearAllstkpnls();
+                    lineOnved.Clear();
                     loadPP(AstroClasses.clsAstroCalc.getChartDetailsPosition(lstChartBirth), "Birth", chkBirth.IsChecked, torsaTro.Gen_Classes.clsGen.convertBrushToColor(torsaTro.Gen_Classes.clsGen.getStaticColor("5")));
                     loadPP(AstroClasses.clsAstroCalc.getChartDetailsPosition(lstChartTransit), "Transit", chkTransit.IsChecked, torsaTro.Gen_Classes.clsGen.convertBrushToColor(torsaTro.Gen_Classes.clsGen.getStaticColor("2")));
                 }
@@ -723,6 +725,8 @@ namespace torsaTro.ContentViews
                 }
                 else
                 {
+                    ClearAllstkpnls();
+                    lineOnved.Clear();
                     loadPP(AstroClasses.clsAstroCalc.getChartDetailsPosition(lstChartBirth), "Birth", chkBirth.IsChecked, Color.Red);
                     loadPP(AstroClasses.clsAstroCalc.getChartDetailsPosition(lstChartTransit), "Transit", chkTransit.IsChecked, Color.Blue);
                 }

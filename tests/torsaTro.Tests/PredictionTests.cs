@@ -202,6 +202,9 @@ namespace torsaTro.Tests
 
             Phone.Do(() => Find<CheckBox>(sbc, "chkVedhBirth").IsChecked = true);
             Assert.True(Phone.WaitUntil(() => Lines() > 0 && Visible("Birth") >= 13 && Visible("Transit") == 0), $"{Visible("Birth")} {Visible("Transit")} {Lines()}");
+            // Every birth planet draws its vedha, the first one (the ascendant, in its own colour) too.
+            bool FirstPlanetsLine() { bool drawn = false; Phone.Do(() => drawn = Find<AbsoluteLayout>(sbc, "uicanvas").Children.OfType<Xamarin.Forms.Shapes.Line>().Any(l => ((SolidColorBrush)l.Stroke).Color == torsaTro.Gen_Classes.clsGen.getPlanetColor("0"))); return drawn; }
+            Assert.True(Phone.WaitUntil(FirstPlanetsLine));
             System.Threading.Thread.Sleep(500);
         }
 
