@@ -9,10 +9,10 @@ namespace torsaTro.Converter
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // Always appends "...", even to short or empty text; "abc" gives "abc...". A null
-            // value falls to the length check first and throws.
+            // value gives "...".
             string s = (string)value;
             // Keeps the first 10 characters, so "abcdefghijkl" gives "abcdefghij...".
-            if (s.Length >= 10)
+            if (s != null && s.Length >= 10)
                 return s.Substring(0, 10) + "...";
             else if (!string.IsNullOrEmpty(s))
                 return s.Substring(0, s.Length) + "...";
