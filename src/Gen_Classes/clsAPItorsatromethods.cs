@@ -132,7 +132,7 @@ namespace torsaTro.Gen_Classes
                     createGroupfile(ctg);
                     //create folders
                     foreach (clsGroup gps in ctg)
-                        System.IO.Directory.CreateDirectory(torsatrofile + "/" + gps.catname);
+                        System.IO.Directory.CreateDirectory(userdataFolder + "/" + gps.catname);
 
                     //update groups in gen classes for use during groupselect and editoption
                     clsGen.FolderCategory = ctg;
@@ -199,11 +199,11 @@ namespace torsaTro.Gen_Classes
         public static void readofflinecategory()
         {
             //check to see if the directory is created
-            if (!System.IO.Directory.Exists(torsatrofile)) System.IO.Directory.CreateDirectory(torsatrofile);
+            if (!System.IO.Directory.Exists(userdataFolder)) System.IO.Directory.CreateDirectory(userdataFolder);
 
             //function to create local file for holding folder structure;
-            if (System.IO.Directory.GetDirectories(torsatrofile) == null)
-                System.IO.Directory.CreateDirectory(torsatrofile + "/Torsatro");
+            if (System.IO.Directory.GetDirectories(userdataFolder) == null)
+                System.IO.Directory.CreateDirectory(userdataFolder + "/Torsatro");
 
             //create folder structure
             createGroupfile(new List<clsGroup>() { new clsGroup() { catid = "other", catname = "Torsatro" } });
