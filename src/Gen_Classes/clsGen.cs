@@ -480,7 +480,8 @@ namespace torsaTro.Gen_Classes
                     try
                     {
                         torsatro bd1 = JsonConvert.DeserializeObject<torsatro>(text);
-                        lstExistingFiles.Add(bd1);
+                        if (bd1 != null)
+                            lstExistingFiles.Add(bd1);
                     }
                     catch (Exception)
                     { }
@@ -541,6 +542,7 @@ namespace torsaTro.Gen_Classes
                         string filedir = Folder + "/" + f.catid + "/" + f.fileName + ".txt";
                         if (isPathInFolder(Folder, filedir))
                         {
+                            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(filedir));
                             if (!File.Exists(filedir))
                             {
                                 File.Create(filedir).Close();
@@ -623,7 +625,7 @@ namespace torsaTro.Gen_Classes
                     else
                     {
                         var localdata = ReadFile(filename);
-                        if (f.status != localdata.status && f.lastUpdatedt > localdata.lastUpdatedt)
+                        if (localdata != null && f.status != localdata.status && f.lastUpdatedt > localdata.lastUpdatedt)
                         {
                             changes.Add(new displaychanges()
                             {
