@@ -40,7 +40,7 @@ namespace torsaTro
             indicator.HideLoadingPage();
         }
 
-        protected override async void OnAppearing()
+        protected override void OnAppearing()
         {
             // With no stored matchmaking result the page stays empty and the loading indicator
             // never shows.
@@ -55,16 +55,10 @@ namespace torsaTro
                 {
                     startindicator();
 
-                    // The pushed work touches page controls, so the language load and setData are
-                    // posted to the main thread.
-                    await Task.Run(() =>
-                    {
-                        Device.BeginInvokeOnMainThread(() =>
-                       {
-                           lang.LoadLanguage(mainGrid);
-                           setData();
-                       });
-                    });
+                    // The work touches page controls, so the language load and setData run
+                    // directly on the main thread, where OnAppearing is called.
+                    lang.LoadLanguage(mainGrid);
+                    setData();
 
                 }
                 catch (Exception)
@@ -80,7 +74,7 @@ namespace torsaTro
             }
         }
 
-        public async void setData()
+        public void setData()
         {
             string LagnaChart = clsLanguage.getLanguageString("Lagna Chart");
             // Both chart grids are cleared first so a second call does not stack charts on top of
