@@ -207,13 +207,13 @@ namespace torsaTro.Pages
 
         }
         /// <summary>
-        /// j is a row's ClassId, and rows 1..j are rebuilt from scratch. For example "3" gives
-        /// eventcount 4, so rows 1 to 3 are read. A non-numeric ClassId makes Convert.ToInt32
+        /// j is a row's ClassId, and all rows 1..4 are rebuilt from scratch. Rows without a
+        /// selected event are skipped. A non-numeric ClassId makes Convert.ToInt32
         /// throw.
         /// </summary>
         void setEvents(string j)
         {
-            int eventcount = Convert.ToInt32(j)+1;
+            int eventcount = Math.Max(Convert.ToInt32(j), 4)+1;
             vm.ask.lstEvents.Clear();
             vm.ask.lstEventsdt.Clear();
             for (int i = 1; i < eventcount; i++)
