@@ -107,15 +107,16 @@ namespace torsaTro.Pages.DashaPages
 
 
                 });
+                setData();
 
             }
             catch (Exception ex)
             {
+                System.Diagnostics.Debug.WriteLine(ex);
 
             }
             finally
             {
-                setData();
                 DependencyService.Get<IActivityIndicator>().HideLoadingPage();
             }
         }
