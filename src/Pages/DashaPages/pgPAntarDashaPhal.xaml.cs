@@ -106,17 +106,16 @@ namespace torsaTro.Pages.DashaPages
                     Application.Current.Properties["DashaPhalResult"] = x;
 
                 });
+                setData();
 
             }
             catch (Exception ex)
             {
+                System.Diagnostics.Debug.WriteLine(ex);
 
             }
             finally
             {
-                // setData runs even when the request throws, and fails if no DashaPhalResult has
-                // been cached.
-                setData();
                 DependencyService.Get<IActivityIndicator>().HideLoadingPage();
             }
         }
