@@ -172,6 +172,14 @@ namespace torsaTro.Tests
             Phone.Do(() => tabs.CurrentPage = tabs.Children[1]);
             Assert.True(Phone.WaitUntil(() => Covers(tabs.CurrentPage, year - 1) && Texts(tabs.CurrentPage).Any(t => t.EndsWith("pratyantar Dasha during this period")), 15000));
             Assert.True(Phone.WaitUntil(() => !Phone.Loading));
+
+            clsSetting.serverBaseUrl = "http://127.0.0.1:9/";   // the server cannot be reached: the year and both tabs stay
+            TapImage(tabs, "nextwhite");
+            Assert.True(Alerted("Could not load the result for the selected year."));
+            Assert.Equal((year - 1).ToString(), Find<Label>(tabs, "lblcurrentYear").Text);
+            Phone.Do(() => tabs.CurrentPage = tabs.Children[0]);
+            Assert.True(Phone.WaitUntil(() => Covers(tabs.CurrentPage, year - 1) && !Phone.Loading, 15000));
+            clsSetting.serverBaseUrl = Server.BaseUrl;
             System.Threading.Thread.Sleep(1000);   // the year's reply reaches both tabs before the user leaves
         }
 

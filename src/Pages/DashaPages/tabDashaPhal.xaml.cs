@@ -45,27 +45,23 @@ namespace torsaTro.Pages.DashaPages
         {
             try
             {
-                lblcurrentYear.Text = now.Year.ToString();
                 DependencyService.Get<IActivityIndicator>().ShowLoadingPage("Loading...");
-                // The web call runs off the UI thread; the finally block returns to it to refresh
-                // pages and hide the loader.
+                // The web call runs off the UI thread; the pages are refreshed back on it.
                 await Task.Run(() =>
                 {
                     string postjsondata = JsonConvert.SerializeObject(AstroClasses.clsAstroCalc.currentBirthdta);
                     string outputdata = clsApi.PostApijson("Pred/getDashaPhal?year=" + now.Year.ToString() + "&lang=" + clsGen.getselectLangIndex().ToString(), postjsondata, "http://api.example/");
-                    // The result is stored in application properties for the tab pages to read; on
-                    // failure the previous year's result stays.
+                    // The result is stored in application properties for the tab pages to read. An
+                    // empty or error reply is not stored: the previous year's result stays, and the
+                    // catch below tells the user.
+                    if (clsApi.chkErrstatus(outputdata)[0] != "1")
+                        throw new Exception(outputdata);
                     Application.Current.Properties.Remove("DashaPhalResult");
                     Application.Current.Properties["DashaPhalResult"] = outputdata;
                 });
-            }
-            catch (Exception)
-            {
-            }
-            finally
-            {
                 // Clearing both appear flags makes each tab reload from the new stored result when
-                // shown; only the visible tab is refreshed now.
+                // shown; only the visible tab is refreshed now. A reply that cannot be read
+                // throws here, into the catch.
                 pgAntardasha.appear = false;
                 pgPratyantardasha.appear = false;
                 if (this.CurrentPage is pgAntarDashaPhal)
@@ -76,6 +72,15 @@ namespace torsaTro.Pages.DashaPages
                 {
                     ((pgPAntarDashaPhal)this.CurrentPage).setData();
                 }
+                lblcurrentYear.Text = now.Year.ToString();
+            }
+            catch (Exception)
+            {
+                now = now.AddYears(int.Parse(lblcurrentYear.Text) - now.Year);
+                _ = DisplayAlert(lblheading.Text, "Could not load the result for the selected year.", "OK");
+            }
+            finally
+            {
                 DependencyService.Get<IActivityIndicator>().HideLoadingPage();
             }
         }
@@ -135,7 +140,7 @@ namespace torsaTro.Pages.DashaPages
                     return;
                 }
                 // Resumes from lastplayedindex, which holds the last item already spoken, so a
-                // resume repeats that item; it resets to 0 only when the tab changes. The loop
+                // resume repeats that item; it resets to 0 when the tab changes or all items are spoken. The loop
                 // speaks the unsplit text array, not the sentence-split Playtext list, which only
                 // gates the empty-check.
                 for (int i = lastplayedindex; i < text.Length; i++)
@@ -146,6 +151,7 @@ namespace torsaTro.Pages.DashaPages
                     await TextToSpeech.SpeakAsync(text[i], option, cts.Token);
                     lastplayedindex = i;
                 }
+                lastplayedindex = 0;
             }
             catch (Exception)
             {
