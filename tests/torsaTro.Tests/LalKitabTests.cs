@@ -114,6 +114,12 @@ namespace torsaTro.Tests
 
             Phone.Do(() => ((IButtonController)Find<ImageButton>(tabs, "stopText")).SendClicked());
             Assert.Equal("play.png", ((FileImageSource)play.Source).File);
+
+            // Played to the end, it starts over from the first sentence.
+            before = TextToSpeech.Spoken.Count;
+            Phone.Do(() => ((IButtonController)play).SendClicked());
+            Assert.True(Phone.WaitUntil(() => TextToSpeech.Spoken.Skip(before).Contains("Ketu")));
+            Assert.Equal(new[] { "Saturn", "Rahu", "Ketu" }, TextToSpeech.Spoken.Skip(before).Where(Names.Contains));
         }
 
         [Fact]

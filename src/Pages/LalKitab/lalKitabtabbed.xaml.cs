@@ -209,7 +209,8 @@ namespace torsaTro.Pages.LalKitab
                 if (text == null)
                     return;
                 // Playback resumes from lastplayedindex, which is set only after a sentence
-                // finishes, so after a pause the last completed sentence is spoken again.
+                // finishes, so after a pause the last completed sentence is spoken again. It is
+                // reset once every sentence has been spoken.
                 for (int i = lastplayedindex; i < Playtext.Count; i++)
                 {
                     // A null source counts as cancelled, so a stop or tab change between sentences
@@ -219,6 +220,7 @@ namespace torsaTro.Pages.LalKitab
                     await TextToSpeech.SpeakAsync(Playtext[i], option, cts.Token);
                     lastplayedindex = i;
                 }
+                lastplayedindex = 0;
 
             }
             catch (Exception)
