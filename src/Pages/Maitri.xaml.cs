@@ -181,10 +181,10 @@ namespace torsaTro.Pages
                     string s2 = lstres[1][r, c];
                     string s3 = lstres[2][r, c];
                     // The overload is called as (text, column, row), so index [r, c] is drawn at
-                    // column r, row c. The server table is therefore shown transposed.
-                    SetLabelToGrid(s1, r, c, grid1);
-                    SetLabelToGrid(s2, r, c, grid2);
-                    SetLabelToGrid(s3, r, c, grid3);
+                    // column c, row r, matching the server table's layout.
+                    SetLabelToGrid(s1, c, r, grid1);
+                    SetLabelToGrid(s2, c, r, grid2);
+                    SetLabelToGrid(s3, c, r, grid3);
                 }
             }
             // Set only after a full load, so OnAppearing skips rebuilding on later visits.

@@ -168,6 +168,11 @@ namespace torsaTro.Tests
             Assert.Equal(new[] { "-", "Mitra" }, After(page, "Ket", 3, "Naisargik Maitri").Skip(1));
             Assert.Equal(new[] { "-", "Shatru" }, After(page, "Ket", 3, "Tatkalik Maitri").Skip(1));
             Assert.Equal(new[] { "-", "Sam" }, After(page, "Ket", 3, "Panchda Maitri").Skip(1));
+            // A row holds its planet's view of the others: the Moon holds Mars neutral, Mars holds the Moon a friend.
+            var natural = Find<Grid>(page, "grid1");
+            Label cell(int row, int col) => natural.Children.OfType<Label>().Single(l => Grid.GetRow(l) == row && Grid.GetColumn(l) == col);
+            Assert.Equal("Sam", cell(2, 3).Text);
+            Assert.Equal("Mitra", cell(3, 2).Text);
         }
 
         [Fact]
