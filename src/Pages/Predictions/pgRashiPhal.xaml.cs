@@ -46,14 +46,9 @@ namespace torsaTro.Pages.Predictions
                     {
                         DependencyService.Get<IActivityIndicator>().ShowLoadingPage("Loading...");
 
-                        await Task.Run(() =>
-                        {
-                            // setData touches labels, so it must run on the main thread.
-                            Device.BeginInvokeOnMainThread(() =>
-                            {
-                                setData();
-                            });
-                        });
+                        // The network call runs in the background; setData touches labels, so it runs on the main thread.
+                        string json = await Task.Run(() => getResult());
+                        setData(json);
 
                         DependencyService.Get<IActivityIndicator>().HideLoadingPage();
                     }
@@ -69,10 +64,14 @@ namespace torsaTro.Pages.Predictions
 
         public void setData()
         {
+            setData(getResult());
+        }
+
+        private void setData(string json)
+        {
             string[] names = clsAstroCalc.getPlanetNamesFull();
             string[] rashiNames = clsAstroCalc.getRashiNames(false);
 
-            var json = getResult();
             Dictionary<string, string> dic = JsonConvert.DeserializeObject<Dictionary<string, string>>(json);
 
             // Counter starts at 1 because labels are named lblpl1..lblpl9 and lbl1Rasph1..9;
