@@ -80,11 +80,15 @@ namespace torsaTro.Pages
         async void getTopics(string catid)
         {
             await startindicator();
-            string output1 = clsApi.PostApijson("remedies/getTopics?Token=YOUR_API_TOKEN&catid=" + catid + "&lang=" + clsGen.getselectLangIndex().ToString(), "", "http://dev.service.example/");
-            var dict = JsonConvert.DeserializeObject<Dictionary<string, string>>(output1);
-            obTopic = new ObservableCollection<KeyValuePair<string, string>>(dict.Select(x => new KeyValuePair<string, string>(x.Key, x.Value)).ToList());
-            
-            lstTopics.ItemsSource = obTopic;
+            try
+            {
+                string output1 = clsApi.PostApijson("remedies/getTopics?Token=YOUR_API_TOKEN&catid=" + catid + "&lang=" + clsGen.getselectLangIndex().ToString(), "", "http://dev.service.example/");
+                var dict = JsonConvert.DeserializeObject<Dictionary<string, string>>(output1);
+                obTopic = new ObservableCollection<KeyValuePair<string, string>>(dict.Select(x => new KeyValuePair<string, string>(x.Key, x.Value)).ToList());
+
+                lstTopics.ItemsSource = obTopic;
+            }
+            catch (Exception ee) { }
             stopindicator();
         }
         private void pkrCategories_SelectedIndexChanged(object sender, EventArgs e)
