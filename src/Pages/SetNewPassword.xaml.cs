@@ -48,10 +48,14 @@ namespace torsaTro.Pages
 				String val = clsApi.webResponsePost(mydetails, "http://dev.astroservice.example/loginregister/changepass");
 
                 activity.IsRunning = false;
-                if (val.Contains("Successfull"))
+                if (val != null && val.Contains("Successfull"))
                 {
                     DependencyService.Get<IToastMessage>().Show("Password Changed Successfully");
                     Navigation.PushModalAsync(new loginuser(false));
+                }
+                else
+                {
+                    await DisplayAlert(Gen_Classes.clsGen.appname, "Password could not be changed. Please try again.", "Ok");
                 }
 			}
 		}
