@@ -105,13 +105,19 @@ namespace torsaTro.Pages.Transit
                 bd.TransitPlace = pl.placename;
                 bd.TransitCountry = pl.country;
 
-                // getResult blocks the UI thread until the service replies.
-                string str = getResult(bd);
+                try
+                {
+                    // getResult blocks the UI thread until the service replies.
+                    string str = getResult(bd);
 
-                // Replacing obcoll does not notify the XAML binding, so ItemsSource is set
-                // directly on the next line.
-                obcoll = JsonConvert.DeserializeObject<ObservableCollection<clsTransitAspects>>(str);
-                lstAspects.ItemsSource = obcoll;
+                    // Replacing obcoll does not notify the XAML binding, so ItemsSource is set
+                    // directly on the next line.
+                    obcoll = JsonConvert.DeserializeObject<ObservableCollection<clsTransitAspects>>(str);
+                    lstAspects.ItemsSource = obcoll;
+                }
+                catch (Exception)
+                {
+                }
 
             }
             clsGen.stopindicator();
