@@ -275,6 +275,7 @@ namespace torsaTro.Pages.Transit
                     await TextToSpeech.SpeakAsync(text[i], option, cts.Token);
                     lastplayedindex = i;
                 }
+                lastplayedindex = 0;
             }
             catch (Exception ex)
             {
