@@ -266,7 +266,7 @@ namespace torsaTro.Pages.Transit
                 if (text == null)
                     return;
                 // Playback resumes from lastplayedindex. That value records the last item that
-                // finished speaking and is kept across presses.
+                // finished speaking and is kept across presses until the whole list has been spoken.
                 for (var i = lastplayedindex; i < text.Length; i++)
                 {
                     // A null or cancelled source ends playback before the next item starts.
@@ -275,6 +275,7 @@ namespace torsaTro.Pages.Transit
                     await TextToSpeech.SpeakAsync(text[i], option, cts.Token);
                     lastplayedindex = i;
                 }
+                lastplayedindex = 0;
             }
             catch (Exception)
             {
