@@ -52,8 +52,8 @@ namespace torsaTro.Pages
                 cbPurnima.IsChecked = alert.alertPurnima;
                 cbrashialert.IsChecked = alert.alertrashi;
                 cbBirthday.IsChecked = alert.alertBirth;
-                // Each saved planet and rashi pair gets a picker row so it is shown. On save, the
-                // duplicate check stops these rows from being added to lstrashi a second time.
+                // Each saved planet and rashi pair gets a picker row so it is shown. On save,
+                // lstrashi is rebuilt from these rows, so they are not added a second time.
                 foreach(clsrashi v in alert.lstrashi)
                 {
                     addPlanet(v.planet, v.rashi);
@@ -62,7 +62,11 @@ namespace torsaTro.Pages
             }
             catch (Exception ex)
             {
-
+                System.Diagnostics.Debug.WriteLine(ex.Message);
+                if (alert == null)
+                {
+                    alert = new clsAlert();
+                }
             }
             
 
@@ -141,6 +145,7 @@ namespace torsaTro.Pages
             // same row.
             if(lstPl.Count>0)
             {
+                alert.lstrashi.Clear();
                 for (int i=0;i< lstPl.Count;i++)
                 {
                     int indexpl = lstPl[i].SelectedIndex;
@@ -158,7 +163,7 @@ namespace torsaTro.Pages
                 }
             }
             // The picker rows have already been merged into alert, so a rejected save still keeps
-            // them in memory. The duplicate check means a retry does not add them twice.
+            // them in memory. A retry rebuilds the list, so it does not add them twice.
             if (alert.alertBirth && alert.lstBd.Count <= 0)
             {
                 DependencyService.Get<IToastMessage>().Show("Select Brithdata to Show Alert");
