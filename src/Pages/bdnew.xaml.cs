@@ -955,6 +955,7 @@ namespace torsaTro.Pages
             };
             pkrWarSign.Items.Add("+");
             pkrWarSign.Items.Add("-");
+            pkrWarSign.SelectedIndex = 0;
             warRow.Children.Add(FramedPicker(pkrWarSign));
             pkrWtHours = new Picker
             {
