@@ -64,9 +64,9 @@ namespace torsaTro.Pages
             {
                 await startindicator();
 
-                await Task.Run(() =>
+                await Task.Run(async () =>
                 {
-                    Device.BeginInvokeOnMainThread(async () =>
+                    await Device.InvokeOnMainThreadAsync(async () =>
                     {
                         if (!string.IsNullOrEmpty(entEmail.Text) && !string.IsNullOrEmpty(entPassword.Text))
                         {
@@ -78,7 +78,7 @@ namespace torsaTro.Pages
                             userDet.logindate = new DateTime(RegisterDate.Year, RegisterDate.Month, RegisterDate.Day, RegisterDate.Hour, RegisterDate.Minute, RegisterDate.Second);
                             userDet.device_id = DependencyService.Get<IServiceIMEI>().getImei();
                             string userJsonString = JsonConvert.SerializeObject(userDet);
-                            string message = clsApi.webResponsePost(userJsonString, "https://dev.login-service.example/loginregister/login?makelogEntry=true&returnLang=true");
+                            string message = await Task.Run(() => clsApi.webResponsePost(userJsonString, "https://dev.login-service.example/loginregister/login?makelogEntry=true&returnLang=true"));
                             clsResponse clsres = JsonConvert.DeserializeObject<clsResponse>(message);
                             if (clsres.Response == "Error")
                             {
