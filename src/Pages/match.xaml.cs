@@ -17,6 +17,7 @@ namespace torsaTro.Pages
     public partial class match : ContentPage
     {
         clsLanguage lang = new clsLanguage();
+        private bool timesInitialized = false;
         public match()
         {
             // Language text has to be loaded after InitializeComponent, because that is what
@@ -45,7 +46,7 @@ namespace torsaTro.Pages
                 var bd = JsonConvert.DeserializeObject<torsatro>(Application.Current.Properties["SelectedTorsaTro"].ToString());
                 setEntryValuesFirstPerson(bd);
             }
-            else
+            else if (!timesInitialized)
             {
                 Mtime.Time = new TimeSpan(
                DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
@@ -56,11 +57,12 @@ namespace torsaTro.Pages
                 setEntryValuesSecondPerson(bd);
                 Application.Current.Properties.Remove("SelectedTorsaTroFemale");
             }
-            else
+            else if (!timesInitialized)
             {
                 Ftime.Time = new TimeSpan(
                DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
             }
+            timesInitialized = true;
         }
 
         private void setEntryValuesFirstPerson(Models.torsatro bd)
@@ -580,7 +582,15 @@ namespace torsaTro.Pages
                     var torsatro = JsonConvert.SerializeObject(bd);
 
 
-                    await SaveData(torsatro, backingFile, torsatrofolder);
+                    try
+                    {
+                        await SaveData(torsatro, backingFile, torsatrofolder);
+                    }
+                    catch (Exception)
+                    {
+                        await DisplayAlert(clsGen.appname, "Torsatro Not Saved", "Ok");
+                        return;
+                    }
                     await DisplayAlert("Saved", "Torsatro Saved", "Ok");
 
 
@@ -610,6 +620,7 @@ namespace torsaTro.Pages
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
 
