@@ -53,6 +53,14 @@ namespace torsaTro.Pages
                 if (clsGen.CheckPropertiesContains("NumerologyInput"))
                 {
                     numero = (bdshort)Application.Current.Properties["NumerologyInput"];
+                    if (numero.gender == "0")
+                    {
+                        rbtnMale.IsChecked = true;
+                    }
+                    else
+                    {
+                        rbtnFeMale.IsChecked = true;
+                    }
                 }
                 else if (clsGen.CheckPropertiesContains("bd"))
                 {
@@ -253,8 +261,7 @@ namespace torsaTro.Pages
         }
 
         /// <summary>
-        /// Picking a year closes the chain without a validity check; only the close buttons run
-        /// CheckValidDateTime.
+        /// Picking a year closes the chain and runs CheckValidDateTime, as the close buttons do.
         /// </summary>
         private void yearview_btnYearChange(object sender, EventArgs e)
         {
@@ -262,6 +269,7 @@ namespace torsaTro.Pages
             dt.Year = btn.Text;
             btnyear.Text = btn.Text;
             yearview.IsVisible = false;
+            CheckValidDateTime();
         }
     }
 }
