@@ -35,7 +35,7 @@ namespace torsaTro.Pages
                     // call in getResult still runs on the main thread.
                     await Task.Run(() =>
                     {
-                        Device.BeginInvokeOnMainThread(() =>
+                        return Device.InvokeOnMainThreadAsync(() =>
                         {
                             setData();
                         });
