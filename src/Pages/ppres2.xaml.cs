@@ -23,11 +23,21 @@ namespace torsaTro.Pages
             // stacking on the first.
             if (!appearing)
             {
-                // ppResult must be stored before this page appears, or the lookup throws.
-                var prasnaResult = Application.Current.Properties["ppResult"].ToString();
+                // ppResult must be stored before this page appears; until then nothing is shown.
+                object storedResult;
+                if (!Application.Current.Properties.TryGetValue("ppResult", out storedResult))
+                    return;
+                var prasnaResult = storedResult.ToString();
                 JArray jsonResult = null;
 
-                jsonResult = JArray.Parse(prasnaResult);
+                try
+                {
+                    jsonResult = JArray.Parse(prasnaResult);
+                }
+                catch (Newtonsoft.Json.JsonReaderException)
+                {
+                    return;
+                }
                 for (int i = 0; i < jsonResult.Count; i++)
                 {
 
