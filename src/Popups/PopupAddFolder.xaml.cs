@@ -59,7 +59,7 @@ namespace torsaTro.Popups
         private void Cancel_Click(object sender, EventArgs e)
         {
             save = false;
-            taskCompletionSource.SetResult("Cancel");
+            taskCompletionSource.TrySetResult("Cancel");
             PopupNavigation.Instance.PopAsync(true);
         }
 
@@ -70,7 +70,7 @@ namespace torsaTro.Popups
             {
                 save = true;
                 Foldername = entFolderName.Text;
-                taskCompletionSource.SetResult(entFolderName.Text);
+                taskCompletionSource.TrySetResult(entFolderName.Text);
                 PopupNavigation.Instance.PopAsync(true);
             }
         }
