@@ -19,6 +19,7 @@ namespace torsaTro.Popups
 {
     public partial class PopupBD : Rg.Plugins.Popup.Pages.PopupPage, INotifyPropertyChanged
     {
+        private bool startupValsFailed;
         async void submitBd()
         {
             torsatro fBD = bd.ShallowCopy();
@@ -36,6 +37,8 @@ namespace torsaTro.Popups
                     clsAstroCalc.lagnachart = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(offlineHoroval[3].ToString());
                     clsAstroCalc.currentBirthdta = bd;
                     clsAstroCalc.Tithi =Convert.ToInt32(offlineHoroval[4]);
+                    // The stored values hold no tithi name, so the previous chart's name is not kept.
+                    clsAstroCalc.TithiName = string.Empty;
                 }
                 else if (clsGen.NetConnected)
                 {
@@ -69,6 +72,12 @@ namespace torsaTro.Popups
                     {
                         ClearHoroscopeSavedvalues();
                         getStartupVals(bd, path);
+                        if (startupValsFailed)
+                        {
+                            await DisplayAlert(clsGen.appname, "Error While Loading Data", "Ok");
+                            DependencyService.Get<IActivityIndicator>().HideLoadingPage();
+                            return;
+                        }
                     }
                 }
                 else
@@ -172,6 +181,7 @@ namespace torsaTro.Popups
             var json = clsApi.PostApijson("Horo/getbasicval", JsonConvert.SerializeObject(bd), "http://astro.example/");
             try
             {
+                startupValsFailed = false;
                 Dictionary<string, string> Horoval = JsonConvert.DeserializeObject<Dictionary<string, string>>(json);
                 if (popupPage == 8)
                 {
@@ -211,16 +221,16 @@ namespace torsaTro.Popups
             }
             catch (Exception x)
             {
-
+                startupValsFailed = true;
             }
         }
         private async System.Threading.Tasks.Task<bool> chkWartime()
         {
             new clsWartime();
             string respones = clsApi.PostApijson("wt/chkwt?dd=" + bd.Date + "&mm=" + bd.Month + "&yy=" + bd.Year + "&hh=" + bd.Hour + "&min=" + bd.Minutes + "&ss=" + bd.Seconds + "&Countryname=" + bd.Country + "&place=" + bd.Place, "", "http://dev.example/");
-            Dictionary<string, string> dict = JsonConvert.DeserializeObject<Dictionary<string, string>>(respones);
             try
             {
+                Dictionary<string, string> dict = JsonConvert.DeserializeObject<Dictionary<string, string>>(respones);
                 if (dict["War_Minute"] != "0" || dict["War_Hour"] != "0")
                 {
 
@@ -271,7 +281,10 @@ namespace torsaTro.Popups
                     string filename = popup.Filename;
                     if (popup.save==true)
                     {
-                        setBdValues(false);
+                        if (!setBdValues(false))
+                        {
+                            return;
+                        }
                         var token = clsGen.Token;
                         var userid = clsGen.userid;
                         var appkey = clsGen.publickey;
