@@ -101,12 +101,13 @@ namespace torsaTro.Popups
         }
         private void Button_Clicked(object sender, EventArgs e)
         {
-            taskCompletionSource.SetResult("Cancel");
+            if (!taskCompletionSource.TrySetResult("Cancel"))
+                return;
             PopupNavigation.Instance.PopAsync(true);
         }
 
 
-        private void btnSave_Click(object sender, EventArgs e)
+        private async void btnSave_Click(object sender, EventArgs e)
         {
             if (selecteditem == null)
             {
@@ -122,16 +123,16 @@ namespace torsaTro.Popups
                 // PopupClosedTask may run inline and read them at once.
                 save = true;
                 Filename = entFileName.Text;
-                taskCompletionSource.SetResult(selecteditem.catid);
+                if (!taskCompletionSource.TrySetResult(selecteditem.catid))
+                    return;
                 try
                 {
-                    // PopAsync is not awaited, so this catch sees only exceptions thrown
-                    // synchronously.
-                    PopupNavigation.Instance.PopAsync(true);
+                    // PopAsync is awaited, so this catch sees its failures as well.
+                    await PopupNavigation.Instance.PopAsync(true);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    
+                    await DisplayAlert("Error", ex.Message, "Ok");
                 }
             }
         }
