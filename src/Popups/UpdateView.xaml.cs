@@ -54,37 +54,44 @@ namespace torsaTro.Popups
             kk.AddRange((changes.Where(x => x.status == 1 && x.update == false)).ToList());
             if (kk.Count > 0)
             {
-                var jsonstring = JsonConvert.SerializeObject(kk);
-                var response = clsApi.webResponsePost(jsonstring, "https://dev.torsatro.example/bd/DelMultiple");
-
-                // Parsing the reply as a list of torsatro before touching the cache means a reply
-                // that fails to parse throws here and the existing cache file is left in place.
-                var deserializedProduct = JsonConvert.DeserializeObject<List<torsatro>>(response);
-                // torsatrofile is the file of all records itself (…/TorsaTro.txt), not a folder.
-                string filepath = Gen_Classes.clsAPItorsatromethods.torsatrofile;
-                if (File.Exists(filepath))
+                try
                 {
-                    File.Delete(filepath);
+                    var jsonstring = JsonConvert.SerializeObject(kk);
+                    var response = clsApi.webResponsePost(jsonstring, "https://dev.torsatro.example/bd/DelMultiple");
+
+                    // Parsing the reply as a list of torsatro before touching the cache means a reply
+                    // that fails to parse throws here and the existing cache file is left in place.
+                    var deserializedProduct = JsonConvert.DeserializeObject<List<torsatro>>(response);
+                    // torsatrofile is the file of all records itself (…/TorsaTro.txt), not a folder.
+                    string filepath = Gen_Classes.clsAPItorsatromethods.torsatrofile;
+                    if (File.Exists(filepath))
+                    {
+                        File.Delete(filepath);
+                    }
+                    using (StreamWriter writer = File.CreateText(filepath))
+                    {
+                        // The raw reply text is written to the cache, not a re-serialization of the
+                        // parsed list.
+                        await writer.WriteLineAsync(response);
+
+                    }
                 }
-                using (StreamWriter writer = File.CreateText(filepath))
+                catch (Exception ex)
                 {
-                    // The raw reply text is written to the cache, not a re-serialization of the
-                    // parsed list.
-                    await writer.WriteLineAsync(response);
-
+                    await DisplayAlert("Error", ex.Message, "OK");
                 }
             }
 
             // A TaskCompletionSource accepts only one result, so this popup reports exactly one
             // outcome.
-            taskCompletionSource.SetResult("Done");
+            taskCompletionSource.TrySetResult("Done");
 
             PopupNavigation.Instance.PopAllAsync();
         }
 
         private async void Button_Clicked(object sender, EventArgs e)
         {
-            taskCompletionSource.SetResult("Cancel");
+            taskCompletionSource.TrySetResult("Cancel");
             PopupNavigation.Instance.PopAllAsync();
         }
 
