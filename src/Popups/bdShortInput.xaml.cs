@@ -14,8 +14,8 @@ namespace torsaTro.Popups
     public partial class bdShortInput : PopupPage
     {
         /// <summary>
-        /// Completed only by submit with "save"; cancel closes without completing it, so a caller
-        /// awaiting PopupClosedTask after a cancel never resumes.
+        /// Completed by submit with "save" or by cancel with "cancel", so a caller awaiting
+        /// PopupClosedTask resumes either way.
         /// </summary>
         private TaskCompletionSource<string> taskCompletionSource;
         public Task<string> PopupClosedTask { get { return taskCompletionSource.Task; } }
@@ -128,14 +128,15 @@ namespace torsaTro.Popups
             name = EntName.Text;
             DOB = btnDate.Text + "/" + btnMonth.Text + "/" + btnyear.Text;
 
-            // SetResult throws if called twice, so submitting a second time on the same instance
-            // fails here.
-            taskCompletionSource.SetResult("save");
+            // TrySetResult leaves an already completed task as it is, so submitting a second time
+            // on the same instance still closes the popup.
+            taskCompletionSource.TrySetResult("save");
             Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
         }
 
         private void cancel_Click(object sender, EventArgs e)
         {
+            taskCompletionSource.TrySetResult("cancel");
             Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
         }
 

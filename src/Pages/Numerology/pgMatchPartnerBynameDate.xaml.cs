@@ -253,8 +253,9 @@ namespace torsaTro.Pages.Numerology
             var popup = new bdShortInput { appear = false, dd = numero.Date, mm = numero.Month, yy = numero.Year, name = numero.Name };
             await PopupNavigation.Instance.PushAsync(popup);
             // Waiting for the popup to close ensures the labels are read from the values the user
-            // confirmed, not from the popup's initial values.
-            await popup.PopupClosedTask;
+            // confirmed, not from the popup's initial values; a cancel leaves them as they are.
+            if (await popup.PopupClosedTask != "save")
+                return;
             lblName.Text = popup.name;
             lblDOB.Text = popup.DOB;
             // The name number is recomputed from the edited name so that later name matches
