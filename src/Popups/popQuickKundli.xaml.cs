@@ -130,6 +130,7 @@ namespace torsaTro.Popups
             await Task.Delay(50);
 
             DateTime dt = new DateTime((short)Convert.ToInt16(bd.Year), (short)Convert.ToInt16(bd.Month), (short)Convert.ToInt16(bd.Date), (short)Convert.ToInt16(bd.Hour), (short)Convert.ToInt16(bd.Minutes), (short)Convert.ToInt16(bd.Seconds));
+            string[] oldvals = { bd.Date, bd.Month, bd.Year, bd.Hour, bd.Minutes, bd.Seconds };
 
             switch (steppertype)
             {
@@ -181,7 +182,16 @@ namespace torsaTro.Popups
                     changedata(new object(), new EventArgs());
                 }
             }
-            catch (Exception ex) { }
+            catch (Exception ex)
+            {
+                bd.Date = oldvals[0];
+                bd.Month = oldvals[1];
+                bd.Year = oldvals[2];
+                bd.Hour = oldvals[3];
+                bd.Minutes = oldvals[4];
+                bd.Seconds = oldvals[5];
+                DependencyService.Get<IToastMessage>().Show("Error While Loading Data");
+            }
             DependencyService.Get<IActivityIndicator>().HideLoadingPage();
         }
 
