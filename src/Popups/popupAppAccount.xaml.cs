@@ -63,7 +63,8 @@ namespace torsaTro.Popups
 
         private void cancel_Clicked(object sender, EventArgs e)
         {
-            taskCompletionSource.SetResult("Cancel");
+            if (!taskCompletionSource.TrySetResult("Cancel"))
+                return;
             PopupNavigation.Instance.PopAsync(true);
         }
 
@@ -74,10 +75,11 @@ namespace torsaTro.Popups
                 DependencyService.Get<IToastMessage>().Show("Required Field Empty");
                 return;
             }
-            // SelectedItem is null when the picker has no items or nothing is selected, so this
-            // cast and the property reads below would fail; the list constructor sets index 0 but
-            // an empty list leaves nothing selected.
+            // SelectedItem is null when the picker has no items or nothing is selected; the list
+            // constructor sets index 0 but an empty list leaves nothing selected.
             clsApps selectedItem = (clsApps)pkrApps.SelectedItem;
+            if (selectedItem == null)
+                return;
             selectedApp = new linkedAccounts()
             {
                 AppName = selectedItem.AppName,
@@ -86,10 +88,10 @@ namespace torsaTro.Popups
                 Token = enttoken.Text,
                 email = entuserid.Text
             };
-            // SetResult throws if the task is already completed, so a second tap on Link or Cancel
-            // before the popup closes would throw; the result can be set only once per popup
-            // instance.
-            taskCompletionSource.SetResult("Ok");
+            // The result can be set only once per popup instance; a second tap on Link or Cancel
+            // before the popup closes is ignored.
+            if (!taskCompletionSource.TrySetResult("Ok"))
+                return;
             PopupNavigation.Instance.PopAsync(true);
         }
     }
