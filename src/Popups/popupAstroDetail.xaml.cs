@@ -343,14 +343,14 @@ namespace torsaTro.Popups
 
             // Callers read saved alongside the task result to tell a save from a close.
             saved = true;
-            taskCompletionSource.SetResult("Ok");
+            taskCompletionSource.TrySetResult("Ok");
             PopupNavigation.Instance.PopAllAsync();
         }
 
         private async void btnClose_Clicked(object sender, EventArgs e)
         {
             saved = false;
-            taskCompletionSource.SetResult("Cancel");
+            taskCompletionSource.TrySetResult("Cancel");
             await PopupNavigation.Instance.PopAllAsync();
         }
     }
