@@ -79,6 +79,10 @@ namespace torsaTro.Popups
 
         private void btnSave_Clicked(object sender, EventArgs e)
         {
+            if (taskCompletionSource.Task.IsCompleted)
+            {
+                return;
+            }
             dictSelectedData = new List<clsBirthdayAlert>();
             List<torsatro> lstAllTorsatro = JsonConvert.DeserializeObject<List<torsatro>>(File.ReadAllText(clsAPItorsatromethods.torsatrofile));
             lstAllTorsatro = lstAllTorsatro.ToList().Where(x=>x.status != 2).ToList();
