@@ -93,7 +93,7 @@ namespace torsaTro.Popups
         {
             // Completes PopupClosedTask so callers awaiting it resume once the pop-up leaves the
             // screen.
-            this.taskCompletionSource.SetResult("Done");
+            this.taskCompletionSource.TrySetResult("Done");
         }
 
         private void cbShowstartup_CheckedChanged(object sender, CheckedChangedEventArgs e)
