@@ -129,7 +129,7 @@ namespace torsaTro
                     {
                         try
                         {
-                            result = JsonConvert.DeserializeObject(streamReader.ReadToEnd()).ToString();
+                            result = JsonConvert.DeserializeObject(streamReader.ReadToEnd())?.ToString() ?? "";
                         }
                         catch (JsonReaderException jex)
                         {
