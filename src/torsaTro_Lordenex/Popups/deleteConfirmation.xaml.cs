@@ -28,6 +28,7 @@ namespace torsaTro_Lordenex.Popups {
             lstFiles.ItemsSource = bd;
         }
         private void btnConfirm_Clicked(object sender, EventArgs e) {
+            if (taskCompletionSource.Task.IsCompleted) return;
             string[] chkConfirm = torsaTro.clsApi.chkErrstatus(torsaTro.clsApi.webResponsePost(JsonConvert.SerializeObject(deletedBD), "http://dev.api.example/bd/confirmDelete"));
             // Only a first status element of "1" counts as confirmed; any other reply reports
             // false and closes just this popup, while success closes every open popup.
@@ -42,6 +43,7 @@ namespace torsaTro_Lordenex.Popups {
         }
 
         private void btnCancel_Clicked(object sender, EventArgs e) {
+            if (taskCompletionSource.Task.IsCompleted) return;
             // The restore reply is not checked: the caller always gets false, the same result as a
             // failed deletion.
             string[] chkConfirm = torsaTro.clsApi.chkErrstatus(torsaTro.clsApi.webResponsePost(JsonConvert.SerializeObject(deletedBD), "http://dev.api.example/bd/restoreBD"));
