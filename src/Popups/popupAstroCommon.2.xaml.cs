@@ -141,7 +141,7 @@ namespace torsaTro.Popups
         {
             saved = true;
             // The result is set before popping so the awaiting caller resumes with "Ok".
-            taskCompletionSource.SetResult("Ok");
+            taskCompletionSource.TrySetResult("Ok");
             // PopAllAsync is not awaited and removes every popup on the stack, not only this page.
             PopupNavigation.Instance.PopAllAsync(true);
         }
@@ -149,7 +149,7 @@ namespace torsaTro.Popups
         private void btnClose_Clicked(object sender, EventArgs e)
         {
             saved = false;
-            taskCompletionSource.SetResult("Cancel");
+            taskCompletionSource.TrySetResult("Cancel");
             PopupNavigation.Instance.PopAllAsync(true);
         }
     }
