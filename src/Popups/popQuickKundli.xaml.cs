@@ -129,7 +129,7 @@ namespace torsaTro.Popups
             DependencyService.Get<IActivityIndicator>().ShowLoadingPage("Loading...");
             await Task.Delay(50);
 
-            DateTime dt = new DateTime((short)Convert.ToInt16(bd.Year), (short)Convert.ToInt16(bd.Month), (short)Convert.ToInt16(bd.Date), (short)Convert.ToInt16(bd.Hour), (short)Convert.ToInt16(bd.Minutes), (short)Convert.ToInt16(bd.Seconds));
+            DateTime dt = new DateTime(Convert.ToInt16(bd.Year), Convert.ToInt16(bd.Month), Convert.ToInt16(bd.Date), Convert.ToInt16(bd.Hour), Convert.ToInt16(bd.Minutes), Convert.ToInt16(bd.Seconds));
             string[] oldvals = { bd.Date, bd.Month, bd.Year, bd.Hour, bd.Minutes, bd.Seconds };
 
             switch (steppertype)
