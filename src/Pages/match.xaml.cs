@@ -609,18 +609,11 @@ namespace torsaTro.Pages
         /// </summary>
         public async Task SaveData(string Data, string filename, string folder)
         {
-            try
+            var path = Path.Combine(folder, filename);
+            using (StreamWriter writer = File.CreateText(path))
             {
-                var path = Path.Combine(folder, filename);
-                using (StreamWriter writer = File.CreateText(path))
-                {
-                    await writer.WriteLineAsync(Data);
-                    return;
-                }
-            }
-            catch (Exception ex)
-            {
-                throw;
+                await writer.WriteLineAsync(Data);
+                return;
             }
         }
 
