@@ -198,7 +198,7 @@ namespace torsaTro.Tests
         {
             var sbc = OpenTyped<torsaTro.ContentViews.viewSBC>("SBC", Born);
             int Visible(string layer) { int n = 0; Phone.Do(() => n = sbc.Descendants().OfType<Label>().Count(l => l.ClassId == null ? false : l.ClassId.StartsWith("lbl" + layer) && l.IsVisible)); return n; }
-            int Lines() { int n = 0; Phone.Do(() => n = Find<AbsoluteLayout>(sbc, "uicanvas").Children.OfType<Xamarin.Forms.Shapes.Line>().Count()); return n; }
+            int Lines(Func<Xamarin.Forms.Shapes.Line, bool> which = null) { int n = 0; Phone.Do(() => n = Find<AbsoluteLayout>(sbc, "uicanvas").Children.OfType<Xamarin.Forms.Shapes.Line>().Count(which ?? (l => true))); return n; }
             Assert.True(Phone.WaitUntil(() => Visible("Transit") >= 13 && Visible("Birth") >= 13 && Lines() > 0), $"{Visible("Birth")} {Visible("Transit")} {Lines()}");
 
             Phone.Do(() => Find<CheckBox>(sbc, "chkTransit").IsChecked = false);   // also unticks the transit vedha
@@ -211,8 +211,7 @@ namespace torsaTro.Tests
             Phone.Do(() => Find<CheckBox>(sbc, "chkVedhBirth").IsChecked = true);
             Assert.True(Phone.WaitUntil(() => Lines() > 0 && Visible("Birth") >= 13 && Visible("Transit") == 0), $"{Visible("Birth")} {Visible("Transit")} {Lines()}");
             // Every birth planet draws its vedha, the first one (the ascendant, in its own colour) too.
-            bool FirstPlanetsLine() { bool drawn = false; Phone.Do(() => drawn = Find<AbsoluteLayout>(sbc, "uicanvas").Children.OfType<Xamarin.Forms.Shapes.Line>().Any(l => ((SolidColorBrush)l.Stroke).Color == torsaTro.Gen_Classes.clsGen.getPlanetColor("0"))); return drawn; }
-            Assert.True(Phone.WaitUntil(FirstPlanetsLine));
+            Assert.True(Phone.WaitUntil(() => Lines(l => ((SolidColorBrush)l.Stroke).Color == torsaTro.Gen_Classes.clsGen.getPlanetColor("0")) > 0));
             System.Threading.Thread.Sleep(500);
         }
 
