@@ -27,8 +27,8 @@ namespace torsaTro
         public static string secretKey = "<SECRET_KEY>";
         public static string secretkey_bd = "<CLIENT_SECRET>";
         private static string ApiKey = "<BEARER_API_KEY>";
-        public const string rootUrl_KPS = "http://astro.kcservice.example/";
-        public const string rootUrl_bd = "http://dev.kcservice.example/";
+        public const string rootUrl_KPS = "https://astro.kcservice.example/";
+        public const string rootUrl_bd = "https://dev.kcservice.example/";
         public const string appkey = "<APP_KEY>";
         public const string loginCheck = "loginregister/login?makelogEntry=true&returnLang=true";
         public const string devToken = "<DEV_TOKEN>";
@@ -80,7 +80,7 @@ namespace torsaTro
             DateTime dtLogin = DateTime.Now;
             devDetails.exceptionPage = clsGen.CurrentPage;
             devDetails.errorDate = new DateTime(dtLogin.Year, dtLogin.Month, dtLogin.Day, dtLogin.Hour, dtLogin.Minute, dtLogin.Second);
-            string url_l = "http://dev.kcservice.example/loginregister/SaveException";
+            string url_l = "https://dev.kcservice.example/loginregister/SaveException";
             return clsApi.webResponsePost(JsonConvert.SerializeObject(devDetails), url_l);
 
         }
@@ -95,7 +95,7 @@ namespace torsaTro
             return JsonConvert.DeserializeObject<List<torsatro>>(await response.Content.ReadAsStringAsync());
         }
       
-        public static string PostApijson2(string url,string postData, string rooturl = "http://dev.kcservice.example/")
+        public static string PostApijson2(string url,string postData, string rooturl = "https://dev.kcservice.example/")
         {
             string result = "";
             try
@@ -145,7 +145,7 @@ namespace torsaTro
             return (result);
 
         }
-        public static string PostApijson(string url, string postdata, string rooturl = "http://dev.kcservice.example/")
+        public static string PostApijson(string url, string postdata, string rooturl = "https://dev.kcservice.example/")
         {
             var client = new RestClient(clsSetting.getServerUrl(rooturl+url));
             var request = new RestRequest(Method.POST);
@@ -213,7 +213,7 @@ namespace torsaTro
                 {"secretKey",devToken}
             };
             string postData = JsonConvert.SerializeObject(dsData);
-            string url = "http://dev.kcservice.example/auth/authapp";
+            string url = "https://dev.kcservice.example/auth/authapp";
             string res = webResponsePost(postData, url);
             string[] err = chkErrstatus(res);
             if (err[0] == "1")

@@ -70,7 +70,7 @@ namespace torsaTro.Gen_Classes
             //check if network then download torsatro
             if (clsGen.NetConnected)
             {
-                string serverdata = clsApi.webResponsePost(JsonConvert.SerializeObject(userpref), "http://dev.bdservice.example/bd/getAllBdandGroup");
+                string serverdata = clsApi.webResponsePost(JsonConvert.SerializeObject(userpref), "https://dev.bdservice.example/bd/getAllBdandGroup");
                 // Server lists are used only when the first status element is "1".
                 if (clsApi.chkErrstatus(serverdata)[0] == "1")
                 {
@@ -122,7 +122,7 @@ namespace torsaTro.Gen_Classes
                 {
                     clsUserDetails info = JsonConvert.DeserializeObject<clsUserDetails>(dataFromStorage);
                     //get the server catergories available for the user and then create a file for them
-                    List<clsGroup> ctg = JsonConvert.DeserializeObject<List<clsGroup>>(clsApi.PostApijson("bd/getCat", dataFromStorage, "http://dev.bdservice.example/"));
+                    List<clsGroup> ctg = JsonConvert.DeserializeObject<List<clsGroup>>(clsApi.PostApijson("bd/getCat", dataFromStorage, "https://dev.bdservice.example/"));
                     // An empty server list is replaced by one "other"/"Torsatro" group, which has
                     // no userid.
                     if (ctg.Count <= 0)

@@ -436,7 +436,7 @@ namespace torsaTro.Gen_Classes
                 {
                     if (!string.IsNullOrEmpty(loginCredential.Userid))
                     {
-                        response = clsApi.PostApijson("bd/getCat", JsonConvert.SerializeObject(loginCredential), "http://dev.chartsync.example/");
+                        response = clsApi.PostApijson("bd/getCat", JsonConvert.SerializeObject(loginCredential), "https://dev.chartsync.example/");
                     }
                 }
                 else
@@ -507,12 +507,12 @@ namespace torsaTro.Gen_Classes
             var response = "";
             if (synconly)
             {
-                response = clsApi.webResponsePost(JsonConvert.SerializeObject(new bdUserDetails() { Userid = clsSetting.userid, Token = credential.Token }), "http://dev.chartsync.example/bd/getall");
+                response = clsApi.webResponsePost(JsonConvert.SerializeObject(new bdUserDetails() { Userid = clsSetting.userid, Token = credential.Token }), "https://dev.chartsync.example/bd/getall");
             }
             else
             {
                 lstExistingFiles.ForEach(x => x.appName = appname);
-                response = clsApi.webResponsePost(JsonConvert.SerializeObject(lstExistingFiles), "http://dev.chartsync.example/bd/syncManually");
+                response = clsApi.webResponsePost(JsonConvert.SerializeObject(lstExistingFiles), "https://dev.chartsync.example/bd/syncManually");
                 if (response.Contains("Successfull"))
                 {
                     return true;
@@ -590,7 +590,7 @@ namespace torsaTro.Gen_Classes
             }
             if (lstExistingFiles.Count > 0)
             {
-                return clsApi.PostApijson("bd/Syncupdate", JsonConvert.SerializeObject(lstExistingFiles), "http://dev.chartsync.example/");
+                return clsApi.PostApijson("bd/Syncupdate", JsonConvert.SerializeObject(lstExistingFiles), "https://dev.chartsync.example/");
             }
             return "No Data Found to Sync";
         }
@@ -600,7 +600,7 @@ namespace torsaTro.Gen_Classes
             clsUserDetails credential = App.userdet;
             if (credential == null)
                 return false;
-            string response = clsApi.webResponsePost(JsonConvert.SerializeObject(new bdUserDetails() { Userid = credential.Userid, Token = credential.Token }), "http://dev.chartsync.example/bd/getall");
+            string response = clsApi.webResponsePost(JsonConvert.SerializeObject(new bdUserDetails() { Userid = credential.Userid, Token = credential.Token }), "https://dev.chartsync.example/bd/getall");
             try
             {
                 List<displaychanges> changes = new List<displaychanges>();

@@ -227,7 +227,7 @@ namespace torsaTro.Popups
         private async System.Threading.Tasks.Task<bool> chkWartime()
         {
             new clsWartime();
-            string respones = clsApi.PostApijson("wt/chkwt?dd=" + bd.Date + "&mm=" + bd.Month + "&yy=" + bd.Year + "&hh=" + bd.Hour + "&min=" + bd.Minutes + "&ss=" + bd.Seconds + "&Countryname=" + bd.Country + "&place=" + bd.Place, "", "http://dev.example/");
+            string respones = clsApi.PostApijson("wt/chkwt?dd=" + bd.Date + "&mm=" + bd.Month + "&yy=" + bd.Year + "&hh=" + bd.Hour + "&min=" + bd.Minutes + "&ss=" + bd.Seconds + "&Countryname=" + bd.Country + "&place=" + bd.Place, "", "https://dev.example/");
             try
             {
                 Dictionary<string, string> dict = JsonConvert.DeserializeObject<Dictionary<string, string>>(respones);
@@ -337,7 +337,7 @@ namespace torsaTro.Popups
                             clsGen.Token = token;
                             clsGen.userid = userid;
                             clsGen.publickey = appkey;
-                            if (torsaTro.Service.ApiService.chkErrstatus(clsApi.webResponsePost(cjsonupdated, "http://dev.example/bd/saveupdate"))[0]=="1")
+                            if (torsaTro.Service.ApiService.chkErrstatus(clsApi.webResponsePost(cjsonupdated, "https://dev.example/bd/saveupdate"))[0]=="1")
                             {
                                 await DisplayAlert("Saved", "Torsatro Saved", "Ok");
                             }

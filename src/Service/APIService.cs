@@ -21,7 +21,7 @@ namespace torsaTro.Service
             {
                 try
                 {
-                    HttpWebRequest request = (HttpWebRequest)WebRequest.Create(clsSetting.getServerUrl("http://dev.horoscope-api.example/" + url));
+                    HttpWebRequest request = (HttpWebRequest)WebRequest.Create(clsSetting.getServerUrl("https://dev.horoscope-api.example/" + url));
                     request.Method = "POST";
                     request.ContentType = "application/x-www-form-urlencoded";
                     string postValue = postData + auth_token();
@@ -67,7 +67,7 @@ namespace torsaTro.Service
                 string cont = "";
                 try
                 {
-                    HttpWebRequest request = (HttpWebRequest)WebRequest.Create(clsSetting.getServerUrl("http://calc.horoscope-api.example/" + url));
+                    HttpWebRequest request = (HttpWebRequest)WebRequest.Create(clsSetting.getServerUrl("https://calc.horoscope-api.example/" + url));
                     request.Method = "POST";
                     request.ContentType = "application/Json";
                     byte[] byteArray = Encoding.UTF8.GetBytes(postData);
@@ -109,7 +109,7 @@ namespace torsaTro.Service
         public static async Task<string[]> post2(string data, string url)
         {
             HttpClient client = new HttpClient();
-            client.BaseAddress = new Uri(clsSetting.getServerUrl("http://dev.horoscope-api.example/"));
+            client.BaseAddress = new Uri(clsSetting.getServerUrl("https://dev.horoscope-api.example/"));
             StringContent dataPost = new StringContent(data, Encoding.UTF8, "application/json");
             var response = await client.PostAsync(url, dataPost);
 
@@ -140,7 +140,7 @@ namespace torsaTro.Service
         public static async Task<List<placeList>> getPlacePost()
         {
             HttpClient client = new HttpClient();
-            client.BaseAddress = new Uri(clsSetting.getServerUrl("http://dev.horoscope-api.example/"));
+            client.BaseAddress = new Uri(clsSetting.getServerUrl("https://dev.horoscope-api.example/"));
             string poststring = "atlas/getall?country=india" + auth_token();
 
             HttpRequestMessage httpRequestMessage = new HttpRequestMessage(HttpMethod.Post, poststring);
@@ -153,7 +153,7 @@ namespace torsaTro.Service
         public static async Task<List<torsatro>> getTorsaTro()
         {
             HttpClient client = new HttpClient();
-            string url = "http://dev.horoscope-api.example/bd/getall";
+            string url = "https://dev.horoscope-api.example/bd/getall";
             string json = await client.GetStringAsync(clsSetting.getServerUrl(url));
             var joblist = JsonConvert.DeserializeObject<List<torsatro>>(json);
 
@@ -166,7 +166,7 @@ namespace torsaTro.Service
             string html = "";
             try
             {
-                HttpWebRequest req = (HttpWebRequest)WebRequest.Create(clsSetting.getServerUrl("http://dev.horoscope-api.example/" + url + postdata));
+                HttpWebRequest req = (HttpWebRequest)WebRequest.Create(clsSetting.getServerUrl("https://dev.horoscope-api.example/" + url + postdata));
                 HttpWebResponse resp = (HttpWebResponse)req.GetResponse();
 
                 html = new StreamReader(resp.GetResponseStream()).ReadToEnd().ToString();
@@ -184,7 +184,7 @@ namespace torsaTro.Service
         public static async Task<List<countryList>> getCountryList()
         {
             List<countryList> response_ssF;
-            Uri url = new Uri(clsSetting.getServerUrl("http://dev.horoscope-api.example/atlas/getcountry"));
+            Uri url = new Uri(clsSetting.getServerUrl("https://dev.horoscope-api.example/atlas/getcountry"));
             try
             {
                 HttpClient request = new HttpClient();
@@ -206,9 +206,9 @@ namespace torsaTro.Service
         }
         public static string Getplaces(string place, string country ,bool getcountries)
         {
-            string url = "http://dev.horoscope-api.example/atlas/find?places=" + place + "&country=" + country;
+            string url = "https://dev.horoscope-api.example/atlas/find?places=" + place + "&country=" + country;
             if (getcountries)
-                url = "http://dev.horoscope-api.example/atlas/getcountry";
+                url = "https://dev.horoscope-api.example/atlas/getcountry";
             string html = "";
             try
             {
@@ -246,7 +246,7 @@ namespace torsaTro.Service
         public static async Task<List<placeList>> getPlaceList(string place, string country)
         {
             List<placeList> response_ssF;
-            Uri url = new Uri(clsSetting.getServerUrl("http://dev.horoscope-api.example/atlas/find?places=" + place + "&country=" + country));
+            Uri url = new Uri(clsSetting.getServerUrl("https://dev.horoscope-api.example/atlas/find?places=" + place + "&country=" + country));
             try
             {
                 var request = new HttpClient();
@@ -269,7 +269,7 @@ namespace torsaTro.Service
         public static async Task<List<placeList>> getStateList(string country)
         {
             List<placeList> response_ssF;
-            Uri url = new Uri(clsSetting.getServerUrl("http://dev.horoscope-api.example/atlas/getstate?country=" + country));
+            Uri url = new Uri(clsSetting.getServerUrl("https://dev.horoscope-api.example/atlas/getstate?country=" + country));
             try
             {
                 var request = new HttpClient();
