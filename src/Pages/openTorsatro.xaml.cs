@@ -194,6 +194,8 @@ namespace torsaTro.Pages
 
                         lstfoldernames = JsonConvert.DeserializeObject<List<clsGroup>>(respjson["Groups"]);
                         linkedAccounts = JsonConvert.DeserializeObject<List<linkedAccounts>>(respjson["linkedAccount"]);
+                        File.WriteAllText(clsAPItorsatromethods.torsatrofoldersfile, JsonConvert.SerializeObject(lstfoldernames));
+                        File.WriteAllText(clsAPItorsatromethods.userAccountLinked, JsonConvert.SerializeObject(linkedAccounts));
 
                         List<torsatro> updatedbd = JsonConvert.DeserializeObject<List<torsatro>>(respjson["AllTorsatro"]);
                         if (updatedbd.Count > 0)
@@ -277,12 +279,10 @@ namespace torsaTro.Pages
                 catch (Exception ex)
                 {
                 }
-                // The three files are rewritten whether or not the request succeeded, so they
-                // always hold the current in-memory lists.
+                // The data file is rewritten whether or not the request succeeded. The groups and
+                // linked accounts files are written above, only from a successful reply.
                 phoneTorsatroJSON = JsonConvert.SerializeObject(lstbd);
                 File.WriteAllText(clsAPItorsatromethods.torsatrofile, phoneTorsatroJSON);
-                File.WriteAllText(clsAPItorsatromethods.torsatrofoldersfile, JsonConvert.SerializeObject(lstfoldernames));
-                File.WriteAllText(clsAPItorsatromethods.userAccountLinked, JsonConvert.SerializeObject(linkedAccounts));
                
                 Xamarin.Essentials.Preferences.Set("LoginCredential", JsonConvert.SerializeObject(userpref));
             }

@@ -66,9 +66,11 @@ namespace torsaTro.Tests
 
             Restart();
             var popup = FillBirthData("SPS", "Someone Else", Birth);
+            clsSetting.serverBaseUrl = "http://127.0.0.1:9/";   // the sync fails: the stored groups stay
             TapText(popup, "Open");
             var open = Page<openTorsatro>();
             PickGroup(open, "Relatives");
+            clsSetting.serverBaseUrl = Server.BaseUrl;
             Assert.True(Phone.WaitUntil(() => Texts(open).Contains("Record Found: 1")), string.Join(" | ", Texts(open)));
             Assert.Contains("Meera Iyer", Texts(open));
             var files = Find<ListView>(open, "lstFiles");
