@@ -27,9 +27,18 @@ namespace torsaTro.Pages.Numerology
                     return;
                 }
 
-                // Read outside the try, so a missing "Prediction" key or null value throws out of
-                // OnAppearing instead of being swallowed.
-                var response = Xamarin.Forms.Application.Current.Properties["Prediction"].ToString();
+                // A missing "Prediction" key is the signal to fetch the predictions before reading
+                // them again, as the other numerology pages do.
+                string response;
+                try
+                {
+                    response = Xamarin.Forms.Application.Current.Properties["Prediction"].ToString();
+                }
+                catch (Exception)
+                {
+                    clsNumerology.getnumPRedictionres();
+                    response = Xamarin.Forms.Application.Current.Properties["Prediction"].ToString();
+                }
                 try
                 {
                     var Input = (Models.bdshort)Xamarin.Forms.Application.Current.Properties["NumerologyInput"];

@@ -29,9 +29,18 @@ namespace torsaTro.Pages.Numerology
 					DisplayAlert("Kundli Chakra 2021", "Internet Required to Continue", "Ok");
 					return;
 				}
-				// Read outside the try, so a missing "Prediction" entry throws here rather than
-				// being swallowed below.
-				string result = Application.Current.Properties["Prediction"].ToString();
+				// A missing "Prediction" entry is the signal to fetch the predictions before reading
+				// them again, as the other numerology pages do.
+				string result;
+				try
+				{
+					result = Application.Current.Properties["Prediction"].ToString();
+				}
+				catch (Exception)
+				{
+					Gen_Classes.clsNumerology.getnumPRedictionres();
+					result = Application.Current.Properties["Prediction"].ToString();
+				}
 				
                 try
                 {
