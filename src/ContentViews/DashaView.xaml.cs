@@ -760,14 +760,14 @@ namespace torsaTro.ContentViews
 
         void rbtnSPS_Checked(System.Object sender, Xamarin.Forms.CheckedChangedEventArgs e)
         {
-            // The style change is redrawn only when significations are on.
-            if (chkboxsign.IsChecked)
+            // The style applies only when star/sub lords are shown, so only then is it redrawn.
+            if (chkboxSPS.IsChecked)
                 PlotDasha();
         }
 
         void rbtnKP_Checked(System.Object sender, Xamarin.Forms.CheckedChangedEventArgs e)
         {
-            if (chkboxsign.IsChecked)
+            if (chkboxSPS.IsChecked)
                 PlotDasha();
         }
 

@@ -51,6 +51,7 @@ namespace torsaTro.ContentViews
 
         public kotaChakra1()
         {
+            // Must run first; it creates the named lines and stkNak cells.
             InitializeComponent();
         }
 

@@ -414,10 +414,10 @@ namespace torsaTro.Pages
                 {
                     GeneratedictColor(lstfoldernames.Select(x => x.userid).Distinct().ToList());
                     lstfoldernames = lstfoldernames.OrderByDescending(x => x.catname).Reverse().ToList();
-                    if (lstfoldernames.Count > 0)
+                    if (lstfoldernames.Count > 0 && selecteditem != null)
                     {
                         // This restores the group that was selected before the sync, matched on
-                        // both catid and userid.
+                        // both catid and userid. With none selected, none is restored.
                         stkfolder.SelectedItem = lstfoldernames.FirstOrDefault(x => x.catid == selecteditem.catid && x.userid == selecteditem.userid);
                     }
                     clsGen.stopindicator();

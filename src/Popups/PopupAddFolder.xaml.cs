@@ -14,7 +14,8 @@ namespace torsaTro.Popups
     {
 
         /// <summary>
-        /// Completes with the entered name when Create is pressed with text, or "Cancel".
+        /// Completes with the entered name when Create is pressed with text, or "Cancel" when the
+        /// popup is cancelled or dismissed.
         /// </summary>
         public Task<string> PopupClosedTask
         {
@@ -73,6 +74,12 @@ namespace torsaTro.Popups
                 taskCompletionSource.TrySetResult(entFolderName.Text);
                 PopupNavigation.Instance.PopAsync(true);
             }
+        }
+
+        protected override void OnDisappearing()
+        {
+            // A popup dismissed with the back button completes the task as a cancel.
+            taskCompletionSource.TrySetResult("Cancel");
         }
     }
 }

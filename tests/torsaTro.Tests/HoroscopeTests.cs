@@ -183,6 +183,13 @@ namespace torsaTro.Tests
             var texts = Texts(page);
             Assert.Equal(new[] { "Rahu", "Jupiter", "Saturn", "Mercury", "Ketu", "Venus", "Sun", "Moon", "Mars" }, After(page, "Ending", 9));
             Assert.Equal(new[] { "15-03-1990", "06-03-2000", "06-03-2000", "06-03-2016" }, After(page, "Mars", 4, "Ending"));
+
+            // Star/sub lords are shown side by side; the KP style redraws them as the lord grid.
+            var view = page.Descendants().OfType<DashaView>().Single();
+            Phone.Do(() => Find<CheckBox>(view, "chkboxSPS").IsChecked = true);
+            Assert.True(Phone.WaitUntil(() => Texts(page).Any(t => t.StartsWith("SL: "))), Shown(page));
+            Phone.Do(() => Find<RadioButton>(view, "rbtnKP").IsChecked = true);
+            Assert.True(Phone.WaitUntil(() => Texts(page).Contains("NL-SL : ") && !Texts(page).Any(t => t.StartsWith("SL: "))), Shown(page));
         }
 
         [Fact]

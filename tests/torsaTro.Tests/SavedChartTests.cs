@@ -40,6 +40,10 @@ namespace torsaTro.Tests
             var save = Page<PopupSaveFolder>();
             Assert.True(Phone.WaitUntil(() => Groups(save).SequenceEqual(new[] { "TorsaTro", "Other" })), string.Join(",", Groups(save)));
             TapText(save, "Add Group");
+            var dismissed = Page<PopupAddFolder>();
+            Phone.Do(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync());   // the back button
+            Assert.True(Phone.WaitUntil(() => dismissed.PopupClosedTask.IsCompleted));
+            TapText(save, "Add Group");
             NameGroup("Family");
             Assert.Contains("Family", Groups(save));
             SelectGroup(save, "Family");
